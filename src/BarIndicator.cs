@@ -265,6 +265,43 @@ namespace Visifire.Gauges
             new PropertyChangedCallback(BarIndicator.OnEndWidthPropertyChanged)));
         }
 
+        /// <summary>
+        /// Creates a new instance of BarIndicator
+        /// </summary>
+        public BarIndicator()
+        {
+            DefaultStyleKey = typeof(BarIndicator);
+            _oldValue = double.NaN;
+            barParams = new BarParams();
+            animatedOuterArcSegments = new List<ArcSegment>();
+            animatedInnerArcSegments = new List<ArcSegment>();
+        }
+
+        /// <summary>
+        /// Fetches the template parts and attaches the layout handlers.
+        /// </summary>
+        protected override void OnApplyTemplate()
+        {
+            base.OnApplyTemplate();
+
+            _barShape = GetTemplateChild(BarShapeName) as Path;
+            _thermometerBulbShape = GetTemplateChild(ThermometerBulbShapeName) as Path;
+            _lightingPath = GetTemplateChild(LightingPathName) as Path;
+            _labelCanvas = GetTemplateChild(LabelCanvasName) as Canvas;
+            _labelBorder = GetTemplateChild(LabelBorderName) as Border;
+            _labelTextBlock = GetTemplateChild(LabelTextBlockName) as TextBlock;
+
+            Bind(_barShape);
+
+            _isLoaded = false;
+
+            this.Loaded -= BarIndicator_Loaded;
+            this.Loaded += BarIndicator_Loaded;
+
+            this.SizeChanged -= BarIndicator_SizeChanged;
+            this.SizeChanged += BarIndicator_SizeChanged;
+        }
+
         #endregion Constructors
 
         #region Event Handlers
@@ -317,7 +354,7 @@ namespace Visifire.Gauges
                 return;
             }
 
-            if (Gauge.Type == GaugeType.Circular)
+            if (Gauge.Type == GaugeTypes.Circular)
             {
                 if (Gauge.CircularScales.Count == 1 && Gauge.CircularScales[0]._isDefault && Gauge.CircularScales[0]._ScaleGrid == null)
                 {
@@ -1935,7 +1972,7 @@ namespace Visifire.Gauges
                 {
                     if (Gauge != null)
                     {
-                        if (Gauge.Type == GaugeType.Circular)
+                        if (Gauge.Type == GaugeTypes.Circular)
                         {
                             CreateAndPositionLabel(true);
                         }
@@ -1998,7 +2035,7 @@ namespace Visifire.Gauges
             _parsedToolTipText = TextParser(ToolTipText);
             Gauge._toolTip.Hide();
 
-            if (Gauge.Type == GaugeType.Circular)
+            if (Gauge.Type == GaugeTypes.Circular)
             {
                 CircularScale circularScale = Scale as CircularScale;
 
@@ -2235,6 +2272,10 @@ namespace Visifire.Gauges
                             }
 
                             ApplyThermometerBarAnimation(this, path, true, dictionaryOfInitialPointsCollection);
+                        }
+                        else
+                        {
+                            Geometry = GetPathGeometry4ThermometerBar(barParams.DictionaryOfPointsCollection);
                         }
                     }
                     else
@@ -2703,7 +2744,7 @@ namespace Visifire.Gauges
 
                 PathFigure pf = (path.Data as PathGeometry).Figures[1];
 
-                Visifire.Gauges.Commons.AnimationHelper.CreatePathSegmentAnimation(parentObj, Storyboard, pf.Segments[pf.Segments.Count - 1] as ArcSegment, fromValue, 1d, barParams.Center, _listOfRadiusAndAngle4OuterCircularCurve[_listOfRadiusAndAngle4OuterCircularCurve.Count - 1].Value, offsetXRight, _listOfRadiusAndAngle4OuterCircularCurve[_listOfRadiusAndAngle4OuterCircularCurve.Count - 1].Key);
+                Visifire.Gauges.Commons.AnimationHelper.CreatePathSegmentAnimation(parentObj, Storyboard, pf.Segments[pf.Segments.Count - 1], fromValue, 1d, barParams.Center, _listOfRadiusAndAngle4OuterCircularCurve[_listOfRadiusAndAngle4OuterCircularCurve.Count - 1].Value, offsetXRight, _listOfRadiusAndAngle4OuterCircularCurve[_listOfRadiusAndAngle4OuterCircularCurve.Count - 1].Key);
 
                 if (LabelEnabled)
                 {

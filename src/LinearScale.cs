@@ -46,7 +46,7 @@ namespace Visifire.Gauges
                                         typeof(LinearScale),
                                         new PropertyMetadata(null, OnPositionPropertyChanged));
 
-        public object Position
+        public Point Position
         {
             get
             {
@@ -60,7 +60,7 @@ namespace Visifire.Gauges
                         return new Point(0, 0.5);
                 }
                 else
-                    return GetValue(PositionProperty);
+                    return (Point)GetValue(PositionProperty);
             }
             set
             {
@@ -83,7 +83,7 @@ namespace Visifire.Gauges
                                         typeof(LinearScale),
                                         new PropertyMetadata(null, OnThermometerBulbSizePropertyChanged));
 
-        public object ThermometerBulbSize
+        public double ThermometerBulbSize
         {
             get
             {
@@ -93,11 +93,11 @@ namespace Visifire.Gauges
                     if (Convert.ToDouble(ScaleThickness) < 0.05)
                         return 0.05;
                     else
-                        return ScaleThickness;
+                        return Convert.ToDouble(ScaleThickness);
 
                 }
                 else
-                    return GetValue(ThermometerBulbSizeProperty);
+                    return (double)GetValue(ThermometerBulbSizeProperty);
             }
             set
             {
@@ -221,6 +221,25 @@ namespace Visifire.Gauges
             // collection.
             ScaleChildren = new ObservableCollection<UIElement>();
             _scaleChildrenAdapter.Collection = ScaleChildren;
+            ScaleRepresentation = ScaleRepresentations.Linear;
+        }
+
+        /// <summary>
+        /// Fetches the template parts, puts the scale parts (labels, ticks) into the scale grid and
+        /// runs the first full update.
+        /// </summary>
+        protected override void OnApplyTemplate()
+        {
+            base.OnApplyTemplate();
+            _ScaleGrid = GetTemplateChild(ScaleGridName) as Grid;
+            _path = GetTemplateChild(PathName) as Path;
+            Bind(_path);
+            if (_ScaleGrid != null)
+                _scaleChildrenAdapter.TargetList = _ScaleGrid.Children;
+            AddScaleElements(ScaleChildren);
+            SizeChanged -= LinearScale_SizeChanged;
+            SizeChanged += LinearScale_SizeChanged;
+            UpdateElementsWithRespectToScale(true);
         }
 
         private void LinearScale_SizeChanged(object sender, SizeChangedEventArgs e)

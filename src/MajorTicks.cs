@@ -220,6 +220,14 @@ namespace Visifire.Gauges
             set;
         }
 
+        protected override void OnApplyTemplate()
+        {
+            base.OnApplyTemplate();
+            _majorTicksCanvas = GetTemplateChild(MajorTicksCanvasName) as Canvas;
+            SizeChanged -= MajorTicks_SizeChanged;
+            SizeChanged += MajorTicks_SizeChanged;
+        }
+
         private void MajorTicks_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             UpdateTicksVisual();

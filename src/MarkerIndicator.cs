@@ -122,6 +122,8 @@ namespace Visifire.Gauges
         /// </summary>
         public MarkerIndicator() 
         {      
+            DefaultStyleKey = typeof(MarkerIndicator);
+            _oldValue = double.NaN;
         }
 
         #region Public Methods
@@ -244,7 +246,7 @@ namespace Visifire.Gauges
 
         /// <summary>
         /// Refreshes the label text and measures it before positioning, because PositionLabel
-        /// centres the label using DesiredSize. A vertical linear scale first recomputes the anchor
+        /// centres the label using DesiredSize. A horizontal linear scale first recomputes the anchor
         /// points.
         /// </summary>
         internal override void UpdateLabelPosition()
@@ -269,7 +271,7 @@ namespace Visifire.Gauges
                     #region Recalculate Label Position of Linear Gauge
                     if (Gauge.Type == GaugeTypes.Linear)
                     {
-                        if ((Scale as LinearScale).Orientation == Orientation.Vertical)
+                        if ((Scale as LinearScale).Orientation == Orientation.Horizontal)
                         {
                             ReCalculateLabelPosition(Scale as LinearScale);
                         }
@@ -359,8 +361,8 @@ namespace Visifire.Gauges
             double scalePosX = scale.ActualWidth * scale.Position.X;
             double scalePosY = scale.ActualHeight * scale.Position.Y;
 
-            #region If scale is Horizontal
-            if (scale.Orientation == Orientation.Horizontal)
+            #region If scale is Vertical
+            if (scale.Orientation == Orientation.Vertical)
             {
                 // When the scale's relative position is 0, the start margin is measured from the
                 // scale's own height. Otherwise it is added using this control's ActualHeight.
@@ -535,18 +537,18 @@ namespace Visifire.Gauges
                         Storyboard.Completed -= onStoryboardCompleted;
                     };
                     Storyboard.Completed += onStoryboardCompleted;
-                    // Passes y2 as the min pixel, so a horizontal scale maps from the bottom
+                    // Passes y2 as the min pixel, so a vertical scale maps from the bottom
                     // upward.
                     ApplyAnimation4LinearScale(scale, scale.Orientation, y2, scalePosY);
                 }
                 #endregion
             }
-            #endregion scale is horizontal
+            #endregion scale is vertical
 
-            else // If Scale is Vertical
+            else // If Scale is Horizontal
             {
-                #region Verticals
-                // Mirrors the horizontal branch along the other axis. Here the start margin uses
+                #region Horizontals
+                // Mirrors the vertical branch along the other axis. Here the start margin uses
                 // this control's ActualWidth when the scale position is not 0.
                 if (scalePosX != 0)
                 {
@@ -559,7 +561,7 @@ namespace Visifire.Gauges
 
                 #region If is thermometer scale adjust values
 
-                // For a vertical thermometer the bulb is at the start, so the starting pixel moves
+                // For a horizontal thermometer the bulb is at the start, so the starting pixel moves
                 // forward instead of the end being pulled back.
                 if (scale.Gauge.DefaultTemplate == DefaultTemplates.Thermometer)
                 {
@@ -620,7 +622,7 @@ namespace Visifire.Gauges
                 RotateTransform rt = new RotateTransform();
                 rt.Angle = 180.0; // Because marker is a traingle
 
-                // The vertical case reuses the rotated layout. The left position of Width +
+                // The horizontal case reuses the rotated layout. The left position of Width +
                 // Height/2 and the corner render origins have to stay matched with
                 // ApplyAnimation4LinearScale and the completion handler below.
                 if (Placement == PlacementTypes.Inside)
@@ -787,7 +789,7 @@ namespace Visifire.Gauges
 
         /// <summary>
         /// Animates the marker, and the label if it is enabled, along one axis only: Canvas.Top for
-        /// a horizontal scale and Canvas.Left for a vertical one. min and max are the pixel bounds
+        /// a vertical scale and Canvas.Left for a horizontal one. min and max are the pixel bounds
         /// that the value range maps onto.
         /// </summary>
         private void ApplyAnimation4LinearScale(LinearScale scale, Orientation orientation, double min, double max)
@@ -850,7 +852,7 @@ namespace Visifire.Gauges
                 double labelToPixel = newPixelValue;
 
                 #region Calculate property in which we will be applying animations
-                if (orientation == Orientation.Horizontal)
+                if (orientation == Orientation.Vertical)
                 {
                     markerFromPixel -= _markerShape.Height / 2;
                     markerToPixel -= _markerShape.Height / 2;
@@ -921,7 +923,7 @@ namespace Visifire.Gauges
         }
 
         /// <summary>
-        /// Recomputes only LabelPositionInside and LabelPositionOutside for a vertical linear
+        /// Recomputes only LabelPositionInside and LabelPositionOutside for a horizontal linear
         /// scale, using the same rules as the layout method. The thermometer bulb here uses the
         /// mean of width and height as its base.
         /// </summary>
@@ -1524,7 +1526,7 @@ namespace Visifire.Gauges
                 {
                     if (Scale != null)
                     {
-                        if ((Scale as LinearScale).Orientation == Orientation.Horizontal)
+                        if ((Scale as LinearScale).Orientation == Orientation.Vertical)
                         {
                             if (LabelStyle == LabelStyles.Outside)
                             {
@@ -1547,7 +1549,7 @@ namespace Visifire.Gauges
                             if (LabelStyle == LabelStyles.Outside)
                             {
 
-                                // linear gauge vertical allignment.
+                                // horizontal linear scale: the label goes below or above the marker.
                                 if (Placement == PlacementTypes.Inside || Placement == PlacementTypes.Center)
                                 {
                                     _labelBorder.SetValue(Canvas.LeftProperty, (LabelPositionInside.X - _labelBorder.DesiredSize.Width / 2));

@@ -254,6 +254,14 @@ namespace Visifire.Gauges
             }
         }
 
+        protected override void OnApplyTemplate()
+        {
+            base.OnApplyTemplate();
+            _minorTicksCanvas = GetTemplateChild(MinorTicksCanvasName) as Canvas;
+            SizeChanged -= MinorTicks_SizeChanged;
+            SizeChanged += MinorTicks_SizeChanged;
+        }
+
         private void MinorTicks_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             UpdateTicksVisual();

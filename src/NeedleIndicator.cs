@@ -266,6 +266,39 @@ namespace Visifire.Gauges
         {
         }
 
+        /// <summary>
+        /// Creates a new instance of NeedleIndicator
+        /// </summary>
+        public NeedleIndicator()
+        {
+            DefaultStyleKey = typeof(NeedleIndicator);
+            _oldValue = double.NaN;
+        }
+
+        /// <summary>
+        /// Fetches the template parts and attaches the layout handlers.
+        /// </summary>
+        protected override void OnApplyTemplate()
+        {
+            base.OnApplyTemplate();
+
+            _needleShapeAndCapCanvas = GetTemplateChild(NeedleShapeAndCapCanvasName) as Canvas;
+            _needleCanvas = GetTemplateChild(NeedleCanvasName) as Canvas;
+            _needleShape = GetTemplateChild(NeedleShapeName) as Grid;
+            _needleCap = GetTemplateChild(NeedleCapName) as Grid;
+            _labelCanvas = GetTemplateChild(LabelCanvasName) as Canvas;
+            _labelBorder = GetTemplateChild(LabelBorderName) as Border;
+            _labelTextBlock = GetTemplateChild(LabelTextBlockName) as TextBlock;
+
+            _isLoaded = false;
+
+            this.Loaded -= NeedleIndicator_Loaded;
+            this.Loaded += NeedleIndicator_Loaded;
+
+            this.SizeChanged -= NeedleIndicator_SizeChanged;
+            this.SizeChanged += NeedleIndicator_SizeChanged;
+        }
+
         private void NeedleIndicator_Loaded(object sender, RoutedEventArgs e)
         {
             _isLoaded = true;

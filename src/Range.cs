@@ -311,6 +311,34 @@ namespace Visifire.Gauges
         internal double OuterRadius { get; set; }
         internal double SweepAngle { get; set; }
         internal Scale Scale { get; set; }
+
+        /// <summary>
+        /// Creates a new instance of Range
+        /// </summary>
+        public Range()
+        {
+            DefaultStyleKey = typeof(Range);
+        }
+
+        /// <summary>
+        /// Fetches the template part, binds its stroke and attaches the layout handlers.
+        /// </summary>
+        protected override void OnApplyTemplate()
+        {
+            base.OnApplyTemplate();
+
+            _rangeShape = GetTemplateChild(RangeShapeName) as Path;
+            Bind(_rangeShape);
+
+            _isLoaded = false;
+
+            this.Loaded -= Range_Loaded;
+            this.Loaded += Range_Loaded;
+
+            this.SizeChanged -= Range_SizeChanged;
+            this.SizeChanged += Range_SizeChanged;
+        }
+
         private void Range_Loaded(object sender, Windows.UI.Xaml.RoutedEventArgs e)
         {
             _isLoaded = true;

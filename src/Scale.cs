@@ -191,7 +191,7 @@ namespace Visifire.Gauges
                 {
                     if (Gauge != null)
                     {
-                        if (Gauge.Type == GaugeTypes.Radial)
+                        if (Gauge.Type == GaugeTypes.Circular)
                         {
                             return 0.05;
                         }
@@ -441,7 +441,7 @@ namespace Visifire.Gauges
 
         /// <summary>
         /// Keeps exactly one ScaleLabels part in ScaleChildren. A null value is replaced by a fresh
-        /// default part, but that part is never stored back into the property.
+        /// default part, which is written back to the property.
         /// </summary>
         private static void OnScaleLabelsPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
@@ -479,6 +479,7 @@ namespace Visifire.Gauges
                 {
                     scale.ScaleChildren.Add(newProperty);
                 }
+                scale.ScaleLabels = newProperty;
             }
         }
 
@@ -895,7 +896,7 @@ namespace Visifire.Gauges
         {
             if (_ScaleGrid != null && Gauge != null)
             {
-                if (Gauge.Type == GaugeTypes.Radial)
+                if (Gauge.Type == GaugeTypes.Circular)
                 {
                     // Returns early if the scale's representation does not match the gauge type,
                     // so the cast below matches the gauge type.
@@ -964,10 +965,9 @@ namespace Visifire.Gauges
             // minimum, maximum and major interval. Those results are copied back into the
             // Internal* values.
             ScaleManager = new ScaleManager(Convert.ToDouble(Minimum), Convert.ToDouble(Maximum), ScaleRepresentation, Logarithmic, LogarithmBase, true);
-            // The second test passes for any value that is not NaN, so zero and negative intervals
-            // are also forced onto the manager. An unset Interval reads as NaN and leaves the
-            // interval to the manager.
-            if ((Convert.ToDouble(Interval) > 0) || (!double.IsNaN(((double)Interval))))
+            // Only a positive interval is forced onto the manager. Zero, a negative value or an
+            // unset Interval (which reads as NaN) leaves the interval to the manager.
+            if ((Convert.ToDouble(Interval) > 0) && (!double.IsNaN(((double)Interval))))
             {
                 ScaleManager.Interval = Convert.ToDouble(Interval);
                 InternalInterval = Convert.ToDouble(Interval);

@@ -431,6 +431,7 @@ namespace Visifire.Gauges.Commons
                 LoadWm(type);
             }
             
+            LoadSaveIcon();
             LoadPrintIcon();
 
             // The container is added only once, even if LoadToolBar runs again.

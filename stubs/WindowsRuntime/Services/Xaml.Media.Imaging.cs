@@ -1,0 +1,108 @@
+// Stand-in for the Windows Runtime, written for this project: bitmaps. Nothing is decoded or drawn:
+// BitmapSource.SetSource keeps the bytes and reads a PNG's size; RenderTargetBitmap gives pixels of the
+// element's size filled with its background colour (the renderer is not rebuilt).
+namespace Windows.UI.Xaml.Media.Imaging
+{
+    using global::System.IO;
+    using Windows.Foundation;
+    using Windows.Storage.Streams;
+    using Windows.UI.Xaml.Controls;
+
+    public class BitmapSource : ImageSource
+    {
+        public int PixelWidth { get; private set; }
+
+        public int PixelHeight { get; private set; }
+
+        /// <summary>The image file's bytes, as given to SetSource.</summary>
+        internal byte[] Bytes { get; private set; }
+
+        /// <summary>Keeps the stream's bytes (from its position on); a PNG gives its width and height.</summary>
+        public void SetSource(IRandomAccessStream streamSource)
+        {
+            MemoryStream copy = new MemoryStream();
+            StreamBacking.Of(streamSource).CopyTo(copy);
+            Bytes = copy.ToArray();
+
+            // A PNG starts with an 8-byte signature, then the IHDR chunk: length (4), "IHDR" (4),
+            // width (4, big-endian), height (4, big-endian).
+            if (Bytes.Length >= 24 && Bytes[1] == 'P' && Bytes[2] == 'N' && Bytes[3] == 'G'
+                && Bytes[12] == 'I' && Bytes[13] == 'H' && Bytes[14] == 'D' && Bytes[15] == 'R')
+            {
+                PixelWidth = ReadBigEndian(Bytes, 16);
+                PixelHeight = ReadBigEndian(Bytes, 20);
+            }
+        }
+
+        private static int ReadBigEndian(byte[] bytes, int offset)
+        {
+            return (bytes[offset] << 24) | (bytes[offset + 1] << 16) | (bytes[offset + 2] << 8) | bytes[offset + 3];
+        }
+    }
+
+    public sealed class BitmapImage : BitmapSource
+    {
+    }
+
+    public sealed class RenderTargetBitmap : ImageSource
+    {
+        private Color _background;
+
+        public int PixelWidth { get; private set; }
+
+        public int PixelHeight { get; private set; }
+
+        /// <summary>Takes the element's size (ActualWidth x ActualHeight, rounded, at least 1) and background.</summary>
+        public IAsyncAction RenderAsync(UIElement element)
+        {
+            return RenderAsync(element, 0, 0);
+        }
+
+        /// <summary>As RenderAsync(element), scaled to the given size; 0 keeps the aspect ratio.</summary>
+        public IAsyncAction RenderAsync(UIElement element, int scaledWidth, int scaledHeight)
+        {
+            return CompletedAction.Run(() =>
+            {
+                FrameworkElement frameworkElement = element as FrameworkElement;
+                double width = frameworkElement != null ? frameworkElement.ActualWidth : 0;
+                double height = frameworkElement != null ? frameworkElement.ActualHeight : 0;
+                if (scaledWidth > 0 && scaledHeight > 0)
+                {
+                    width = scaledWidth;
+                    height = scaledHeight;
+                }
+                else if (scaledWidth > 0 && width > 0)
+                {
+                    height = height * scaledWidth / width;
+                    width = scaledWidth;
+                }
+                else if (scaledHeight > 0 && height > 0)
+                {
+                    width = width * scaledHeight / height;
+                    height = scaledHeight;
+                }
+
+                PixelWidth = global::System.Math.Max(1, (int)global::System.Math.Round(width));
+                PixelHeight = global::System.Math.Max(1, (int)global::System.Math.Round(height));
+
+                Control control = element as Control;
+                SolidColorBrush brush = control != null ? control.Background as SolidColorBrush : null;
+                _background = brush != null ? brush.Color : Color.FromArgb(255, 255, 255, 255);
+            });
+        }
+
+        /// <summary>BGRA8 pixels (premultiplied), row by row, all of the background colour.</summary>
+        public IAsyncOperation<IBuffer> GetPixelsAsync()
+        {
+            return CompletedOperation<IBuffer>.Run(() =>
+            {
+                byte a = _background.A;
+                byte[] pixel = { (byte)(_background.B * a / 255), (byte)(_background.G * a / 255), (byte)(_background.R * a / 255), a };
+                byte[] pixels = new byte[PixelWidth * PixelHeight * 4];
+                for (int i = 0; i < pixels.Length; i += 4)
+                    global::System.Array.Copy(pixel, 0, pixels, i, 4);
+                return new ArrayBuffer(pixels);
+            });
+        }
+    }
+}

@@ -1,0 +1,327 @@
+// Stand-in for the Windows Runtime, written for this project: storyboards and animations. No time
+// passes: Begin() sets every animated property to its end value and raises Completed at once.
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Reflection;
+using Windows.Foundation;
+using Windows.UI.Xaml.Markup;
+
+namespace Windows.UI.Xaml
+{
+    public struct Duration
+    {
+        readonly int _kind; // 0 TimeSpan, 1 Automatic, 2 Forever
+        readonly TimeSpan _timeSpan;
+        public Duration(TimeSpan timeSpan) { _timeSpan = timeSpan; _kind = 0; }
+        Duration(int kind) { _timeSpan = TimeSpan.Zero; _kind = kind; }
+        public TimeSpan TimeSpan { get { return _timeSpan; } }
+        public bool HasTimeSpan { get { return _kind == 0; } }
+        public static Duration Automatic { get { return new Duration(1); } }
+        public static Duration Forever { get { return new Duration(2); } }
+        public static implicit operator Duration(TimeSpan timeSpan) { return new Duration(timeSpan); }
+    }
+}
+
+namespace Windows.UI.Xaml.Media.Animation
+{
+    public struct KeyTime
+    {
+        public TimeSpan TimeSpan { get; private set; }
+        public static KeyTime FromTimeSpan(TimeSpan timeSpan) { return new KeyTime { TimeSpan = timeSpan }; }
+        public static implicit operator KeyTime(TimeSpan timeSpan) { return FromTimeSpan(timeSpan); }
+    }
+
+    public class Timeline : DependencyObject
+    {
+        public static readonly DependencyProperty BeginTimeProperty = DependencyProperty.Register("BeginTime", typeof(TimeSpan?), typeof(Timeline), new PropertyMetadata(TimeSpan.Zero));
+        public static readonly DependencyProperty DurationProperty = DependencyProperty.Register("Duration", typeof(Duration), typeof(Timeline), new PropertyMetadata(Duration.Automatic));
+        public static readonly DependencyProperty SpeedRatioProperty = DependencyProperty.Register("SpeedRatio", typeof(double), typeof(Timeline), new PropertyMetadata(1.0));
+
+        protected Timeline() { }
+
+        public TimeSpan? BeginTime { get { return (TimeSpan?)GetValue(BeginTimeProperty); } set { SetValue(BeginTimeProperty, value); } }
+        public Duration Duration { get { return (Duration)GetValue(DurationProperty); } set { SetValue(DurationProperty, value); } }
+        public double SpeedRatio { get { return (double)GetValue(SpeedRatioProperty); } set { SetValue(SpeedRatioProperty, value); } }
+
+        public event EventHandler<object> Completed;
+
+        internal DependencyObject Target;
+
+        /// <summary>Sets the target property to the end value (target and path from this timeline or its storyboard).</summary>
+        internal virtual void ApplyEnd(DependencyObject inheritedTarget, string inheritedPath) { }
+
+        internal void RaiseCompleted()
+        {
+            EventHandler<object> h = Completed;
+            if (h != null) h(this, null);
+        }
+
+        internal void SetEnd(DependencyObject inheritedTarget, string inheritedPath, object value)
+        {
+            DependencyObject target = Target ?? inheritedTarget;
+            string path = Storyboard.GetTargetProperty(this) ?? inheritedPath;
+            if (target == null || string.IsNullOrEmpty(path)) return;
+            PropertyPathResolver.Set(target, path, value);
+        }
+    }
+
+    public sealed class TimelineCollection : Collection<Timeline> { }
+
+    public sealed class Storyboard : Timeline
+    {
+        public static readonly DependencyProperty TargetPropertyProperty = DependencyProperty.RegisterAttached("TargetProperty", typeof(string), typeof(Storyboard), null);
+
+        public Storyboard() { Children = new TimelineCollection(); }
+
+        public TimelineCollection Children { get; private set; }
+
+        public static void SetTarget(Timeline timeline, DependencyObject target) { timeline.Target = target; }
+        public static DependencyObject GetTarget(Timeline timeline) { return timeline.Target; }
+        public static void SetTargetProperty(Timeline element, string path) { element.SetValue(TargetPropertyProperty, path); }
+        public static string GetTargetProperty(Timeline element) { return (string)element.GetValue(TargetPropertyProperty); }
+
+        /// <summary>Sets each child's target property to its end value, then raises the children's and this Completed.</summary>
+        public void Begin()
+        {
+            ApplyEnd(null, null);
+            RaiseAllCompleted();
+        }
+
+        /// <summary>Nothing runs, so nothing stops; no event is raised.</summary>
+        public void Stop() { }
+
+        internal override void ApplyEnd(DependencyObject inheritedTarget, string inheritedPath)
+        {
+            DependencyObject target = Target ?? inheritedTarget;
+            string path = GetTargetProperty(this) ?? inheritedPath;
+            foreach (Timeline t in new List<Timeline>(Children)) t.ApplyEnd(target, path);
+        }
+
+        void RaiseAllCompleted()
+        {
+            foreach (Timeline t in new List<Timeline>(Children))
+            {
+                var sb = t as Storyboard;
+                if (sb != null) sb.RaiseAllCompleted(); else t.RaiseCompleted();
+            }
+            RaiseCompleted();
+        }
+    }
+
+    public sealed class DoubleAnimation : Timeline
+    {
+        public static readonly DependencyProperty FromProperty = DependencyProperty.Register("From", typeof(double?), typeof(DoubleAnimation), null);
+        public static readonly DependencyProperty ToProperty = DependencyProperty.Register("To", typeof(double?), typeof(DoubleAnimation), null);
+        public static readonly DependencyProperty ByProperty = DependencyProperty.Register("By", typeof(double?), typeof(DoubleAnimation), null);
+        public static readonly DependencyProperty EnableDependentAnimationProperty = DependencyProperty.Register("EnableDependentAnimation", typeof(bool), typeof(DoubleAnimation), null);
+
+        public DoubleAnimation() { }
+
+        public double? From { get { return (double?)GetValue(FromProperty); } set { SetValue(FromProperty, value); } }
+        public double? To { get { return (double?)GetValue(ToProperty); } set { SetValue(ToProperty, value); } }
+        public double? By { get { return (double?)GetValue(ByProperty); } set { SetValue(ByProperty, value); } }
+        public bool EnableDependentAnimation { get { return (bool)GetValue(EnableDependentAnimationProperty); } set { SetValue(EnableDependentAnimationProperty, value); } }
+
+        internal override void ApplyEnd(DependencyObject inheritedTarget, string inheritedPath)
+        {
+            if (To.HasValue) SetEnd(inheritedTarget, inheritedPath, To.Value);
+            else if (By.HasValue)
+            {
+                double start = From ?? Convert.ToDouble(PropertyPathResolver.Get(Target ?? inheritedTarget, Storyboard.GetTargetProperty(this) ?? inheritedPath) ?? 0.0);
+                SetEnd(inheritedTarget, inheritedPath, start + By.Value);
+            }
+        }
+    }
+
+    public sealed class PointAnimation : Timeline
+    {
+        public static readonly DependencyProperty FromProperty = DependencyProperty.Register("From", typeof(Point?), typeof(PointAnimation), null);
+        public static readonly DependencyProperty ToProperty = DependencyProperty.Register("To", typeof(Point?), typeof(PointAnimation), null);
+        public static readonly DependencyProperty ByProperty = DependencyProperty.Register("By", typeof(Point?), typeof(PointAnimation), null);
+        public static readonly DependencyProperty EnableDependentAnimationProperty = DependencyProperty.Register("EnableDependentAnimation", typeof(bool), typeof(PointAnimation), null);
+
+        public PointAnimation() { }
+
+        public Point? From { get { return (Point?)GetValue(FromProperty); } set { SetValue(FromProperty, value); } }
+        public Point? To { get { return (Point?)GetValue(ToProperty); } set { SetValue(ToProperty, value); } }
+        public Point? By { get { return (Point?)GetValue(ByProperty); } set { SetValue(ByProperty, value); } }
+        public bool EnableDependentAnimation { get { return (bool)GetValue(EnableDependentAnimationProperty); } set { SetValue(EnableDependentAnimationProperty, value); } }
+
+        internal override void ApplyEnd(DependencyObject inheritedTarget, string inheritedPath)
+        {
+            if (To.HasValue) SetEnd(inheritedTarget, inheritedPath, To.Value);
+            else if (By.HasValue)
+            {
+                object cur = PropertyPathResolver.Get(Target ?? inheritedTarget, Storyboard.GetTargetProperty(this) ?? inheritedPath);
+                Point start = From ?? (cur is Point ? (Point)cur : new Point(0, 0));
+                SetEnd(inheritedTarget, inheritedPath, new Point(start.X + By.Value.X, start.Y + By.Value.Y));
+            }
+        }
+    }
+
+    public sealed class KeySpline : DependencyObject
+    {
+        public KeySpline() { ControlPoint2 = new Point(1, 1); }
+        public Point ControlPoint1 { get; set; }
+        public Point ControlPoint2 { get; set; }
+    }
+
+    public abstract class DoubleKeyFrame : DependencyObject
+    {
+        public static readonly DependencyProperty ValueProperty = DependencyProperty.Register("Value", typeof(double), typeof(DoubleKeyFrame), null);
+        public static readonly DependencyProperty KeyTimeProperty = DependencyProperty.Register("KeyTime", typeof(KeyTime), typeof(DoubleKeyFrame), null);
+        protected DoubleKeyFrame() { }
+        public double Value { get { return (double)GetValue(ValueProperty); } set { SetValue(ValueProperty, value); } }
+        public KeyTime KeyTime { get { return (KeyTime)GetValue(KeyTimeProperty); } set { SetValue(KeyTimeProperty, value); } }
+    }
+
+    public sealed class LinearDoubleKeyFrame : DoubleKeyFrame { public LinearDoubleKeyFrame() { } }
+    public sealed class DiscreteDoubleKeyFrame : DoubleKeyFrame { public DiscreteDoubleKeyFrame() { } }
+
+    public sealed class SplineDoubleKeyFrame : DoubleKeyFrame
+    {
+        public static readonly DependencyProperty KeySplineProperty = DependencyProperty.Register("KeySpline", typeof(KeySpline), typeof(SplineDoubleKeyFrame), null);
+        public SplineDoubleKeyFrame() { }
+        public KeySpline KeySpline { get { return (KeySpline)GetValue(KeySplineProperty); } set { SetValue(KeySplineProperty, value); } }
+    }
+
+    public sealed class DoubleKeyFrameCollection : Collection<DoubleKeyFrame> { }
+
+    public sealed class DoubleAnimationUsingKeyFrames : Timeline
+    {
+        public static readonly DependencyProperty EnableDependentAnimationProperty = DependencyProperty.Register("EnableDependentAnimation", typeof(bool), typeof(DoubleAnimationUsingKeyFrames), null);
+
+        public DoubleAnimationUsingKeyFrames() { KeyFrames = new DoubleKeyFrameCollection(); }
+
+        public DoubleKeyFrameCollection KeyFrames { get; private set; }
+        public bool EnableDependentAnimation { get { return (bool)GetValue(EnableDependentAnimationProperty); } set { SetValue(EnableDependentAnimationProperty, value); } }
+
+        /// <summary>The end value is the key frame with the latest KeyTime (the later one on a tie).</summary>
+        internal override void ApplyEnd(DependencyObject inheritedTarget, string inheritedPath)
+        {
+            DoubleKeyFrame last = null;
+            foreach (DoubleKeyFrame f in KeyFrames)
+                if (f != null && (last == null || f.KeyTime.TimeSpan >= last.KeyTime.TimeSpan)) last = f;
+            if (last != null) SetEnd(inheritedTarget, inheritedPath, last.Value);
+        }
+    }
+
+    public abstract class PointKeyFrame : DependencyObject
+    {
+        public static readonly DependencyProperty ValueProperty = DependencyProperty.Register("Value", typeof(Point), typeof(PointKeyFrame), null);
+        public static readonly DependencyProperty KeyTimeProperty = DependencyProperty.Register("KeyTime", typeof(KeyTime), typeof(PointKeyFrame), null);
+        protected PointKeyFrame() { }
+        public Point Value { get { return (Point)GetValue(ValueProperty); } set { SetValue(ValueProperty, value); } }
+        public KeyTime KeyTime { get { return (KeyTime)GetValue(KeyTimeProperty); } set { SetValue(KeyTimeProperty, value); } }
+    }
+
+    public sealed class LinearPointKeyFrame : PointKeyFrame { public LinearPointKeyFrame() { } }
+    public sealed class DiscretePointKeyFrame : PointKeyFrame { public DiscretePointKeyFrame() { } }
+
+    public sealed class PointKeyFrameCollection : Collection<PointKeyFrame> { }
+
+    public sealed class PointAnimationUsingKeyFrames : Timeline
+    {
+        public static readonly DependencyProperty EnableDependentAnimationProperty = DependencyProperty.Register("EnableDependentAnimation", typeof(bool), typeof(PointAnimationUsingKeyFrames), null);
+
+        public PointAnimationUsingKeyFrames() { KeyFrames = new PointKeyFrameCollection(); }
+
+        public PointKeyFrameCollection KeyFrames { get; private set; }
+        public bool EnableDependentAnimation { get { return (bool)GetValue(EnableDependentAnimationProperty); } set { SetValue(EnableDependentAnimationProperty, value); } }
+
+        internal override void ApplyEnd(DependencyObject inheritedTarget, string inheritedPath)
+        {
+            PointKeyFrame last = null;
+            foreach (PointKeyFrame f in KeyFrames)
+                if (f != null && (last == null || f.KeyTime.TimeSpan >= last.KeyTime.TimeSpan)) last = f;
+            if (last != null) SetEnd(inheritedTarget, inheritedPath, last.Value);
+        }
+    }
+
+    /// <summary>
+    /// Stand-in: resolves an animation's property path on its target. A step is "Name" (a dependency
+    /// property of that name, else a CLR property) or "(Owner.Name)"; when the target is not an Owner
+    /// but an element whose RenderTransform is one (e.g. "(RotateTransform.Angle)"), the step applies to
+    /// the RenderTransform. Steps are joined by '.', e.g. "(UIElement.RenderTransform).(RotateTransform.Angle)".
+    /// </summary>
+    internal static class PropertyPathResolver
+    {
+        internal static void Set(DependencyObject target, string path, object value)
+        {
+            object holder;
+            DependencyProperty dp;
+            PropertyInfo pi;
+            if (!Resolve(target, path, out holder, out dp, out pi))
+                throw new InvalidOperationException("Cannot resolve property path '" + path + "' on " + target.GetType().Name);
+            if (dp != null) ((DependencyObject)holder).SetValue(dp, DependencyObject.Coerce(value, dp.PropertyType));
+            else pi.SetValue(holder, DependencyObject.Coerce(value, pi.PropertyType));
+        }
+
+        internal static object Get(DependencyObject target, string path)
+        {
+            object holder;
+            DependencyProperty dp;
+            PropertyInfo pi;
+            if (target == null || path == null || !Resolve(target, path, out holder, out dp, out pi)) return null;
+            return dp != null ? ((DependencyObject)holder).GetValue(dp) : pi.GetValue(holder);
+        }
+
+        static bool Resolve(object target, string path, out object holder, out DependencyProperty dp, out PropertyInfo pi)
+        {
+            holder = target; dp = null; pi = null;
+            List<string> steps = Split(path.Trim());
+            for (int i = 0; i < steps.Count; i++)
+            {
+                if (holder == null) return false;
+                if (!ResolveStep(ref holder, steps[i], out dp, out pi)) return false;
+                if (i < steps.Count - 1)
+                {
+                    holder = dp != null ? ((DependencyObject)holder).GetValue(dp) : pi.GetValue(holder);
+                    dp = null; pi = null;
+                }
+            }
+            return dp != null || pi != null;
+        }
+
+        static bool ResolveStep(ref object holder, string step, out DependencyProperty dp, out PropertyInfo pi)
+        {
+            dp = null; pi = null;
+            string name = step;
+            Type owner = null;
+            if (step.StartsWith("(") && step.EndsWith(")"))
+            {
+                string inner = step.Substring(1, step.Length - 2).Trim();
+                int dot = inner.LastIndexOf('.');
+                if (dot > 0)
+                {
+                    owner = XamlReader.FindTypeByName(inner.Substring(0, dot).Trim());
+                    name = inner.Substring(dot + 1).Trim();
+                }
+                else name = inner;
+            }
+            if (owner != null && !owner.IsInstanceOfType(holder) && holder is UIElement && typeof(Media.Transform).IsAssignableFrom(owner))
+                holder = ((UIElement)holder).RenderTransform;
+            if (holder == null) return false;
+            if (holder is DependencyObject)
+                dp = DependencyProperty.FromName(owner != null && !owner.IsInstanceOfType(holder) ? owner : holder.GetType(), name);
+            if (dp == null) pi = holder.GetType().GetProperty(name, BindingFlags.Public | BindingFlags.Instance);
+            return dp != null || pi != null;
+        }
+
+        static List<string> Split(string path)
+        {
+            var steps = new List<string>();
+            int depth = 0, start = 0;
+            for (int i = 0; i < path.Length; i++)
+            {
+                char c = path[i];
+                if (c == '(') depth++;
+                else if (c == ')') depth--;
+                else if (c == '.' && depth == 0) { steps.Add(path.Substring(start, i - start)); start = i + 1; }
+            }
+            steps.Add(path.Substring(start));
+            return steps;
+        }
+    }
+}
