@@ -55,9 +55,12 @@ namespace Visifire.Gauges.Tests
             var scale = ShowLinear(new LinearScale { Minimum = 0, Maximum = 100, Interval = 25 });
             Assert.Equal(new[] { "0", "25", "50", "75", "100" }, Labels(scale));
 
-            scale.Interval = 0;
-            Window.Current.Content.UpdateLayout();
-            Assert.Equal(11, Labels(scale).Length);
+            foreach (double unusable in new[] { 0.0, -10.0 })
+            {
+                scale.Interval = unusable;
+                Window.Current.Content.UpdateLayout();
+                Assert.Equal(11, Labels(scale).Length);
+            }
         }
 
         [Fact]
