@@ -15,12 +15,12 @@ namespace Visifire.Gauges.Commons
         #region Constructor
 
         /// <summary>
-        /// Elements show the gauge's tooltip while the pointer moves over them. The gauge and the
-        /// tooltip have their own pointer handling.
+        /// Elements, and the gauge itself, show the gauge's tooltip while the pointer moves over
+        /// them. The tooltip does not.
         /// </summary>
         public VisifireElement()
         {
-            if (!(this is VisifireControl) && !(this is Visifire.Gauges.ToolTip))
+            if (!(this is Visifire.Gauges.ToolTip))
             {
                 PointerMoved += Element_PointerMoved;
                 PointerExited += Element_PointerExited;
@@ -91,9 +91,9 @@ namespace Visifire.Gauges.Commons
             if (String.IsNullOrEmpty(href))
                 return;
 
-            PointerEventHandler handler = (sender, e) =>
+            PointerEventHandler handler = async (sender, e) =>
             {
-                Windows.System.Launcher.LaunchUriAsync(new Uri(href));
+                await Windows.System.Launcher.LaunchUriAsync(new Uri(href));
             };
 
             element.PointerReleased += handler;
@@ -132,12 +132,14 @@ namespace Visifire.Gauges.Commons
         }
 
         /// <summary>
-        /// Shows the gauge's tooltip with this element's text. A shown tooltip marks the event
-        /// handled, so the gauge's own tooltip handling does not replace it.
+        /// Shows the gauge's tooltip with this element's text. A gauge's own text suppresses the
+        /// elements' texts (they read as null), so the two never compete.
         /// </summary>
         private void Element_PointerMoved(object sender, PointerRoutedEventArgs e)
         {
-            if (Gauge == null || Gauge._toolTip == null || ToolTipText == null)
+            Gauge gauge = (this as Gauge) ?? Gauge;
+
+            if (gauge == null || gauge._toolTip == null || ToolTipText == null)
                 return;
 
             string text = ParseToolTipText(ToolTipText);
@@ -145,16 +147,17 @@ namespace Visifire.Gauges.Commons
             if (String.IsNullOrEmpty(text))
                 return;
 
-            Gauge._toolTip.Text = text;
-            Gauge._toolTip.Show();
-            Gauge.UpdateToolTipPosition(sender, e);
-            e.Handled = true;
+            gauge._toolTip.Text = text;
+            gauge._toolTip.Show();
+            gauge.UpdateToolTipPosition(sender, e);
         }
 
         private void Element_PointerExited(object sender, PointerRoutedEventArgs e)
         {
-            if (Gauge != null && Gauge._toolTip != null)
-                Gauge._toolTip.Hide();
+            Gauge gauge = (this as Gauge) ?? Gauge;
+
+            if (gauge != null && gauge._toolTip != null)
+                gauge._toolTip.Hide();
         }
 
         #endregion

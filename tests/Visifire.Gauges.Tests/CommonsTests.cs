@@ -26,6 +26,12 @@ namespace Visifire.Gauges.Tests
 
             needle.RaisePointerEvent(PointerEventKind.Exited, new Point(0, 0));
             Assert.Equal(Visibility.Collapsed, gauge._toolTip.Visibility);
+
+            // the gauge's own text takes the place of its elements' texts
+            gauge.ToolTipText = "Fuel";
+            needle.RaisePointerEvent(PointerEventKind.Moved, new Point(150, 150));
+            Assert.Equal("Fuel", gauge._toolTip.Text);
+            Assert.Equal(Visibility.Visible, gauge._toolTip.Visibility);
         }
 
         [Fact]

@@ -92,6 +92,19 @@ namespace Visifire.Gauges.Tests
         }
 
         [Fact]
+        public void ClearedScaleLabelsAreReplacedByAFreshSetThatFollowsTheScale()
+        {
+            var scale = ShowLinear(new LinearScale { Minimum = 0, Maximum = 100 });
+            scale.ScaleLabels = null;
+            scale.Maximum = 50;
+            Window.Current.Content.UpdateLayout();
+
+            Assert.NotNull(scale.ScaleLabels);
+            Assert.Single(Host.Descendants<ScaleLabels>(scale));
+            Assert.Equal("50", Labels(scale).Last());
+        }
+
+        [Fact]
         public void MalformedScalingSetIsRefused()
         {
             var scale = new LinearScale();
