@@ -10,22 +10,18 @@ namespace Windows.Graphics.Imaging
 
     public enum BitmapPixelFormat
     {
-        Rgba8,
         Bgra8
     }
 
     public enum BitmapAlphaMode
     {
-        Premultiplied,
-        Straight,
         Ignore
     }
 
     public sealed class BitmapEncoder
     {
-        // Identifiers of this stand-in's encoders.
+        // Identifier of this stand-in's encoder.
         private static readonly Guid _jpegEncoderId = new Guid("6f1e2a50-3c7d-4b8e-9a41-0d5b7c2e8f01");
-        private static readonly Guid _pngEncoderId = new Guid("6f1e2a50-3c7d-4b8e-9a41-0d5b7c2e8f02");
 
         private readonly SKEncodedImageFormat _format;
         private readonly IRandomAccessStream _stream;
@@ -43,19 +39,12 @@ namespace Windows.Graphics.Imaging
             get { return _jpegEncoderId; }
         }
 
-        public static Guid PngEncoderId
-        {
-            get { return _pngEncoderId; }
-        }
-
         public static IAsyncOperation<BitmapEncoder> CreateAsync(Guid encoderId, IRandomAccessStream stream)
         {
             return CompletedOperation<BitmapEncoder>.Run(() =>
             {
                 if (encoderId == _jpegEncoderId)
                     return new BitmapEncoder(SKEncodedImageFormat.Jpeg, stream);
-                if (encoderId == _pngEncoderId)
-                    return new BitmapEncoder(SKEncodedImageFormat.Png, stream);
                 throw new ArgumentException("Unknown encoder.", nameof(encoderId));
             });
         }
@@ -63,10 +52,7 @@ namespace Windows.Graphics.Imaging
         /// <summary>Takes the pixels (width x height, 4 bytes each) to encode on FlushAsync; the dpi is not kept.</summary>
         public void SetPixelData(BitmapPixelFormat pixelFormat, BitmapAlphaMode alphaMode, uint width, uint height, double dpiX, double dpiY, byte[] pixels)
         {
-            SKColorType colorType = pixelFormat == BitmapPixelFormat.Bgra8 ? SKColorType.Bgra8888 : SKColorType.Rgba8888;
-            SKAlphaType alphaType = alphaMode == BitmapAlphaMode.Premultiplied ? SKAlphaType.Premul
-                : alphaMode == BitmapAlphaMode.Straight ? SKAlphaType.Unpremul : SKAlphaType.Opaque;
-            _info = new SKImageInfo((int)width, (int)height, colorType, alphaType);
+            _info = new SKImageInfo((int)width, (int)height, SKColorType.Bgra8888, SKAlphaType.Opaque);
             _pixels = pixels;
         }
 

@@ -13,8 +13,6 @@ namespace Windows.Graphics.Printing
 
     public enum PrintTaskCompletion
     {
-        Abandoned,
-        Canceled,
         Failed,
         Submitted
     }
@@ -80,7 +78,7 @@ namespace Windows.Graphics.Printing
 
         public PrintTask CreatePrintTask(string title, PrintTaskSourceRequestedHandler handler)
         {
-            Task = new PrintTask(title, handler);
+            Task = new PrintTask(handler);
             return Task;
         }
     }
@@ -89,13 +87,10 @@ namespace Windows.Graphics.Printing
     {
         private readonly PrintTaskSourceRequestedHandler _sourceRequested;
 
-        internal PrintTask(string title, PrintTaskSourceRequestedHandler sourceRequested)
+        internal PrintTask(PrintTaskSourceRequestedHandler sourceRequested)
         {
-            Title = title;
             _sourceRequested = sourceRequested;
         }
-
-        public string Title { get; }
 
         public event TypedEventHandler<PrintTask, PrintTaskCompletedEventArgs> Completed;
 

@@ -10,7 +10,6 @@ namespace Windows.UI.Popups
     public interface IUICommand
     {
         string Label { get; set; }
-        UICommandInvokedHandler Invoked { get; set; }
     }
 
     public sealed class UICommand : IUICommand
@@ -20,15 +19,13 @@ namespace Windows.UI.Popups
             Label = label;
         }
 
+        /// <summary>No command is ever chosen here, so the action is not kept.</summary>
         public UICommand(string label, UICommandInvokedHandler action)
         {
             Label = label;
-            Invoked = action;
         }
 
         public string Label { get; set; }
-
-        public UICommandInvokedHandler Invoked { get; set; }
     }
 
     public sealed class MessageDialog
@@ -39,26 +36,19 @@ namespace Windows.UI.Popups
         public MessageDialog(string content)
         {
             Content = content;
-            Title = "";
             Commands = new List<IUICommand>();
         }
 
         public string Content { get; set; }
 
-        public string Title { get; set; }
-
         public IList<IUICommand> Commands { get; }
 
         public uint DefaultCommandIndex { get; set; }
-
-        public uint CancelCommandIndex { get; set; }
 
         /// <summary>Writes the dialog to standard output and completes without choosing a command (null).</summary>
         public IAsyncOperation<IUICommand> ShowAsync()
         {
             Shown.Add(this);
-            if (!string.IsNullOrEmpty(Title))
-                global::System.Console.WriteLine("[MessageDialog] " + Title);
             global::System.Console.WriteLine("[MessageDialog] " + Content);
             foreach (IUICommand command in Commands)
                 global::System.Console.WriteLine("[MessageDialog]   [" + command.Label + "]");

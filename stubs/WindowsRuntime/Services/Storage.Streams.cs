@@ -4,48 +4,15 @@ namespace Windows.Storage.Streams
 {
     using global::System.IO;
 
-    /// <summary>A stream with a position; here always backed by a .NET stream.</summary>
+    /// <summary>A stream; here always backed by a .NET stream.</summary>
     public interface IRandomAccessStream : global::System.IDisposable
     {
-        ulong Size { get; set; }
-
-        ulong Position { get; }
-
-        void Seek(ulong position);
     }
 
     /// <summary>Bytes handed out by the runtime (see WindowsRuntimeBufferExtensions.ToArray).</summary>
     public interface IBuffer
     {
-        uint Capacity { get; }
-
         uint Length { get; set; }
-    }
-
-    public sealed class InMemoryRandomAccessStream : IRandomAccessStream
-    {
-        internal Stream Stream { get; } = new MemoryStream();
-
-        public ulong Size
-        {
-            get { return (ulong)Stream.Length; }
-            set { Stream.SetLength((long)value); }
-        }
-
-        public ulong Position
-        {
-            get { return (ulong)Stream.Position; }
-        }
-
-        public void Seek(ulong position)
-        {
-            Stream.Position = (long)position;
-        }
-
-        public void Dispose()
-        {
-            Stream.Dispose();
-        }
     }
 
     /// <summary>An IRandomAccessStream over any .NET stream (a file, a resource).</summary>
@@ -57,22 +24,6 @@ namespace Windows.Storage.Streams
         }
 
         internal Stream Stream { get; }
-
-        public ulong Size
-        {
-            get { return (ulong)Stream.Length; }
-            set { Stream.SetLength((long)value); }
-        }
-
-        public ulong Position
-        {
-            get { return (ulong)Stream.Position; }
-        }
-
-        public void Seek(ulong position)
-        {
-            Stream.Position = (long)position;
-        }
 
         public void Dispose()
         {
@@ -91,11 +42,6 @@ namespace Windows.Storage.Streams
 
         internal byte[] Bytes { get; }
 
-        public uint Capacity
-        {
-            get { return (uint)Bytes.Length; }
-        }
-
         public uint Length { get; set; }
     }
 
@@ -104,8 +50,7 @@ namespace Windows.Storage.Streams
         /// <summary>The .NET stream behind a stand-in stream.</summary>
         internal static Stream Of(IRandomAccessStream stream)
         {
-            InMemoryRandomAccessStream inMemory = stream as InMemoryRandomAccessStream;
-            return inMemory != null ? inMemory.Stream : ((StreamRandomAccessStream)stream).Stream;
+            return ((StreamRandomAccessStream)stream).Stream;
         }
     }
 }

@@ -8,16 +8,12 @@ namespace Windows.Storage
 
     public enum FileAccessMode
     {
-        Read,
         ReadWrite
     }
 
     public enum CreationCollisionOption
     {
-        GenerateUniqueName,
-        ReplaceExisting,
-        FailIfExists,
-        OpenIfExists
+        ReplaceExisting
     }
 
     public sealed class StorageFile
@@ -29,29 +25,12 @@ namespace Windows.Storage
 
         public string Path { get; }
 
-        public string Name
-        {
-            get { return global::System.IO.Path.GetFileName(Path); }
-        }
-
-        public static IAsyncOperation<StorageFile> GetFileFromPathAsync(string path)
-        {
-            return CompletedOperation<StorageFile>.Run(() =>
-            {
-                if (!File.Exists(path))
-                    throw new FileNotFoundException("The file was not found.", path);
-                return new StorageFile(global::System.IO.Path.GetFullPath(path));
-            });
-        }
-
-        /// <summary>Opens the real file (ReadWrite creates it when missing).</summary>
+        /// <summary>Opens the real file (creates it when missing).</summary>
         public IAsyncOperation<IRandomAccessStream> OpenAsync(FileAccessMode accessMode)
         {
             return CompletedOperation<IRandomAccessStream>.Run(() =>
             {
-                Stream stream = accessMode == FileAccessMode.Read
-                    ? new FileStream(Path, FileMode.Open, FileAccess.Read)
-                    : new FileStream(Path, FileMode.OpenOrCreate, FileAccess.ReadWrite);
+                Stream stream = new FileStream(Path, FileMode.OpenOrCreate, FileAccess.ReadWrite);
                 return new StreamRandomAccessStream(stream);
             });
         }
@@ -81,20 +60,6 @@ namespace Windows.Storage
             return CompletedOperation<StorageFile>.Run(() =>
             {
                 string path = global::System.IO.Path.Combine(Path, desiredName);
-                if (File.Exists(path))
-                {
-                    if (options == CreationCollisionOption.FailIfExists)
-                        throw new IOException("The file already exists: " + path);
-                    if (options == CreationCollisionOption.OpenIfExists)
-                        return new StorageFile(path);
-                    if (options == CreationCollisionOption.GenerateUniqueName)
-                    {
-                        string stem = global::System.IO.Path.GetFileNameWithoutExtension(desiredName);
-                        string extension = global::System.IO.Path.GetExtension(desiredName);
-                        for (int i = 2; File.Exists(path); i++)
-                            path = global::System.IO.Path.Combine(Path, stem + " (" + i + ")" + extension);
-                    }
-                }
                 File.Create(path).Dispose();
                 return new StorageFile(path);
             });
@@ -115,17 +80,15 @@ namespace Windows.Storage.Pickers
 
         public IDictionary<string, IList<string>> FileTypeChoices { get; } = new Dictionary<string, IList<string>>();
 
-        public string DefaultFileExtension { get; set; } = "";
-
         /// <summary>
         /// No one to ask: picks (and creates empty) SuggestedFileName + the first extension offered
-        /// (else DefaultFileExtension) in the system's temporary folder.
+        /// in the system's temporary folder.
         /// </summary>
         public IAsyncOperation<StorageFile> PickSaveFileAsync()
         {
             return CompletedOperation<StorageFile>.Run(() =>
             {
-                string extension = FileTypeChoices.Values.SelectMany(e => e).FirstOrDefault() ?? DefaultFileExtension;
+                string extension = FileTypeChoices.Values.SelectMany(e => e).FirstOrDefault() ?? "";
                 string path = Path.Combine(Path.GetTempPath(), SuggestedFileName + extension);
                 File.Create(path).Dispose();
                 return new StorageFile(path);

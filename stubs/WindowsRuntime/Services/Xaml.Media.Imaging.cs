@@ -55,32 +55,11 @@ namespace Windows.UI.Xaml.Media.Imaging
         /// <summary>Takes the element's size (ActualWidth x ActualHeight, rounded, at least 1) and background.</summary>
         public IAsyncAction RenderAsync(UIElement element)
         {
-            return RenderAsync(element, 0, 0);
-        }
-
-        /// <summary>As RenderAsync(element), scaled to the given size; 0 keeps the aspect ratio.</summary>
-        public IAsyncAction RenderAsync(UIElement element, int scaledWidth, int scaledHeight)
-        {
             return CompletedAction.Run(() =>
             {
                 FrameworkElement frameworkElement = element as FrameworkElement;
                 double width = frameworkElement != null ? frameworkElement.ActualWidth : 0;
                 double height = frameworkElement != null ? frameworkElement.ActualHeight : 0;
-                if (scaledWidth > 0 && scaledHeight > 0)
-                {
-                    width = scaledWidth;
-                    height = scaledHeight;
-                }
-                else if (scaledWidth > 0 && width > 0)
-                {
-                    height = height * scaledWidth / width;
-                    width = scaledWidth;
-                }
-                else if (scaledHeight > 0 && height > 0)
-                {
-                    width = width * scaledHeight / height;
-                    height = scaledHeight;
-                }
 
                 PixelWidth = global::System.Math.Max(1, (int)global::System.Math.Round(width));
                 PixelHeight = global::System.Math.Max(1, (int)global::System.Math.Round(height));

@@ -7,41 +7,22 @@ using System.Reflection;
 using Windows.Foundation;
 using Windows.UI.Xaml.Markup;
 
-namespace Windows.UI.Xaml
-{
-    public struct Duration
-    {
-        readonly int _kind; // 0 TimeSpan, 1 Automatic, 2 Forever
-        readonly TimeSpan _timeSpan;
-        public Duration(TimeSpan timeSpan) { _timeSpan = timeSpan; _kind = 0; }
-        Duration(int kind) { _timeSpan = TimeSpan.Zero; _kind = kind; }
-        public TimeSpan TimeSpan { get { return _timeSpan; } }
-        public bool HasTimeSpan { get { return _kind == 0; } }
-        public static Duration Automatic { get { return new Duration(1); } }
-        public static Duration Forever { get { return new Duration(2); } }
-        public static implicit operator Duration(TimeSpan timeSpan) { return new Duration(timeSpan); }
-    }
-}
-
 namespace Windows.UI.Xaml.Media.Animation
 {
     public struct KeyTime
     {
         public TimeSpan TimeSpan { get; private set; }
         public static KeyTime FromTimeSpan(TimeSpan timeSpan) { return new KeyTime { TimeSpan = timeSpan }; }
-        public static implicit operator KeyTime(TimeSpan timeSpan) { return FromTimeSpan(timeSpan); }
     }
 
     public class Timeline : DependencyObject
     {
         public static readonly DependencyProperty BeginTimeProperty = DependencyProperty.Register("BeginTime", typeof(TimeSpan?), typeof(Timeline), new PropertyMetadata(TimeSpan.Zero));
-        public static readonly DependencyProperty DurationProperty = DependencyProperty.Register("Duration", typeof(Duration), typeof(Timeline), new PropertyMetadata(Duration.Automatic));
         public static readonly DependencyProperty SpeedRatioProperty = DependencyProperty.Register("SpeedRatio", typeof(double), typeof(Timeline), new PropertyMetadata(1.0));
 
         protected Timeline() { }
 
         public TimeSpan? BeginTime { get { return (TimeSpan?)GetValue(BeginTimeProperty); } set { SetValue(BeginTimeProperty, value); } }
-        public Duration Duration { get { return (Duration)GetValue(DurationProperty); } set { SetValue(DurationProperty, value); } }
         public double SpeedRatio { get { return (double)GetValue(SpeedRatioProperty); } set { SetValue(SpeedRatioProperty, value); } }
 
         public event EventHandler<object> Completed;
@@ -77,7 +58,6 @@ namespace Windows.UI.Xaml.Media.Animation
         public TimelineCollection Children { get; private set; }
 
         public static void SetTarget(Timeline timeline, DependencyObject target) { timeline.Target = target; }
-        public static DependencyObject GetTarget(Timeline timeline) { return timeline.Target; }
         public static void SetTargetProperty(Timeline element, string path) { element.SetValue(TargetPropertyProperty, path); }
         public static string GetTargetProperty(Timeline element) { return (string)element.GetValue(TargetPropertyProperty); }
 
@@ -109,64 +89,6 @@ namespace Windows.UI.Xaml.Media.Animation
         }
     }
 
-    public sealed class DoubleAnimation : Timeline
-    {
-        public static readonly DependencyProperty FromProperty = DependencyProperty.Register("From", typeof(double?), typeof(DoubleAnimation), null);
-        public static readonly DependencyProperty ToProperty = DependencyProperty.Register("To", typeof(double?), typeof(DoubleAnimation), null);
-        public static readonly DependencyProperty ByProperty = DependencyProperty.Register("By", typeof(double?), typeof(DoubleAnimation), null);
-        public static readonly DependencyProperty EnableDependentAnimationProperty = DependencyProperty.Register("EnableDependentAnimation", typeof(bool), typeof(DoubleAnimation), null);
-
-        public DoubleAnimation() { }
-
-        public double? From { get { return (double?)GetValue(FromProperty); } set { SetValue(FromProperty, value); } }
-        public double? To { get { return (double?)GetValue(ToProperty); } set { SetValue(ToProperty, value); } }
-        public double? By { get { return (double?)GetValue(ByProperty); } set { SetValue(ByProperty, value); } }
-        public bool EnableDependentAnimation { get { return (bool)GetValue(EnableDependentAnimationProperty); } set { SetValue(EnableDependentAnimationProperty, value); } }
-
-        internal override void ApplyEnd(DependencyObject inheritedTarget, string inheritedPath)
-        {
-            if (To.HasValue) SetEnd(inheritedTarget, inheritedPath, To.Value);
-            else if (By.HasValue)
-            {
-                double start = From ?? Convert.ToDouble(PropertyPathResolver.Get(Target ?? inheritedTarget, Storyboard.GetTargetProperty(this) ?? inheritedPath) ?? 0.0);
-                SetEnd(inheritedTarget, inheritedPath, start + By.Value);
-            }
-        }
-    }
-
-    public sealed class PointAnimation : Timeline
-    {
-        public static readonly DependencyProperty FromProperty = DependencyProperty.Register("From", typeof(Point?), typeof(PointAnimation), null);
-        public static readonly DependencyProperty ToProperty = DependencyProperty.Register("To", typeof(Point?), typeof(PointAnimation), null);
-        public static readonly DependencyProperty ByProperty = DependencyProperty.Register("By", typeof(Point?), typeof(PointAnimation), null);
-        public static readonly DependencyProperty EnableDependentAnimationProperty = DependencyProperty.Register("EnableDependentAnimation", typeof(bool), typeof(PointAnimation), null);
-
-        public PointAnimation() { }
-
-        public Point? From { get { return (Point?)GetValue(FromProperty); } set { SetValue(FromProperty, value); } }
-        public Point? To { get { return (Point?)GetValue(ToProperty); } set { SetValue(ToProperty, value); } }
-        public Point? By { get { return (Point?)GetValue(ByProperty); } set { SetValue(ByProperty, value); } }
-        public bool EnableDependentAnimation { get { return (bool)GetValue(EnableDependentAnimationProperty); } set { SetValue(EnableDependentAnimationProperty, value); } }
-
-        internal override void ApplyEnd(DependencyObject inheritedTarget, string inheritedPath)
-        {
-            if (To.HasValue) SetEnd(inheritedTarget, inheritedPath, To.Value);
-            else if (By.HasValue)
-            {
-                object cur = PropertyPathResolver.Get(Target ?? inheritedTarget, Storyboard.GetTargetProperty(this) ?? inheritedPath);
-                Point start = From ?? (cur is Point ? (Point)cur : new Point(0, 0));
-                SetEnd(inheritedTarget, inheritedPath, new Point(start.X + By.Value.X, start.Y + By.Value.Y));
-            }
-        }
-    }
-
-    public sealed class KeySpline : DependencyObject
-    {
-        public KeySpline() { ControlPoint2 = new Point(1, 1); }
-        public Point ControlPoint1 { get; set; }
-        public Point ControlPoint2 { get; set; }
-    }
-
     public abstract class DoubleKeyFrame : DependencyObject
     {
         public static readonly DependencyProperty ValueProperty = DependencyProperty.Register("Value", typeof(double), typeof(DoubleKeyFrame), null);
@@ -177,14 +99,6 @@ namespace Windows.UI.Xaml.Media.Animation
     }
 
     public sealed class LinearDoubleKeyFrame : DoubleKeyFrame { public LinearDoubleKeyFrame() { } }
-    public sealed class DiscreteDoubleKeyFrame : DoubleKeyFrame { public DiscreteDoubleKeyFrame() { } }
-
-    public sealed class SplineDoubleKeyFrame : DoubleKeyFrame
-    {
-        public static readonly DependencyProperty KeySplineProperty = DependencyProperty.Register("KeySpline", typeof(KeySpline), typeof(SplineDoubleKeyFrame), null);
-        public SplineDoubleKeyFrame() { }
-        public KeySpline KeySpline { get { return (KeySpline)GetValue(KeySplineProperty); } set { SetValue(KeySplineProperty, value); } }
-    }
 
     public sealed class DoubleKeyFrameCollection : Collection<DoubleKeyFrame> { }
 
@@ -217,7 +131,6 @@ namespace Windows.UI.Xaml.Media.Animation
     }
 
     public sealed class LinearPointKeyFrame : PointKeyFrame { public LinearPointKeyFrame() { } }
-    public sealed class DiscretePointKeyFrame : PointKeyFrame { public DiscretePointKeyFrame() { } }
 
     public sealed class PointKeyFrameCollection : Collection<PointKeyFrame> { }
 
@@ -256,15 +169,6 @@ namespace Windows.UI.Xaml.Media.Animation
                 throw new InvalidOperationException("Cannot resolve property path '" + path + "' on " + target.GetType().Name);
             if (dp != null) ((DependencyObject)holder).SetValue(dp, DependencyObject.Coerce(value, dp.PropertyType));
             else pi.SetValue(holder, DependencyObject.Coerce(value, pi.PropertyType));
-        }
-
-        internal static object Get(DependencyObject target, string path)
-        {
-            object holder;
-            DependencyProperty dp;
-            PropertyInfo pi;
-            if (target == null || path == null || !Resolve(target, path, out holder, out dp, out pi)) return null;
-            return dp != null ? ((DependencyObject)holder).GetValue(dp) : pi.GetValue(holder);
         }
 
         static bool Resolve(object target, string path, out object holder, out DependencyProperty dp, out PropertyInfo pi)

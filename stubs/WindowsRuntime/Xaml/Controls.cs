@@ -18,7 +18,6 @@ namespace Windows.UI.Xaml
     public sealed class Setter : SetterBase
     {
         public Setter() { }
-        public Setter(DependencyProperty targetProperty, object value) { Property = targetProperty; Value = value; }
         public DependencyProperty Property { get; set; }
         public object Value { get; set; }
     }
@@ -28,8 +27,6 @@ namespace Windows.UI.Xaml
     public sealed class Style : DependencyObject
     {
         public Style() { Setters = new SetterBaseCollection(); }
-        public Style(Type targetType) : this() { TargetType = targetType; }
-        public Type TargetType { get; set; }
         public SetterBaseCollection Setters { get; private set; }
     }
 }
@@ -42,7 +39,6 @@ namespace Windows.UI.Xaml.Controls
     public class ControlTemplate : DependencyObject
     {
         public ControlTemplate() { }
-        public Type TargetType { get; set; }
         internal XElement Content;
 
         internal UIElement Build(Control templatedParent, Dictionary<string, object> names)
@@ -55,14 +51,8 @@ namespace Windows.UI.Xaml.Controls
     public class Control : FrameworkElement
     {
         public static readonly DependencyProperty BackgroundProperty = DependencyProperty.Register("Background", typeof(Brush), typeof(Control), null);
-        public static readonly DependencyProperty ForegroundProperty = DependencyProperty.Register("Foreground", typeof(Brush), typeof(Control), null);
         public static readonly DependencyProperty BorderBrushProperty = DependencyProperty.Register("BorderBrush", typeof(Brush), typeof(Control), null);
         public static readonly DependencyProperty BorderThicknessProperty = Layout(DependencyProperty.Register("BorderThickness", typeof(Thickness), typeof(Control), null));
-        public static readonly DependencyProperty PaddingProperty = Layout(DependencyProperty.Register("Padding", typeof(Thickness), typeof(Control), null));
-        public static readonly DependencyProperty FontSizeProperty = Layout(DependencyProperty.Register("FontSize", typeof(double), typeof(Control), new PropertyMetadata(11.0)));
-        public static readonly DependencyProperty FontFamilyProperty = DependencyProperty.Register("FontFamily", typeof(FontFamily), typeof(Control), null);
-        public static readonly DependencyProperty FontWeightProperty = DependencyProperty.Register("FontWeight", typeof(FontWeight), typeof(Control), new PropertyMetadata(FontWeights.Normal));
-        public static readonly DependencyProperty FontStyleProperty = DependencyProperty.Register("FontStyle", typeof(FontStyle), typeof(Control), null);
         public static readonly DependencyProperty HorizontalContentAlignmentProperty = DependencyProperty.Register("HorizontalContentAlignment", typeof(HorizontalAlignment), typeof(Control), new PropertyMetadata(HorizontalAlignment.Center));
         public static readonly DependencyProperty VerticalContentAlignmentProperty = DependencyProperty.Register("VerticalContentAlignment", typeof(VerticalAlignment), typeof(Control), new PropertyMetadata(VerticalAlignment.Center));
         public static readonly DependencyProperty TemplateProperty = Layout(DependencyProperty.Register("Template", typeof(ControlTemplate), typeof(Control), null));
@@ -75,14 +65,8 @@ namespace Windows.UI.Xaml.Controls
         public Control() { }
 
         public Brush Background { get { return (Brush)GetValue(BackgroundProperty); } set { SetValue(BackgroundProperty, value); } }
-        public Brush Foreground { get { return (Brush)GetValue(ForegroundProperty); } set { SetValue(ForegroundProperty, value); } }
         public Brush BorderBrush { get { return (Brush)GetValue(BorderBrushProperty); } set { SetValue(BorderBrushProperty, value); } }
         public Thickness BorderThickness { get { return (Thickness)GetValue(BorderThicknessProperty); } set { SetValue(BorderThicknessProperty, value); } }
-        public Thickness Padding { get { return (Thickness)GetValue(PaddingProperty); } set { SetValue(PaddingProperty, value); } }
-        public double FontSize { get { return (double)GetValue(FontSizeProperty); } set { SetValue(FontSizeProperty, value); } }
-        public FontFamily FontFamily { get { return (FontFamily)GetValue(FontFamilyProperty); } set { SetValue(FontFamilyProperty, value); } }
-        public FontWeight FontWeight { get { return (FontWeight)GetValue(FontWeightProperty); } set { SetValue(FontWeightProperty, value); } }
-        public FontStyle FontStyle { get { return (FontStyle)GetValue(FontStyleProperty); } set { SetValue(FontStyleProperty, value); } }
         public HorizontalAlignment HorizontalContentAlignment { get { return (HorizontalAlignment)GetValue(HorizontalContentAlignmentProperty); } set { SetValue(HorizontalContentAlignmentProperty, value); } }
         public VerticalAlignment VerticalContentAlignment { get { return (VerticalAlignment)GetValue(VerticalContentAlignmentProperty); } set { SetValue(VerticalContentAlignmentProperty, value); } }
         public ControlTemplate Template { get { return (ControlTemplate)GetValue(TemplateProperty); } set { SetValue(TemplateProperty, value); } }
@@ -241,8 +225,6 @@ namespace Windows.UI.Xaml.Controls
         public static void SetLeft(UIElement element, double length) { element.SetValue(LeftProperty, length); }
         public static double GetTop(UIElement element) { return ToDouble(element.GetValue(TopProperty)); }
         public static void SetTop(UIElement element, double length) { element.SetValue(TopProperty, length); }
-        public static int GetZIndex(UIElement element) { return Convert.ToInt32(element.GetValue(ZIndexProperty)); }
-        public static void SetZIndex(UIElement element, int value) { element.SetValue(ZIndexProperty, value); }
 
         static double ToDouble(object o)
         {

@@ -37,8 +37,6 @@ namespace Windows.Foundation
         public double Y { get; set; }
         public double Width { get; set; }
         public double Height { get; set; }
-        public double Left { get { return X; } }
-        public double Top { get { return Y; } }
         public double Right { get { return X + Width; } }
         public double Bottom { get { return Y + Height; } }
         public static bool operator ==(Rect a, Rect b) { return a.X == b.X && a.Y == b.Y && a.Width == b.Width && a.Height == b.Height; }
@@ -71,25 +69,12 @@ namespace Windows.UI
         public override string ToString() { return "#" + A.ToString("X2") + R.ToString("X2") + G.ToString("X2") + B.ToString("X2"); }
     }
 
-    /// <summary>Named colours (those src/ uses and the common XAML colour names the reader accepts).</summary>
+    /// <summary>Named colours (those src/ uses, and Black); the reader accepts these names.</summary>
     public static class Colors
     {
         static readonly Dictionary<string, uint> _named = new Dictionary<string, uint>(global::System.StringComparer.OrdinalIgnoreCase)
         {
-            { "Transparent", 0x00FFFFFF }, { "White", 0xFFFFFFFF }, { "Black", 0xFF000000 }, { "Red", 0xFFFF0000 },
-            { "Green", 0xFF008000 }, { "Blue", 0xFF0000FF }, { "Yellow", 0xFFFFFF00 }, { "Orange", 0xFFFFA500 },
-            { "Gray", 0xFF808080 }, { "LightGray", 0xFFD3D3D3 }, { "DarkGray", 0xFFA9A9A9 }, { "Silver", 0xFFC0C0C0 },
-            { "WhiteSmoke", 0xFFF5F5F5 }, { "Gainsboro", 0xFFDCDCDC }, { "DimGray", 0xFF696969 }, { "SlateGray", 0xFF708090 },
-            { "Lime", 0xFF00FF00 }, { "LimeGreen", 0xFF32CD32 }, { "DarkGreen", 0xFF006400 }, { "Navy", 0xFF000080 },
-            { "DarkBlue", 0xFF00008B }, { "LightBlue", 0xFFADD8E6 }, { "SkyBlue", 0xFF87CEEB }, { "SteelBlue", 0xFF4682B4 },
-            { "RoyalBlue", 0xFF4169E1 }, { "DodgerBlue", 0xFF1E90FF }, { "Cyan", 0xFF00FFFF }, { "Aqua", 0xFF00FFFF },
-            { "Magenta", 0xFFFF00FF }, { "Fuchsia", 0xFFFF00FF }, { "Purple", 0xFF800080 }, { "Maroon", 0xFF800000 },
-            { "DarkRed", 0xFF8B0000 }, { "Brown", 0xFFA52A2A }, { "Gold", 0xFFFFD700 }, { "Olive", 0xFF808000 },
-            { "Teal", 0xFF008080 }, { "Pink", 0xFFFFC0CB }, { "Violet", 0xFFEE82EE }, { "Indigo", 0xFF4B0082 },
-            { "Beige", 0xFFF5F5DC }, { "Ivory", 0xFFFFFFF0 }, { "Khaki", 0xFFF0E68C }, { "Coral", 0xFFFF7F50 },
-            { "Tomato", 0xFFFF6347 }, { "OrangeRed", 0xFFFF4500 }, { "DarkOrange", 0xFFFF8C00 }, { "Crimson", 0xFFDC143C },
-            { "Firebrick", 0xFFB22222 }, { "Chocolate", 0xFFD2691E }, { "Tan", 0xFFD2B48C }, { "Wheat", 0xFFF5DEB3 },
-            { "LightYellow", 0xFFFFFFE0 }, { "LightGreen", 0xFF90EE90 }, { "ForestGreen", 0xFF228B22 }, { "SeaGreen", 0xFF2E8B57 },
+            { "Transparent", 0x00FFFFFF }, { "White", 0xFFFFFFFF }, { "Black", 0xFF000000 },
         };
 
         /// <summary>Parses a colour name; false when unknown.</summary>
@@ -110,7 +95,7 @@ namespace Windows.UI
 
 namespace Windows.UI.Text
 {
-    public enum FontStyle { Normal = 0, Oblique = 1, Italic = 2 }
+    public enum FontStyle { Normal = 0 }
 
     public struct FontWeight
     {
@@ -121,17 +106,9 @@ namespace Windows.UI.Text
     public static class FontWeights
     {
         static FontWeight W(ushort w) { return new FontWeight { Weight = w }; }
-        public static FontWeight Thin { get { return W(100); } }
-        public static FontWeight ExtraLight { get { return W(200); } }
-        public static FontWeight Light { get { return W(300); } }
         public static FontWeight Normal { get { return W(400); } }
-        public static FontWeight Medium { get { return W(500); } }
-        public static FontWeight SemiBold { get { return W(600); } }
-        public static FontWeight Bold { get { return W(700); } }
-        public static FontWeight ExtraBold { get { return W(800); } }
-        public static FontWeight Black { get { return W(900); } }
 
-        /// <summary>Reader helper: a weight by name (Normal, Bold, ...) or number.</summary>
+        /// <summary>Reader helper: a weight by name (Normal) or number.</summary>
         internal static FontWeight Parse(string s)
         {
             ushort n;

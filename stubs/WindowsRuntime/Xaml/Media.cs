@@ -8,7 +8,7 @@ using Windows.UI;
 
 namespace Windows.UI.Xaml.Media
 {
-    public enum Stretch { None = 0, Fill = 1, Uniform = 2, UniformToFill = 3 }
+    public enum Stretch { None = 0, Fill = 1, Uniform = 2 }
     public enum SweepDirection { Counterclockwise = 0, Clockwise = 1 }
 
     public class Brush : DependencyObject
@@ -19,7 +19,6 @@ namespace Windows.UI.Xaml.Media
     public sealed class SolidColorBrush : Brush
     {
         public static readonly DependencyProperty ColorProperty = DependencyProperty.Register("Color", typeof(Color), typeof(SolidColorBrush), null);
-        public SolidColorBrush() { }
         public SolidColorBrush(Color color) { Color = color; }
         public Color Color { get { return (Color)GetValue(ColorProperty); } set { SetValue(ColorProperty, value); } }
         public override string ToString() { return Color.ToString(); }
@@ -192,13 +191,11 @@ namespace Windows.UI.Xaml.Media
         public static readonly DependencyProperty SizeProperty = DependencyProperty.Register("Size", typeof(Size), typeof(ArcSegment), null);
         public static readonly DependencyProperty IsLargeArcProperty = DependencyProperty.Register("IsLargeArc", typeof(bool), typeof(ArcSegment), null);
         public static readonly DependencyProperty SweepDirectionProperty = DependencyProperty.Register("SweepDirection", typeof(SweepDirection), typeof(ArcSegment), null);
-        public static readonly DependencyProperty RotationAngleProperty = DependencyProperty.Register("RotationAngle", typeof(double), typeof(ArcSegment), null);
         public ArcSegment() { }
         public Point Point { get { return (Point)GetValue(PointProperty); } set { SetValue(PointProperty, value); } }
         public Size Size { get { return (Size)GetValue(SizeProperty); } set { SetValue(SizeProperty, value); } }
         public bool IsLargeArc { get { return (bool)GetValue(IsLargeArcProperty); } set { SetValue(IsLargeArcProperty, value); } }
         public SweepDirection SweepDirection { get { return (SweepDirection)GetValue(SweepDirectionProperty); } set { SetValue(SweepDirectionProperty, value); } }
-        public double RotationAngle { get { return (double)GetValue(RotationAngleProperty); } set { SetValue(RotationAngleProperty, value); } }
 
         /// <summary>
         /// The elliptical arc (rotation ignored) from the current point to Point: its centre is found

@@ -107,10 +107,7 @@ namespace Windows.UI.Xaml.Markup
 
             if (type == typeof(ControlTemplate))
             {
-                var template = new ControlTemplate { Content = el.Elements().FirstOrDefault(e => !e.Name.LocalName.Contains(".")) };
-                var tt = el.Attribute("TargetType");
-                if (tt != null) template.TargetType = ResolveTypeName(tt.Value, el);
-                return template;
+                return new ControlTemplate { Content = el.Elements().FirstOrDefault(e => !e.Name.LocalName.Contains(".")) };
             }
 
             object obj = Activator.CreateInstance(type, true);
@@ -120,7 +117,7 @@ namespace Windows.UI.Xaml.Markup
                 if (obj is Style)
                 {
                     var tt = el.Attribute("TargetType");
-                    if (tt != null) ((Style)obj).TargetType = ctx.StyleTargetType = ResolveTypeName(tt.Value, el);
+                    if (tt != null) ctx.StyleTargetType = ResolveTypeName(tt.Value, el);
                 }
                 if (obj is Setter)
                 {
@@ -347,8 +344,6 @@ namespace Windows.UI.Xaml.Markup
             if (type == typeof(Geometry) || type == typeof(PathGeometry)) return PathMarkup.Parse(t);
             if (type == typeof(DoubleCollection)) { var c = new DoubleCollection(); foreach (double d in Numbers(t)) c.Add(d); return c; }
             if (type == typeof(TimeSpan)) return TimeSpan.Parse(t, inv);
-            if (type == typeof(Duration))
-                return t == "Automatic" ? Duration.Automatic : t == "Forever" ? Duration.Forever : new Duration(TimeSpan.Parse(t, inv));
             if (type == typeof(KeyTime)) return KeyTime.FromTimeSpan(TimeSpan.Parse(t, inv));
             if (type == typeof(Type)) return ResolveTypeName(t, scope);
             throw new NotSupportedException("XAML: cannot convert '" + s + "' to " + type.Name);
@@ -432,12 +427,13 @@ namespace Windows.UI.Xaml.Markup
                         break;
                     case 'A':
                         {
-                            double rx = Number(s, ref i), ry = Number(s, ref i), rot = Number(s, ref i);
+                            double rx = Number(s, ref i), ry = Number(s, ref i);
+                            Number(s, ref i); // the rotation, which the stand-in ignores
                             bool large = Number(s, ref i) != 0, sweep = Number(s, ref i) != 0;
                             Point p = point();
                             Figure(g, ref fig, start).Segments.Add(new ArcSegment
                             {
-                                Size = new Size(rx, ry), RotationAngle = rot, IsLargeArc = large,
+                                Size = new Size(rx, ry), IsLargeArc = large,
                                 SweepDirection = sweep ? SweepDirection.Clockwise : SweepDirection.Counterclockwise, Point = p,
                             });
                             cur = p;
