@@ -55,7 +55,10 @@ static class Program
             if (element is BarIndicator bar)
                 Console.WriteLine($"Bar {bar.Value} bounds: {Describe(bar.Geometry)}");
             if (element is MarkerIndicator marker)
-                Console.WriteLine($"Marker {marker.Value} at ({Canvas.GetLeft(FindNamed(marker, "MarkerShape")):0.#},{Canvas.GetTop(FindNamed(marker, "MarkerShape")):0.#})");
+            {
+                FrameworkElement shape = FindNamed(marker, "MarkerShape");
+                Console.WriteLine($"Marker {marker.Value} centred at ({Canvas.GetLeft(shape) + shape.ActualWidth / 2:0.#},{Canvas.GetTop(shape) + shape.ActualHeight / 2:0.#})");
+            }
         }
     }
 
