@@ -36,11 +36,13 @@ namespace Visifire.Gauges.Tests
             }
         }
 
-        [Fact]
-        public void ThermometerDrawsTheBarAndItsBulbAtTheMinimumEnd()
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void ThermometerDrawsTheBarAndItsBulbAtTheMinimumEnd(bool animated)
         {
             var bar = new BarIndicator { Value = 40 };
-            var gauge = new Gauge { Type = GaugeTypes.Linear, DefaultTemplate = DefaultTemplates.Thermometer };
+            var gauge = new Gauge { Type = GaugeTypes.Linear, DefaultTemplate = DefaultTemplates.Thermometer, AnimationEnabled = animated };
             gauge.LinearScales.Add(new LinearScale { Minimum = 0, Maximum = 100 });
             gauge.Indicators.Add(bar);
             Host.Show(gauge, 120, 300);
