@@ -995,14 +995,15 @@ namespace Visifire.Gauges
                     else
                     {
                         double barWidth;
+                        double scaleBreadth = (Scale as LinearScale).Orientation == Orientation.Vertical ? (Scale as LinearScale).ActualWidth : (Scale as LinearScale).ActualHeight;
 
                         if (EndWidth == null)
                         {
-                            barWidth = (Scale as LinearScale).ActualWidth * Convert.ToDouble((Scale as LinearScale).ScaleThickness) / 2.0;
+                            barWidth = scaleBreadth * Convert.ToDouble((Scale as LinearScale).ScaleThickness) / 2.0;
                         }
                         else
                         {
-                            barWidth = (Scale as LinearScale).ActualWidth * ((double)EndWidth) / 2.0;
+                            barWidth = scaleBreadth * ((double)EndWidth) / 2.0;
                         }
 
                         CalculateLabelPosition4LinearBar(Scale as LinearScale, barWidth);

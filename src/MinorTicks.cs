@@ -346,10 +346,10 @@ namespace Visifire.Gauges
                             // and index 2, i grows by 10 per tick, so the ticks are spread
                             // linearly between the two powers.
                             i = i + (decimal)Math.Pow(Parent.LogarithmBase, index - 1);
-                            // The tick value is rebuilt from firstStart each time rather than
-                            // accumulated. This keeps decimal rounding from adding up across
-                            // ticks.
-                            start = firstStart * (decimal)Math.Pow(Parent.LogarithmBase, index - 1) + i * step;
+                            // The tick value is rebuilt from the decade's own power each time
+                            // rather than accumulated. This keeps decimal rounding from adding up
+                            // across ticks.
+                            start = (decimal)Math.Pow(Parent.LogarithmBase, index - 1) + i * step;
                         }
                     }
                     return;

@@ -93,6 +93,7 @@ namespace Visifire.Gauges
                 for (decimal value = scaleMinimum; value <= scaleMaximum; value = scaleMinimum + count * scaleInterval)
                 {
                     double labelValue = Parent.Logarithmic ? Math.Pow(Parent.LogarithmBase, (double)value) : (double)value;
+                    if (labelValue == 0) labelValue = 0; // a negative zero would read "-0"
 
                     ScaleLabel label = new ScaleLabel();
                     label.Text = Parent.GetFormattedString(labelValue);

@@ -15,7 +15,7 @@ namespace Visifire.Gauges.Tests
         {
             bool vertical = orientation == Orientation.Vertical;
             var scale = new LinearScale { Minimum = 0, Maximum = 100, Orientation = orientation };
-            var bar = new BarIndicator { Value = 40 };
+            var bar = new BarIndicator { Value = 40, Placement = PlacementTypes.Inside, LabelEnabled = true };
             var gauge = new Gauge { Type = GaugeTypes.Linear };
             gauge.LinearScales.Add(scale);
             gauge.Indicators.Add(bar);
@@ -33,6 +33,11 @@ namespace Visifire.Gauges.Tests
                 double to = vertical ? bounds.Y : bounds.X + bounds.Width;
                 Assert.Equal(start, from, 0);
                 Assert.Equal(start + (end - start) * value / 100, to, 0);
+
+                // the label stands across the middle of the bar
+                Border label = Host.Named<Border>(bar, "LabelBorder");
+                double labelMiddle = vertical ? Canvas.GetLeft(label) + label.DesiredSize.Width / 2 : Canvas.GetTop(label) + label.DesiredSize.Height / 2;
+                Assert.Equal(vertical ? bounds.X + bounds.Width / 2 : bounds.Y + bounds.Height / 2, labelMiddle, 0);
             }
         }
 

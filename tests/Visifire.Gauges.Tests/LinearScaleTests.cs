@@ -66,9 +66,9 @@ namespace Visifire.Gauges.Tests
         [Fact]
         public void LogarithmicScaleShowsDecadesWithEightMinorTicksInEach()
         {
-            var scale = ShowLinear(new LinearScale { Minimum = 1, Maximum = 1000, Logarithmic = true });
+            var scale = ShowLinear(new LinearScale { Minimum = 10, Maximum = 10000, Logarithmic = true });
 
-            Assert.Equal(new[] { "1", "10", "100", "1000" }, Labels(scale));
+            Assert.Equal(new[] { "10", "100", "1000", "10000" }, Labels(scale));
             // 2..9 in each of the three decades, at log10 of the value along the scale
             double length = scale.ActualHeight;
             double start = length - length * scale.EndMargin, end = length * scale.StartMargin;
@@ -78,6 +78,13 @@ namespace Visifire.Gauges.Tests
             Assert.Equal(24, minor.Length);
             for (int k = 2; k <= 9; k++)
                 Assert.Equal(start + (end - start) * Math.Log10(k) / 3, minor[k - 2], 1);
+        }
+
+        [Fact]
+        public void ZeroReachedFromANegativeMinimumReadsZero()
+        {
+            var scale = ShowLinear(new LinearScale { Minimum = -40, Maximum = 120, Interval = 20 });
+            Assert.Equal(new[] { "-40", "-20", "0", "20", "40", "60", "80", "100", "120" }, Labels(scale));
         }
 
         [Fact]
