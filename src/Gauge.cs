@@ -182,14 +182,13 @@ namespace Visifire.Gauges
         #region Event Handlers
 
         /// <summary>
-        /// The trial notice is shown once, when the gauge first loads, but not in a designer.
+        /// The trial notice is shown once, when the gauge first loads, in every start.
         /// </summary>
         private void Gauge_Loaded(object sender, RoutedEventArgs e)
         {
             Loaded -= Gauge_Loaded;
 
-            if (!IsInDesignMode)
-                LicenseInfo.ShowLicenseInfo();
+            LicenseInfo.ShowLicenseInfo();
         }
 
         private void Gauge_SizeChanged(object sender, SizeChangedEventArgs e)

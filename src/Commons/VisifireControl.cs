@@ -127,6 +127,8 @@ namespace Visifire.Gauges.Commons
                 _toolTip.Text = "Export as image";
                 _toolTip.Show();
                 UpdateToolTipPosition(sender, e);
+                // The icon's own text stands: the gauge's tooltip handler must not overwrite it.
+                e.Handled = true;
             };
 
             _saveIconImage.PointerExited += (sender, e) =>
@@ -175,6 +177,8 @@ namespace Visifire.Gauges.Commons
                 _toolTip.Text = "Print Gauge";
                 _toolTip.Show();
                 UpdateToolTipPosition(sender, e);
+                // The icon's own text stands: the gauge's tooltip handler must not overwrite it.
+                e.Handled = true;
             };
 
             _printIconImage.PointerExited += (sender, e) =>

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using Windows.ApplicationModel;
 using Windows.UI.Popups;
 using Windows.UI.Xaml;
@@ -31,7 +32,15 @@ namespace Visifire.Gauges.Tests
         [Fact]
         public void TrialNoticeIsShownOnceWithTheWatermarkInPlace()
         {
-            Host.Show(new Gauge());
+            // as in a fresh start of an app, here a designer's
+            typeof(Gauge).Assembly.GetType("Visifire.Gauges.LicenseInfo")
+                .GetField("_messageDialogLock", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+            MessageDialog.Shown.Clear();
+            DesignMode.DesignModeEnabled = true;
+            try { Host.Show(new Gauge()); }
+            finally { DesignMode.DesignModeEnabled = false; }
+            Assert.Single(MessageDialog.Shown);
+
             var second = Host.Show(new Gauge { Type = GaugeTypes.Linear });
 
             Assert.Single(MessageDialog.Shown, d => d.Content == "Your trial period has expired");

@@ -26,9 +26,17 @@ namespace Visifire.Gauges.Tests
             var gauge = ShowWithToolbar(out Image save, out Image print);
             Assert.Equal(Visibility.Collapsed, print.Visibility);
 
+            gauge.ToolTipText = "Fuel";
             gauge.RaisePointerEvent(PointerEventKind.Moved, new Point(100, 100));
             Assert.Equal(Visibility.Visible, save.Visibility);
             Assert.Equal(Visibility.Visible, print.Visibility);
+            Assert.Equal("Fuel", gauge._toolTip.Text);
+
+            // over an icon, the icon's own text stands
+            save.RaisePointerEvent(PointerEventKind.Moved, new Point(5, 5));
+            Assert.Equal("Export as image", gauge._toolTip.Text);
+            print.RaisePointerEvent(PointerEventKind.Moved, new Point(5, 5));
+            Assert.Equal("Print Gauge", gauge._toolTip.Text);
 
             gauge.RaisePointerEvent(PointerEventKind.Exited, new Point(0, 0));
             Assert.Equal(Visibility.Collapsed, save.Visibility);
