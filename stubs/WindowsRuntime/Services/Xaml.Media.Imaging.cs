@@ -1,42 +1,17 @@
 // Stand-in for the Windows Runtime, written for this project: bitmaps. Nothing is decoded or drawn:
-// BitmapSource.SetSource keeps the bytes and reads a PNG's size; RenderTargetBitmap gives pixels of the
+// BitmapSource.SetSource takes the stream and keeps nothing; RenderTargetBitmap gives pixels of the
 // element's size filled with its background colour (the renderer is not rebuilt).
 namespace Windows.UI.Xaml.Media.Imaging
 {
-    using global::System.IO;
     using Windows.Foundation;
     using Windows.Storage.Streams;
     using Windows.UI.Xaml.Controls;
 
     public class BitmapSource : ImageSource
     {
-        public int PixelWidth { get; private set; }
-
-        public int PixelHeight { get; private set; }
-
-        /// <summary>The image file's bytes, as given to SetSource.</summary>
-        internal byte[] Bytes { get; private set; }
-
-        /// <summary>Keeps the stream's bytes (from its position on); a PNG gives its width and height.</summary>
+        /// <summary>Nothing is decoded or kept.</summary>
         public void SetSource(IRandomAccessStream streamSource)
         {
-            MemoryStream copy = new MemoryStream();
-            StreamBacking.Of(streamSource).CopyTo(copy);
-            Bytes = copy.ToArray();
-
-            // A PNG starts with an 8-byte signature, then the IHDR chunk: length (4), "IHDR" (4),
-            // width (4, big-endian), height (4, big-endian).
-            if (Bytes.Length >= 24 && Bytes[1] == 'P' && Bytes[2] == 'N' && Bytes[3] == 'G'
-                && Bytes[12] == 'I' && Bytes[13] == 'H' && Bytes[14] == 'D' && Bytes[15] == 'R')
-            {
-                PixelWidth = ReadBigEndian(Bytes, 16);
-                PixelHeight = ReadBigEndian(Bytes, 20);
-            }
-        }
-
-        private static int ReadBigEndian(byte[] bytes, int offset)
-        {
-            return (bytes[offset] << 24) | (bytes[offset + 1] << 16) | (bytes[offset + 2] << 8) | bytes[offset + 3];
         }
     }
 

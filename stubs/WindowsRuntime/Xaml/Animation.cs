@@ -80,11 +80,7 @@ namespace Windows.UI.Xaml.Media.Animation
 
         void RaiseAllCompleted()
         {
-            foreach (Timeline t in new List<Timeline>(Children))
-            {
-                var sb = t as Storyboard;
-                if (sb != null) sb.RaiseAllCompleted(); else t.RaiseCompleted();
-            }
+            foreach (Timeline t in new List<Timeline>(Children)) t.RaiseCompleted();
             RaiseCompleted();
         }
     }
@@ -153,10 +149,8 @@ namespace Windows.UI.Xaml.Media.Animation
     }
 
     /// <summary>
-    /// Stand-in: resolves an animation's property path on its target. A step is "Name" (a dependency
-    /// property of that name, else a CLR property) or "(Owner.Name)"; when the target is not an Owner
-    /// but an element whose RenderTransform is one (e.g. "(RotateTransform.Angle)"), the step applies to
-    /// the RenderTransform. Steps are joined by '.', e.g. "(UIElement.RenderTransform).(RotateTransform.Angle)".
+    /// Stand-in: resolves an animation's property path on its target. The path is "Name" (a dependency
+    /// property of that name, else a CLR property) or "(Owner.Name)".
     /// </summary>
     internal static class PropertyPathResolver
     {
@@ -173,22 +167,11 @@ namespace Windows.UI.Xaml.Media.Animation
 
         static bool Resolve(object target, string path, out object holder, out DependencyProperty dp, out PropertyInfo pi)
         {
-            holder = target; dp = null; pi = null;
-            List<string> steps = Split(path.Trim());
-            for (int i = 0; i < steps.Count; i++)
-            {
-                if (holder == null) return false;
-                if (!ResolveStep(ref holder, steps[i], out dp, out pi)) return false;
-                if (i < steps.Count - 1)
-                {
-                    holder = dp != null ? ((DependencyObject)holder).GetValue(dp) : pi.GetValue(holder);
-                    dp = null; pi = null;
-                }
-            }
-            return dp != null || pi != null;
+            holder = target;
+            return ResolveStep(holder, path.Trim(), out dp, out pi);
         }
 
-        static bool ResolveStep(ref object holder, string step, out DependencyProperty dp, out PropertyInfo pi)
+        static bool ResolveStep(object holder, string step, out DependencyProperty dp, out PropertyInfo pi)
         {
             dp = null; pi = null;
             string name = step;
@@ -204,28 +187,10 @@ namespace Windows.UI.Xaml.Media.Animation
                 }
                 else name = inner;
             }
-            if (owner != null && !owner.IsInstanceOfType(holder) && holder is UIElement && typeof(Media.Transform).IsAssignableFrom(owner))
-                holder = ((UIElement)holder).RenderTransform;
-            if (holder == null) return false;
             if (holder is DependencyObject)
                 dp = DependencyProperty.FromName(owner != null && !owner.IsInstanceOfType(holder) ? owner : holder.GetType(), name);
             if (dp == null) pi = holder.GetType().GetProperty(name, BindingFlags.Public | BindingFlags.Instance);
             return dp != null || pi != null;
-        }
-
-        static List<string> Split(string path)
-        {
-            var steps = new List<string>();
-            int depth = 0, start = 0;
-            for (int i = 0; i < path.Length; i++)
-            {
-                char c = path[i];
-                if (c == '(') depth++;
-                else if (c == ')') depth--;
-                else if (c == '.' && depth == 0) { steps.Add(path.Substring(start, i - start)); start = i + 1; }
-            }
-            steps.Add(path.Substring(start));
-            return steps;
         }
     }
 }

@@ -2,7 +2,6 @@
 // (DependencyObject, DependencyProperty, metadata, change notification) and data binding.
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using System.Runtime.CompilerServices;
 
 namespace Windows.UI.Xaml
@@ -143,12 +142,6 @@ namespace Windows.UI.Xaml
             return value;
         }
 
-        public void ClearValue(DependencyProperty dp)
-        {
-            object old = GetValue(dp);
-            if (_local.Remove(dp)) Changed(dp, old);
-        }
-
         /// <summary>Stand-in: replaces the values that come from a style (a local value still wins).</summary>
         internal void SetStyleValues(Dictionary<DependencyProperty, object> values)
         {
@@ -224,7 +217,6 @@ namespace Windows.UI.Xaml.Data
         public PropertyPath Path { get; set; }
         public object Source { get; set; }
         public IValueConverter Converter { get; set; }
-        public object ConverterParameter { get; set; }
         public BindingMode Mode { get; set; }
 
         /// <summary>Stand-in: pushes the source's value to the target now and after each source change (TwoWay: target changes go back through ConvertBack).</summary>
@@ -235,11 +227,6 @@ namespace Windows.UI.Xaml.Data
             (target.Bindings ?? (target.Bindings = new Dictionary<DependencyProperty, object>()))[targetDp] = this;
             Func<bool> active = () => { object b; return target.Bindings.TryGetValue(targetDp, out b) && b == this; };
             if (source == null) return;
-            if (string.IsNullOrEmpty(name))
-            {
-                Push(target, targetDp, source);
-                return;
-            }
             var sdo = source as DependencyObject;
             DependencyProperty sdp = sdo != null ? DependencyProperty.FromName(source.GetType(), name) : null;
             if (sdp != null)
@@ -258,18 +245,15 @@ namespace Windows.UI.Xaml.Data
                     {
                         if (pushing || !active()) return;
                         object v = target.GetValue(targetDp);
-                        if (Converter != null) v = Converter.ConvertBack(v, sdp.PropertyType, ConverterParameter, "");
+                        if (Converter != null) v = Converter.ConvertBack(v, sdp.PropertyType, null, "");
                         sdo.SetValue(sdp, DependencyObject.Coerce(v, sdp.PropertyType));
                     });
-                return;
             }
-            PropertyInfo pi = source.GetType().GetProperty(name, BindingFlags.Public | BindingFlags.Instance);
-            if (pi != null) Push(target, targetDp, pi.GetValue(source));
         }
 
         void Push(DependencyObject target, DependencyProperty targetDp, object value)
         {
-            if (Converter != null) value = Converter.Convert(value, targetDp.PropertyType, ConverterParameter, "");
+            if (Converter != null) value = Converter.Convert(value, targetDp.PropertyType, null, "");
             target.SetValue(targetDp, DependencyObject.Coerce(value, targetDp.PropertyType));
         }
     }

@@ -43,15 +43,13 @@ namespace Windows.UI.Xaml
     public class RoutedEventArgs
     {
         public RoutedEventArgs() { }
-        public object OriginalSource { get; internal set; }
     }
 
     public delegate void RoutedEventHandler(object sender, RoutedEventArgs e);
 
     public sealed class SizeChangedEventArgs : RoutedEventArgs
     {
-        internal SizeChangedEventArgs(Size previousSize, Size newSize) { PreviousSize = previousSize; NewSize = newSize; }
-        public Size PreviousSize { get; private set; }
+        internal SizeChangedEventArgs(Size newSize) { NewSize = newSize; }
         public Size NewSize { get; private set; }
     }
 
@@ -101,7 +99,7 @@ namespace Windows.UI.Xaml
         static int _measureDepth;
         static bool _dirty;
         static bool _pendingWindowRun;
-        static readonly List<Tuple<FrameworkElement, Size, Size>> _sizeChanged = new List<Tuple<FrameworkElement, Size, Size>>();
+        static readonly List<Tuple<FrameworkElement, Size>> _sizeChanged = new List<Tuple<FrameworkElement, Size>>();
 
         internal static UIElement RootOf(UIElement e)
         {
@@ -176,9 +174,9 @@ namespace Windows.UI.Xaml
             }
         }
 
-        internal static void QueueSizeChanged(FrameworkElement e, Size previous, Size now)
+        internal static void QueueSizeChanged(FrameworkElement e, Size now)
         {
-            _sizeChanged.Add(Tuple.Create(e, previous, now));
+            _sizeChanged.Add(Tuple.Create(e, now));
             if (_passDepth == 0) FlushSizeChanged();
         }
 
@@ -188,7 +186,7 @@ namespace Windows.UI.Xaml
             {
                 var items = _sizeChanged.ToArray();
                 _sizeChanged.Clear();
-                foreach (var t in items) t.Item1.RaiseSizeChanged(t.Item2, t.Item3);
+                foreach (var t in items) t.Item1.RaiseSizeChanged(t.Item2);
             }
         }
 
@@ -274,10 +272,8 @@ namespace Windows.UI.Xaml
 
         #region Pointer events
 
-        public event PointerEventHandler PointerEntered;
         public event PointerEventHandler PointerMoved;
         public event PointerEventHandler PointerExited;
-        public event PointerEventHandler PointerPressed;
         public event PointerEventHandler PointerReleased;
 
         /// <summary>Stand-in only: raises a pointer event at a position relative to this element; it bubbles to the ancestors until Handled.</summary>
@@ -285,16 +281,13 @@ namespace Windows.UI.Xaml
         {
             Point abs = AbsoluteOffset();
             var args = new PointerRoutedEventArgs(new Point(abs.X + positionRelativeToThisElement.X, abs.Y + positionRelativeToThisElement.Y));
-            args.OriginalSource = this;
             for (UIElement e = this; e != null && !args.Handled; e = e.VisualParent)
             {
                 PointerEventHandler h = null;
                 switch (kind)
                 {
-                    case PointerEventKind.Entered: h = e.PointerEntered; break;
                     case PointerEventKind.Moved: h = e.PointerMoved; break;
                     case PointerEventKind.Exited: h = e.PointerExited; break;
-                    case PointerEventKind.Pressed: h = e.PointerPressed; break;
                     case PointerEventKind.Released: h = e.PointerReleased; break;
                 }
                 if (h != null) h(e, args);
@@ -308,8 +301,6 @@ namespace Windows.UI.Xaml
     {
         public static readonly DependencyProperty WidthProperty = Layout(DependencyProperty.Register("Width", typeof(double), typeof(FrameworkElement), new PropertyMetadata(double.NaN)));
         public static readonly DependencyProperty HeightProperty = Layout(DependencyProperty.Register("Height", typeof(double), typeof(FrameworkElement), new PropertyMetadata(double.NaN)));
-        public static readonly DependencyProperty MinWidthProperty = Layout(DependencyProperty.Register("MinWidth", typeof(double), typeof(FrameworkElement), new PropertyMetadata(0.0)));
-        public static readonly DependencyProperty MinHeightProperty = Layout(DependencyProperty.Register("MinHeight", typeof(double), typeof(FrameworkElement), new PropertyMetadata(0.0)));
         public static readonly DependencyProperty MaxWidthProperty = Layout(DependencyProperty.Register("MaxWidth", typeof(double), typeof(FrameworkElement), new PropertyMetadata(double.PositiveInfinity)));
         public static readonly DependencyProperty MaxHeightProperty = Layout(DependencyProperty.Register("MaxHeight", typeof(double), typeof(FrameworkElement), new PropertyMetadata(double.PositiveInfinity)));
         public static readonly DependencyProperty MarginProperty = Layout(DependencyProperty.Register("Margin", typeof(Thickness), typeof(FrameworkElement), null));
@@ -322,8 +313,6 @@ namespace Windows.UI.Xaml
 
         public double Width { get { return (double)GetValue(WidthProperty); } set { SetValue(WidthProperty, value); } }
         public double Height { get { return (double)GetValue(HeightProperty); } set { SetValue(HeightProperty, value); } }
-        public double MinWidth { get { return (double)GetValue(MinWidthProperty); } set { SetValue(MinWidthProperty, value); } }
-        public double MinHeight { get { return (double)GetValue(MinHeightProperty); } set { SetValue(MinHeightProperty, value); } }
         public double MaxWidth { get { return (double)GetValue(MaxWidthProperty); } set { SetValue(MaxWidthProperty, value); } }
         public double MaxHeight { get { return (double)GetValue(MaxHeightProperty); } set { SetValue(MaxHeightProperty, value); } }
         public Thickness Margin { get { return (Thickness)GetValue(MarginProperty); } set { SetValue(MarginProperty, value); } }
@@ -346,16 +335,16 @@ namespace Windows.UI.Xaml
         internal bool HasArrangeRect;
         internal Rect LastArrangeRect;
 
-        internal void RaiseSizeChanged(Size previous, Size now)
+        internal void RaiseSizeChanged(Size now)
         {
             var h = SizeChanged;
-            if (h != null) h(this, new SizeChangedEventArgs(previous, now) { OriginalSource = this });
+            if (h != null) h(this, new SizeChangedEventArgs(now));
         }
 
         internal void RaiseLoaded()
         {
             var h = Loaded;
-            if (h != null) h(this, new RoutedEventArgs { OriginalSource = this });
+            if (h != null) h(this, new RoutedEventArgs());
         }
 
         public void SetBinding(DependencyProperty dp, BindingBase binding)
@@ -382,11 +371,11 @@ namespace Windows.UI.Xaml
             double ah = Math.Max(0, availableSize.Height - m.Top - m.Bottom);
             if (!double.IsNaN(Width)) aw = Width;
             if (!double.IsNaN(Height)) ah = Height;
-            aw = Clamp(aw, MinWidth, MaxWidth);
-            ah = Clamp(ah, MinHeight, MaxHeight);
+            aw = Clamp(aw, 0, MaxWidth);
+            ah = Clamp(ah, 0, MaxHeight);
             Size content = MeasureOverride(new Size(aw, ah));
-            double w = Clamp(double.IsNaN(Width) ? content.Width : Width, MinWidth, MaxWidth);
-            double h = Clamp(double.IsNaN(Height) ? content.Height : Height, MinHeight, MaxHeight);
+            double w = Clamp(double.IsNaN(Width) ? content.Width : Width, 0, MaxWidth);
+            double h = Clamp(double.IsNaN(Height) ? content.Height : Height, 0, MaxHeight);
             w = Math.Max(0, Math.Min(w + m.Left + m.Right, availableSize.Width));
             h = Math.Max(0, Math.Min(h + m.Top + m.Bottom, availableSize.Height));
             return new Size(w, h);
@@ -407,8 +396,8 @@ namespace Windows.UI.Xaml
             double slotH = Math.Max(0, finalRect.Height - m.Top - m.Bottom);
             double w = !double.IsNaN(Width) ? Width : (HorizontalAlignment == HorizontalAlignment.Stretch ? slotW : DesiredSize.Width - m.Left - m.Right);
             double h = !double.IsNaN(Height) ? Height : (VerticalAlignment == VerticalAlignment.Stretch ? slotH : DesiredSize.Height - m.Top - m.Bottom);
-            w = Math.Max(0, Clamp(w, MinWidth, MaxWidth));
-            h = Math.Max(0, Clamp(h, MinHeight, MaxHeight));
+            w = Math.Max(0, Clamp(w, 0, MaxWidth));
+            h = Math.Max(0, Clamp(h, 0, MaxHeight));
             double dx = HorizontalAlignment == HorizontalAlignment.Left ? 0 : HorizontalAlignment == HorizontalAlignment.Right ? slotW - w : (slotW - w) / 2;
             double dy = VerticalAlignment == VerticalAlignment.Top ? 0 : VerticalAlignment == VerticalAlignment.Bottom ? slotH - h : (slotH - h) / 2;
             VisualOffset = new Point(finalRect.X + m.Left + dx, finalRect.Y + m.Top + dy);
@@ -417,7 +406,7 @@ namespace Windows.UI.Xaml
             RenderSize = size;
             bool first = !ArrangedOnce;
             ArrangedOnce = true;
-            if (first || previous != size) LayoutManager.QueueSizeChanged(this, previous, size);
+            if (first || previous != size) LayoutManager.QueueSizeChanged(this, size);
             ArrangeOverride(size);
         }
 
@@ -445,7 +434,7 @@ namespace Windows.UI.Xaml
 namespace Windows.UI.Xaml.Input
 {
     /// <summary>Stand-in only: the kind of pointer event the host raises with UIElement.RaisePointerEvent.</summary>
-    public enum PointerEventKind { Entered, Moved, Exited, Pressed, Released }
+    public enum PointerEventKind { Moved, Exited, Released }
 
     public delegate void PointerEventHandler(object sender, PointerRoutedEventArgs e);
 
