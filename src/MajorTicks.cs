@@ -30,9 +30,11 @@ namespace Visifire.Gauges
         {
             get
             {
-                // An unset interval falls back to the parent's InternalInterval. This getter
+                // An unset interval falls back to the parent's InternalInterval, and so does one
+                // that is not positive (zero, negative or NaN), as the scale leaves such an
+                // interval to its manager: the tick loops need a positive step. This getter
                 // assumes that Parent is already set.
-                if (GetValue(MajorTicks.IntervalProperty) == null)
+                if (GetValue(MajorTicks.IntervalProperty) == null || !((double)GetValue(MajorTicks.IntervalProperty) > 0))
                 {
                     return this.Parent.InternalInterval;
                 }
@@ -500,9 +502,8 @@ namespace Visifire.Gauges
             if (scaleMinimum != scaleMaximum)
             {
                 // Values are recomputed from the minimum rather than accumulated. With min 0, max
-                // 100 and interval 10 this places eleven ticks, at 0, 10, ..., 100. An interval of
-                // zero would keep producing the minimum, so the loop relies on a positive
-                // interval.
+                // 100 and interval 10 this places eleven ticks, at 0, 10, ..., 100. The loop relies
+                // on a positive interval, which the Interval getter ensures.
                 for( decimal value = scaleMinimum; value <= scaleMaximum; value = scaleMinimum + count * scaleInterval)
                 {
                     Shape element = GetShape();

@@ -42,7 +42,9 @@ namespace Visifire.Gauges
         {
             get
             {
-                if (GetValue(IntervalProperty) == null)
+                // An unset interval, or one that is not positive (zero, negative or NaN), falls
+                // back to the scale's minor interval: the tick loops need a positive step.
+                if (GetValue(IntervalProperty) == null || !((double)GetValue(IntervalProperty) > 0))
                     return Parent.InternalInterval4MinorTicks;
                 else
                     return GetValue(IntervalProperty);
@@ -358,8 +360,7 @@ namespace Visifire.Gauges
                 // The value is recomputed as startVal + i * step instead of being added to
                 // repeatedly, so the last tick lands exactly on endVal when the range is a
                 // multiple of step. For example, with 0 to 1 and step 0.1 there are 11 ticks. The
-                // loop needs a positive step. A zero step never ends, and a negative step never
-                // ends either.
+                // loop needs a positive step, which the Interval getter ensures.
                 for (decimal value = startVal; value <= endVal; value = startVal + i * step)
                 {
                     if (Parent.Gauge.Type == GaugeTypes.Circular)

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Threading.Tasks;
 using Windows.Foundation;
 using Windows.UI.Xaml.Controls;
 using Windows.UI.Xaml.Shapes;
@@ -46,6 +47,10 @@ namespace Visifire.Gauges.Tests
             Point fifty = LabelCentre(labels[5]);
             Assert.Equal(150, fifty.X, 0);
             Assert.True(fifty.Y < 150);
+
+            // a tick interval of zero is not a step: the ticks keep the scale's interval
+            Assert.True(Task.Run(() => scale.MajorTicks.Interval = 0).Wait(TimeSpan.FromSeconds(10)));
+            Assert.Equal(11, Host.Named<Canvas>(scale.MajorTicks, "MajorTicksCanvas").Children.OfType<Shape>().Count());
         }
 
         [Fact]

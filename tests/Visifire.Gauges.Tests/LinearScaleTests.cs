@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Threading.Tasks;
 using Windows.UI.Xaml;
 using Windows.UI.Xaml.Controls;
 using Windows.UI.Xaml.Shapes;
@@ -61,6 +62,12 @@ namespace Visifire.Gauges.Tests
                 Window.Current.Content.UpdateLayout();
                 Assert.Equal(11, Labels(scale).Length);
             }
+
+            // so do the ticks' own intervals of zero or below
+            int minorTicks = Ticks(scale.MinorTicks, "MinorTicksCanvas").Length;
+            Assert.True(Task.Run(() => { scale.MajorTicks.Interval = -10; scale.MinorTicks.Interval = 0; }).Wait(TimeSpan.FromSeconds(10)));
+            Assert.Equal(11, Ticks(scale.MajorTicks, "MajorTicksCanvas").Length);
+            Assert.Equal(minorTicks, Ticks(scale.MinorTicks, "MinorTicksCanvas").Length);
         }
 
         [Fact]
