@@ -144,10 +144,12 @@ namespace Visifire.Gauges
 
             if (t._borderElement != null)
             {
-                // When enabled, the border follows the tooltip's own current visibility; when
-                // disabled, only the border is collapsed.
-                if ((bool)e.NewValue)
-                    t._borderElement.Visibility = t.Visibility;
+                // When enabled, the border is shown again and the tooltip's own visibility, which
+                // Show and Hide set, decides whether it appears; when disabled, only the border is
+                // collapsed. A cleared value inherits through the Enabled getter, and text is
+                // converted, as in Show.
+                if (Convert.ToBoolean(t.Enabled))
+                    t._borderElement.Visibility = Windows.UI.Xaml.Visibility.Visible;
                 else
                     t._borderElement.Visibility = Windows.UI.Xaml.Visibility.Collapsed;               
             }

@@ -104,6 +104,10 @@ namespace Visifire.Gauges.Commons
         /// </summary>
         void LoadSaveIcon()
         {
+            // The control's own handlers read the current icon, so they are attached with the
+            // first icon only and do not pile up when the toolbar is loaded again.
+            bool firstLoad = _saveIconImage == null;
+
             _saveIconImage = new Image();
             _saveIconImage.HorizontalAlignment = HorizontalAlignment.Right;
             _saveIconImage.VerticalAlignment = VerticalAlignment.Center;
@@ -112,15 +116,18 @@ namespace Visifire.Gauges.Commons
 
             // The toolbar icon shows only while the pointer is over the control and ToolBarEnabled
             // is true. It is hidden again on exit.
-            this.PointerMoved += (sender, e) =>
+            if (firstLoad)
             {
-                _saveIconImage.Visibility = ToolBarEnabled ? Windows.UI.Xaml.Visibility.Visible : Windows.UI.Xaml.Visibility.Collapsed;
-            };
+                this.PointerMoved += (sender, e) =>
+                {
+                    _saveIconImage.Visibility = ToolBarEnabled ? Windows.UI.Xaml.Visibility.Visible : Windows.UI.Xaml.Visibility.Collapsed;
+                };
 
-            this.PointerExited += (sender, e) =>
-            {
-                _saveIconImage.Visibility = Windows.UI.Xaml.Visibility.Collapsed;
-            };
+                this.PointerExited += (sender, e) =>
+                {
+                    _saveIconImage.Visibility = Windows.UI.Xaml.Visibility.Collapsed;
+                };
+            }
 
             _saveIconImage.PointerMoved += (sender, e) =>
             {
@@ -154,6 +161,9 @@ namespace Visifire.Gauges.Commons
         /// </summary>
         void LoadPrintIcon()
         {
+            // As for the save icon, the control's own handlers are attached with the first icon only.
+            bool firstLoad = _printIconImage == null;
+
             _printIconImage = new Image();
             _printIconImage.HorizontalAlignment = HorizontalAlignment.Right;
             _printIconImage.VerticalAlignment = VerticalAlignment.Center;
@@ -162,15 +172,18 @@ namespace Visifire.Gauges.Commons
             _printIconImage.Width = 14;
             _printIconImage.Height = 12;
 
-            this.PointerMoved += (sender, e) =>
+            if (firstLoad)
             {
-                _printIconImage.Visibility = ToolBarEnabled ? Windows.UI.Xaml.Visibility.Visible : Windows.UI.Xaml.Visibility.Collapsed;
-            };
+                this.PointerMoved += (sender, e) =>
+                {
+                    _printIconImage.Visibility = ToolBarEnabled ? Windows.UI.Xaml.Visibility.Visible : Windows.UI.Xaml.Visibility.Collapsed;
+                };
 
-            this.PointerExited += (sender, e) =>
-            {
-                _printIconImage.Visibility = Windows.UI.Xaml.Visibility.Collapsed;
-            };
+                this.PointerExited += (sender, e) =>
+                {
+                    _printIconImage.Visibility = Windows.UI.Xaml.Visibility.Collapsed;
+                };
+            }
 
             _printIconImage.PointerMoved += (sender, e) =>
             {
@@ -267,12 +280,18 @@ namespace Visifire.Gauges.Commons
         //Sets the source provided by PrintPageTask 
         private async void SetSource(Windows.Graphics.Printing.PrintTaskSourceRequestedArgs sourceRequested)
         {
+            // The request returns before the UI thread has run, so a deferral keeps it open until
+            // the source is set.
+            var deferral = sourceRequested.GetDeferral();
+
             // We pass our document source here 
             await this.Dispatcher.RunAsync(Windows.UI.Core.CoreDispatcherPriority.Normal, 
                 delegate
                 {
                     sourceRequested.SetSource(this.printDocument.DocumentSource);
                 });
+
+            deferral.Complete();
         }        
 
         /// <summary>
@@ -435,6 +454,10 @@ namespace Visifire.Gauges.Commons
                 LoadWm(type);
             }
             
+            // The icons of an earlier call are taken off, so each is on the toolbar once.
+            _toolbarContainer.Children.Remove(_saveIconImage);
+            _toolbarContainer.Children.Remove(_printIconImage);
+
             LoadSaveIcon();
             LoadPrintIcon();
 
@@ -518,7 +541,7 @@ namespace Visifire.Gauges.Commons
 
             // Both the control setting and the tooltip's own Enabled flag must be true. Otherwise
             // the tooltip is hidden.
-            if (ToolTipEnabled == true && (bool)_toolTip.Enabled == true)
+            if (ToolTipEnabled == true && Convert.ToBoolean(_toolTip.Enabled) == true)
             {
                 xPos = e.GetCurrentPoint(this).Position.X;
                 double xtmpToolTip = xPos;

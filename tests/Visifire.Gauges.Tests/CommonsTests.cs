@@ -32,6 +32,13 @@ namespace Visifire.Gauges.Tests
             needle.RaisePointerEvent(PointerEventKind.Moved, new Point(150, 150));
             Assert.Equal("Fuel", gauge._toolTip.Text);
             Assert.Equal(Visibility.Visible, gauge._toolTip.Visibility);
+
+            // switched off and on again while hidden, or cleared to inherit, or given as text, it shows
+            needle.RaisePointerEvent(PointerEventKind.Exited, new Point(0, 0));
+            foreach (object enabled in new object[] { false, true, null, "True" })
+                gauge._toolTip.Enabled = enabled;
+            needle.RaisePointerEvent(PointerEventKind.Moved, new Point(150, 150));
+            Assert.True(Host.IsShown(gauge._toolTip._borderElement));
         }
 
         [Fact]

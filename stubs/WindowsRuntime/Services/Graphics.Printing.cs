@@ -116,10 +116,31 @@ namespace Windows.Graphics.Printing
             _task = task;
         }
 
+        /// <summary>
+        /// Keeps the request open until the deferral completes. The dispatcher runs at once here, so
+        /// the source is always set before the request returns and there is nothing to wait for.
+        /// </summary>
+        public PrintTaskSourceRequestedDeferral GetDeferral()
+        {
+            return new PrintTaskSourceRequestedDeferral();
+        }
+
         /// <summary>Takes the document's source, which then prints itself into this task.</summary>
         public void SetSource(IPrintDocumentSource source)
         {
             ((Windows.UI.Xaml.Printing.PrintDocumentSource)source).Document.Print(_task);
+        }
+    }
+
+    public sealed class PrintTaskSourceRequestedDeferral
+    {
+        internal PrintTaskSourceRequestedDeferral()
+        {
+        }
+
+        /// <summary>Nothing waits on it here (see GetDeferral).</summary>
+        public void Complete()
+        {
         }
     }
 
