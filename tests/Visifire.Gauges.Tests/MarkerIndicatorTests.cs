@@ -3,6 +3,7 @@ using System.Linq;
 using Windows.Foundation;
 using Windows.UI.Xaml;
 using Windows.UI.Xaml.Controls;
+using Windows.UI.Xaml.Media.Animation;
 using Windows.UI.Xaml.Shapes;
 using Xunit;
 
@@ -31,14 +32,18 @@ namespace Visifire.Gauges.Tests
         public void MarkerStandsAtItsValueAlongTheScale(Orientation orientation)
         {
             bool vertical = orientation == Orientation.Vertical;
-            var scale = new LinearScale { Minimum = 0, Maximum = 100, Orientation = orientation };
-            var marker = ShowOnLinear(new MarkerIndicator { Value = 75 }, scale, vertical);
+            var scale = new LinearScale { Minimum = 20, Maximum = 100, Orientation = orientation };
+            var marker = ShowOnLinear(new MarkerIndicator { Value = 80 }, scale, vertical);
 
             double length = vertical ? scale.ActualHeight : scale.ActualWidth;
             double start = vertical ? length - length * scale.EndMargin : length * scale.StartMargin;
             double end = vertical ? length * scale.StartMargin : length - length * scale.EndMargin;
             Point centre = MarkerCentre(marker);
             Assert.Equal(start + (end - start) * 0.75, vertical ? centre.Y : centre.X, 0);
+
+            // its first animation moved it there from the minimum's place
+            var frames = ((DoubleAnimationUsingKeyFrames)marker.Storyboard.Children[0]).KeyFrames;
+            Assert.Equal((end - start) * 0.75, frames[1].Value - frames[0].Value, 0);
         }
 
         [Fact]
