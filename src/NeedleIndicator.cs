@@ -227,6 +227,7 @@ namespace Visifire.Gauges
 
         private bool _isLoaded = false;
         private double _oldValue;
+        private EventHandler<object> _storyboardCompletedHandler;
         private Canvas _needleShapeAndCapCanvas;
 
         /// <summary>
@@ -455,9 +456,12 @@ namespace Visifire.Gauges
                         _labelBorder.Opacity = 1;
                     }
 
-                    // The handler removes itself on Completed, so it runs once per call. This
-                    // stops handlers from piling up on the reused Storyboard. When it runs, it
-                    // snaps the transform to the final angle and shows the label.
+                    // The handler removes itself on Completed, so it runs once per call. A pass
+                    // whose storyboard does not begin leaves its handler attached, so the one
+                    // from the previous pass is removed first; handlers do not pile up on the
+                    // reused Storyboard. When it runs, it snaps the transform to the final angle
+                    // and shows the label.
+                    Storyboard.Completed -= _storyboardCompletedHandler;
                     EventHandler<object> del = null;
                     del = (a, b) =>
                         {
@@ -467,6 +471,7 @@ namespace Visifire.Gauges
                         };
 
                     Storyboard.Completed += del;
+                    _storyboardCompletedHandler = del;
                     ApplyAnimation4CircularScale(cirScale, angleInDegree, startAngleInRadian, endAngleInRadian, radius, center);
                 }
 
@@ -786,8 +791,8 @@ namespace Visifire.Gauges
         {
             NeedleIndicator ni = d as NeedleIndicator;
             double newWidth = 0;
-            // When CapWidth is cleared, this callback resizes the cap using 0.2 for half and
-            // quarter templates and 0.3 otherwise.
+            // When CapWidth is cleared, this callback resizes the cap using the getter's defaults:
+            // 0.15 for half and quarter templates and 0.25 otherwise.
             if (e.NewValue == null)
             {
                 if (ni.Gauge != null)
@@ -801,16 +806,16 @@ namespace Visifire.Gauges
                           || ni.Gauge.DefaultTemplate == DefaultTemplates.CircularGaugeQuarterSEStyle
                           || ni.Gauge.DefaultTemplate == DefaultTemplates.CircularGaugeQuarterSWStyle)
                     {
-                        newWidth = 0.2;
+                        newWidth = 0.15;
                     }
                     else
                     {
-                        newWidth = 0.3;
+                        newWidth = 0.25;
                     }
                 }
                 else
                 {
-                    newWidth = 0.3;
+                    newWidth = 0.25;
                 }
             }
             else

@@ -730,9 +730,9 @@ namespace Visifire.Gauges
             double width = 0;
             // Width tapers linearly with the angle covered. With StartWidth 0, EndWidth 0.1 and
             // half the total sweep covered, width is 0 + 0.5 * 0.1 = 0.05. The multiply by 10 and
-            // divide by 10 cancel. lastSweepAngle is zero when StartValue equals EndValue, so the
-            // division is only reached when the widths differ.
-            if (((StartWidth == null || EndWidth == null) && StartWidth == EndWidth) || Math.Round((double)StartWidth, 4) == Math.Round((double)EndWidth, 4))
+            // divide by 10 cancel. lastSweepAngle is zero when StartValue and EndValue fall on the
+            // same angle; such a band has no length to taper over and takes EndWidth.
+            if (lastSweepAngle == 0 || ((StartWidth == null || EndWidth == null) && StartWidth == EndWidth) || Math.Round((double)StartWidth, 4) == Math.Round((double)EndWidth, 4))
                 width = (double)EndWidth;
             else if (Math.Round((double)StartWidth, 4) < Math.Round((double)EndWidth, 4))
                 width = (double)StartWidth + ((sweepAngle * (Convert.ToDouble(EndWidth) - Convert.ToDouble(StartWidth)) * 10) / lastSweepAngle) / 10;

@@ -599,10 +599,14 @@ namespace Visifire.Gauges
         /// </summary>
         private void ParseScalingSets(string scalingSets)
         {
-            // A null or empty set returns early and leaves the previous lists in place, so
-            // clearing ScalingSet does not switch unit scaling off.
+            // A null or empty set drops the previous lists, so clearing ScalingSet switches unit
+            // scaling off.
             if (string.IsNullOrEmpty(scalingSets))
+            {
+                _scaleUnits = null;
+                _scaleValues = null;
                 return;
+            }
             string[] sets = scalingSets.Split(';');
 
             double currentValue = 1;
