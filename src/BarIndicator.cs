@@ -356,14 +356,14 @@ namespace Visifire.Gauges
 
             if (Gauge.Type == GaugeTypes.Circular)
             {
-                if (Gauge.CircularScales.Count == 1 && Gauge.CircularScales[0]._isDefault && Gauge.CircularScales[0]._ScaleGrid == null)
+                if (Gauge.CircularScales.Count == 1 && Gauge.CircularScales[0]._isDefault && Gauge.CircularScales[0]._scaleGrid == null)
                 {
                     return;
                 }
             }
             else
             {
-                if (Gauge.LinearScales.Count == 1 && Gauge.LinearScales[0]._isDefault && Gauge.LinearScales[0]._ScaleGrid == null)
+                if (Gauge.LinearScales.Count == 1 && Gauge.LinearScales[0]._isDefault && Gauge.LinearScales[0]._scaleGrid == null)
                 {
                     return;
                 }

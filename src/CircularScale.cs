@@ -241,11 +241,11 @@ namespace Visifire.Gauges
         protected override void OnApplyTemplate()
         {
             base.OnApplyTemplate();
-            _ScaleGrid = GetTemplateChild(ScaleGridName) as Grid;
+            _scaleGrid = GetTemplateChild(ScaleGridName) as Grid;
             _path = GetTemplateChild(PathName) as Path;
             Bind(_path);
-            if (_ScaleGrid != null)
-                _scaleChildrenAdapter.TargetList = _ScaleGrid.Children;
+            if (_scaleGrid != null)
+                _scaleChildrenAdapter.TargetList = _scaleGrid.Children;
             AddScaleElements(ScaleChildren);
             SizeChanged -= CircularScale_SizeChanged;
             SizeChanged += CircularScale_SizeChanged;
@@ -284,11 +284,11 @@ namespace Visifire.Gauges
                 MinorTicks.UpdateTicksVisual();
         }
 
-        internal override void UpdateScaleLabelsVisual(bool creatNewLabels)
+        internal override void UpdateScaleLabelsVisual(bool createNewLabels)
         {
             if (ScaleLabels != null)
             {
-                if (creatNewLabels)
+                if (createNewLabels)
                     ScaleLabels.CreateLabels();
                 ScaleLabels.UpdateLabelPosition();
             }

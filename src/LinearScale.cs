@@ -231,11 +231,11 @@ namespace Visifire.Gauges
         protected override void OnApplyTemplate()
         {
             base.OnApplyTemplate();
-            _ScaleGrid = GetTemplateChild(ScaleGridName) as Grid;
+            _scaleGrid = GetTemplateChild(ScaleGridName) as Grid;
             _path = GetTemplateChild(PathName) as Path;
             Bind(_path);
-            if (_ScaleGrid != null)
-                _scaleChildrenAdapter.TargetList = _ScaleGrid.Children;
+            if (_scaleGrid != null)
+                _scaleChildrenAdapter.TargetList = _scaleGrid.Children;
             AddScaleElements(ScaleChildren);
             SizeChanged -= LinearScale_SizeChanged;
             SizeChanged += LinearScale_SizeChanged;
@@ -287,13 +287,13 @@ namespace Visifire.Gauges
         /// <summary>
         /// Updates the visual display of the Scale labels
         /// </summary>
-        internal override void UpdateScaleLabelsVisual(bool creatNewLabels)
+        internal override void UpdateScaleLabelsVisual(bool createNewLabels)
         {
             if (ScaleLabels != null)
             {
                 // Labels are recreated only on request, but their positions are updated every
                 // time.
-                if (creatNewLabels)
+                if (createNewLabels)
                     ScaleLabels.CreateLabels();
                 ScaleLabels.UpdateLabelPosition();
             }

@@ -618,7 +618,7 @@ namespace Visifire.Gauges
             {
                 // A lone default scale whose grid does not exist yet has no size to lay out
                 // against. The layout waits for a later pass.
-                if (Gauge.CircularScales.Count == 1 && Gauge.CircularScales[0]._isDefault && Gauge.CircularScales[0]._ScaleGrid == null)
+                if (Gauge.CircularScales.Count == 1 && Gauge.CircularScales[0]._isDefault && Gauge.CircularScales[0]._scaleGrid == null)
                 {
                     return;
                 }

@@ -561,12 +561,12 @@ namespace Visifire.Gauges
 
             if (this.Gauge.Type == GaugeTypes.Circular)
             {
-                if (this.Gauge.CircularScales.Count == 1 && this.Gauge.CircularScales[0]._isDefault == true && this.Gauge.CircularScales[0]._ScaleGrid == null)
+                if (this.Gauge.CircularScales.Count == 1 && this.Gauge.CircularScales[0]._isDefault == true && this.Gauge.CircularScales[0]._scaleGrid == null)
                     return;
             }
             else
             {
-                if (this.Gauge.LinearScales.Count == 1 && this.Gauge.LinearScales[0]._isDefault == true && this.Gauge.LinearScales[0]._ScaleGrid == null)
+                if (this.Gauge.LinearScales.Count == 1 && this.Gauge.LinearScales[0]._isDefault == true && this.Gauge.LinearScales[0]._scaleGrid == null)
                     return;
             }
 

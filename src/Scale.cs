@@ -22,7 +22,7 @@ namespace Visifire.Gauges
         protected const string PathName = "Path";
 
         internal bool _isDefault;
-        internal Grid _ScaleGrid;
+        internal Grid _scaleGrid;
         protected Path _path;
         private List<string> _scaleUnits;
         private List<double> _scaleValues;
@@ -783,7 +783,7 @@ namespace Visifire.Gauges
         {
         }
 
-        internal virtual void UpdateScaleLabelsVisual(bool creatNewLabels)
+        internal virtual void UpdateScaleLabelsVisual(bool createNewLabels)
         {
         }
 
@@ -898,7 +898,7 @@ namespace Visifire.Gauges
         /// </summary>
         internal void UpdateElementsWithRespectToScale(bool reCalculateScaleManagerAndScaleLabels)
         {
-            if (_ScaleGrid != null && Gauge != null)
+            if (_scaleGrid != null && Gauge != null)
             {
                 if (Gauge.Type == GaugeTypes.Circular)
                 {
