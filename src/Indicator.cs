@@ -41,7 +41,7 @@ namespace Visifire.Gauges
         public string GetTypeFromJs()
         {
             // Returns the namespace-qualified name of the concrete type.
-            return (GetType()).ToString();
+            return GetType().ToString();
         }
         #endregion Public Methods
 
@@ -434,7 +434,7 @@ namespace Visifire.Gauges
 
             // StateIndicator needs no scale and formats Value with plain ToString. Every other
             // indicator formats through its Scale when no ValueFormatString is set.
-            if (!(GetType()).Equals(typeof(StateIndicator)))
+            if (!GetType().Equals(typeof(StateIndicator)))
             {
                 if (Scale == null)
                     return null;
@@ -443,7 +443,7 @@ namespace Visifire.Gauges
                     return "";
 
 
-                textreplaced = new string(unParsed.ToCharArray());
+                textreplaced = unParsed;
 
                 if (textreplaced.Contains("##Value"))
                     textreplaced = textreplaced.Replace("##Value", "#Value");
@@ -465,7 +465,7 @@ namespace Visifire.Gauges
                     return "";
 
 
-                textreplaced = new string(unParsed.ToCharArray());
+                textreplaced = unParsed;
 
                 if (textreplaced.Contains("##Value"))
                     textreplaced = textreplaced.Replace("##Value", "#Value");
@@ -532,7 +532,7 @@ namespace Visifire.Gauges
             }
             else
             {
-                double tempIndicatorThickness1;
+                double thicknessFraction;
 
                 // With no explicit thickness, a linear indicator takes half the scale thickness,
                 // or 0.05 when the scale is thinner than 0.1. For example, ScaleThickness 0.2 on a
@@ -540,22 +540,22 @@ namespace Visifire.Gauges
                 if (double.IsNaN(tempIndicatorThickness))
                 {
                     if (Convert.ToDouble(scale.ScaleThickness) < 0.1)
-                        tempIndicatorThickness1 = 0.05;
+                        thicknessFraction = 0.05;
                     else
-                        tempIndicatorThickness1 = Convert.ToDouble(scale.ScaleThickness) / 2;
+                        thicknessFraction = Convert.ToDouble(scale.ScaleThickness) / 2;
                 }
                 else
-                    tempIndicatorThickness1 = tempIndicatorThickness;
+                    thicknessFraction = tempIndicatorThickness;
 
                 // The thickness runs across the scale, so it uses width when the scale is vertical
                 // and height when it is horizontal.
                 if ((scale as LinearScale).Orientation == Orientation.Vertical)
                 {
-                    tempIndicatorWidth = tempIndicatorThickness1 * width;
+                    tempIndicatorWidth = thicknessFraction * width;
                 }
                 else
                 {
-                    tempIndicatorWidth = tempIndicatorThickness1 * height;
+                    tempIndicatorWidth = thicknessFraction * height;
                 }
 
                 return tempIndicatorWidth;
@@ -654,7 +654,7 @@ namespace Visifire.Gauges
             double defaultFontSize = 0;
             double tempFontSize = 0;
 
-            if ((GetType()).Equals(typeof(StateIndicator)))
+            if (GetType().Equals(typeof(StateIndicator)))
             {
                 if (!_isFontSizeSet)
                 {
