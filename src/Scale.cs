@@ -454,8 +454,8 @@ namespace Visifire.Gauges
                 if (scale.ScaleChildren != null)
                 {
                     ScaleLabels oldProperty = null;
-                    if (scale.ScaleChildren.Count > 0 && scale.ScaleChildren.OfType<UIElement>().OfType<ScaleLabels>().Any())
-                        oldProperty = scale.ScaleChildren.OfType<UIElement>().OfType<ScaleLabels>().First();
+                    if (scale.ScaleChildren.Count > 0 && scale.ScaleChildren.OfType<ScaleLabels>().Any())
+                        oldProperty = scale.ScaleChildren.OfType<ScaleLabels>().First();
 
                     scale.ScaleChildren.Remove(oldProperty);
                     if (!scale.ScaleChildren.Contains(newProperty))
@@ -469,8 +469,8 @@ namespace Visifire.Gauges
                 ScaleLabels oldProperty = null;
                 // The null branch has no null check on ScaleChildren, unlike the non-null branch,
                 // so it needs ScaleChildren to exist already.
-                if (scale.ScaleChildren.Count > 0 && scale.ScaleChildren.OfType<UIElement>().OfType<ScaleLabels>().Any())
-                    oldProperty = scale.ScaleChildren.OfType<UIElement>().OfType<ScaleLabels>().First();
+                if (scale.ScaleChildren.Count > 0 && scale.ScaleChildren.OfType<ScaleLabels>().Any())
+                    oldProperty = scale.ScaleChildren.OfType<ScaleLabels>().First();
 
                 scale.ScaleChildren.Remove(oldProperty);
                 newProperty = new ScaleLabels();
@@ -499,8 +499,8 @@ namespace Visifire.Gauges
                 if (scale.ScaleChildren != null)
                 {
                     MajorTicks oldProperty = null;
-                    if (scale.ScaleChildren.Count > 0 && scale.ScaleChildren.OfType<UIElement>().OfType<MajorTicks>().Any())
-                        oldProperty = scale.ScaleChildren.OfType<UIElement>().OfType<MajorTicks>().First();
+                    if (scale.ScaleChildren.Count > 0 && scale.ScaleChildren.OfType<MajorTicks>().Any())
+                        oldProperty = scale.ScaleChildren.OfType<MajorTicks>().First();
 
                     scale.ScaleChildren.Remove(oldProperty);
                     if (!scale.ScaleChildren.Contains(newProperty))
@@ -516,8 +516,8 @@ namespace Visifire.Gauges
             {
                 MajorTicks oldProperty = null;
 
-                if (scale.ScaleChildren.Count > 0 && scale.ScaleChildren.OfType<UIElement>().OfType<MajorTicks>().Any())
-                    oldProperty = scale.ScaleChildren.OfType<UIElement>().OfType<MajorTicks>().First();
+                if (scale.ScaleChildren.Count > 0 && scale.ScaleChildren.OfType<MajorTicks>().Any())
+                    oldProperty = scale.ScaleChildren.OfType<MajorTicks>().First();
 
                 scale.ScaleChildren.Remove(oldProperty);
                 newProperty = new MajorTicks();
@@ -546,8 +546,8 @@ namespace Visifire.Gauges
                 if (scale.ScaleChildren != null)
                 {
                     MinorTicks oldProperty = null;
-                    if (scale.ScaleChildren.Count > 0 && scale.ScaleChildren.OfType<UIElement>().OfType<MinorTicks>().Any())
-                        oldProperty = scale.ScaleChildren.OfType<UIElement>().OfType<MinorTicks>().First();
+                    if (scale.ScaleChildren.Count > 0 && scale.ScaleChildren.OfType<MinorTicks>().Any())
+                        oldProperty = scale.ScaleChildren.OfType<MinorTicks>().First();
                     scale.ScaleChildren.Remove(oldProperty);
                     if (!scale.ScaleChildren.Contains(newProperty))
                     {
@@ -559,8 +559,8 @@ namespace Visifire.Gauges
             else
             {
                 MinorTicks oldProperty = null;
-                if (scale.ScaleChildren.Count > 0 && scale.ScaleChildren.OfType<UIElement>().OfType<MinorTicks>().Any())
-                    oldProperty = scale.ScaleChildren.OfType<UIElement>().OfType<MinorTicks>().First();
+                if (scale.ScaleChildren.Count > 0 && scale.ScaleChildren.OfType<MinorTicks>().Any())
+                    oldProperty = scale.ScaleChildren.OfType<MinorTicks>().First();
 
                 scale.ScaleChildren.Remove(oldProperty);
                 newProperty = new MinorTicks();
@@ -736,7 +736,7 @@ namespace Visifire.Gauges
             if (ScaleValues != null && ScaleUnits != null)
             {
                 string unit = ScaleUnits[0];
-                double result = ScaleValues[0];
+                double divisor = ScaleValues[0];
 
                 for (int i = 0; i < ScaleValues.Count; i++)
                 {
@@ -745,21 +745,20 @@ namespace Visifire.Gauges
                     if (Math.Abs(value) / ScaleValues[i] < 1)
                         break;
 
-                    result = ScaleValues[i];
+                    divisor = ScaleValues[i];
                     unit = ScaleUnits[i];
                 }
 
                 // The format string applies to the scaled value. An empty ValueFormatString falls
                 // back to default number formatting.
-                formattedString = (value / result).ToString(ValueFormatString) + unit;
+                formattedString = (value / divisor).ToString(ValueFormatString) + unit;
             }
             else
             {
                 formattedString = value.ToString(ValueFormatString);
             }
 
-            formattedString = AddPrefixAndSuffix(formattedString);
-            return formattedString;
+            return AddPrefixAndSuffix(formattedString);
         }
 
         /// <summary>
@@ -835,8 +834,8 @@ namespace Visifire.Gauges
             {
                 indicator.Visibility = Visibility.Collapsed;
             }
-            List<Range> rangesReferrringScales = Gauge.Ranges.Where(range => range.Scale == this).ToList();
-            foreach (var range in rangesReferrringScales)
+            List<Range> rangesReferringScales = Gauge.Ranges.Where(range => range.Scale == this).ToList();
+            foreach (var range in rangesReferringScales)
             {
                 range.Visibility = Visibility.Collapsed;
             }
@@ -879,8 +878,8 @@ namespace Visifire.Gauges
             // the scale.
             if (Gauge.IsInDesignMode)
             {
-                List<Indicator> defaultIndicatorsNotReferringScales = Gauge.GaugeChildren.OfType<UIElement>().OfType<Indicator>().ToList();
-                foreach (var defaultIndicator in defaultIndicatorsNotReferringScales)
+                List<Indicator> childIndicators = Gauge.GaugeChildren.OfType<Indicator>().ToList();
+                foreach (var defaultIndicator in childIndicators)
                 {
                     if (defaultIndicator._isDefault)
                     {
@@ -957,8 +956,8 @@ namespace Visifire.Gauges
             if (Gauge == null)
                 return false;
             string gaugeType = Enum.GetName(Gauge.Type.GetType(), Gauge.Type);
-            string valueType = Enum.GetName(ScaleRepresentation.GetType(), ScaleRepresentation);
-            if (gaugeType == valueType)
+            string scaleRepresentationName = Enum.GetName(ScaleRepresentation.GetType(), ScaleRepresentation);
+            if (gaugeType == scaleRepresentationName)
                 return true;
             return false;
         }
@@ -1040,8 +1039,7 @@ namespace Visifire.Gauges
         /// </summary>
         internal static double GetRadians(double angle)
         {
-            double inputAngle = Scale.GetAngle(angle);
-            return ((Math.PI / 180) * inputAngle);
+            return ((Math.PI / 180) * Scale.GetAngle(angle));
         }
 
 
