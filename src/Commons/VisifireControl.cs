@@ -58,14 +58,14 @@ namespace Visifire.Gauges.Commons
         #region Static Functions
 
         /// <summary>
-        /// Event Handler which gets called when PropertyChanged event on SaveIconEnabledProperty is being called
+        /// Event Handler which gets called when PropertyChanged event on ToolBarEnabledProperty is being called
         /// </summary>
         /// <param name="d">Reference to Chart object</param>
         /// <param name="e">PropertyChanged event argumanets</param>
-        static void OnSaveIconEnabledPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        static void OnToolBarEnabledPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             // A non-Gauge sender is ignored.
-            VisifireControl gauge = d as Gauge;
+            Gauge gauge = d as Gauge;
             if (gauge != null)
             {
                 // When the toolbar is turned on and the frame has no background, a transparent
@@ -74,11 +74,11 @@ namespace Visifire.Gauges.Commons
                 // _internalFrameBackground.
                 if ((bool)e.NewValue == true)
                 {
-                    if (((gauge as Gauge).GetValue(Gauge.FrameBackgroundProperty) == null) ||
-                        ((gauge as Gauge).GetValue(Gauge.FrameBackgroundProperty) ==
+                    if ((gauge.GetValue(Gauge.FrameBackgroundProperty) == null) ||
+                        (gauge.GetValue(Gauge.FrameBackgroundProperty) ==
                         new SolidColorBrush(Windows.UI.Colors.Transparent)))
                     {
-                        (gauge as Gauge).FrameBackground = new SolidColorBrush(Windows.UI.Colors.Transparent);
+                        gauge.FrameBackground = new SolidColorBrush(Windows.UI.Colors.Transparent);
                         gauge._internalFrameBackground = new SolidColorBrush(Windows.UI.Colors.Transparent);
                     }
                 }
@@ -88,7 +88,7 @@ namespace Visifire.Gauges.Commons
                     // background the user chose is left alone.
                     if (Graphics.AreBrushesEqual(gauge._internalFrameBackground, new SolidColorBrush(Windows.UI.Colors.Transparent)))
                     {
-                        (gauge as Gauge).FrameBackground = null;
+                        gauge.FrameBackground = null;
                         gauge._internalFrameBackground = null;
                     }
                 }
@@ -146,7 +146,7 @@ namespace Visifire.Gauges.Commons
 
             _saveIconImage.PointerReleased += (sender, e) =>
             {
-                // Passing a null path with showDilog true leaves the choice of target to Save.
+                // Passing a null path with showDialog true leaves the choice of target to Save.
                 Save(null, ExportType.Jpg, true);
             };
 
@@ -396,7 +396,7 @@ namespace Visifire.Gauges.Commons
             return value;
         }
 
-        protected virtual void Save(string path, ExportType exportType, bool showDilog)
+        protected virtual void Save(string path, ExportType exportType, bool showDialog)
         {            
             // The save icon and tooltip are hidden, and layout is applied at once, before any
             // export in an override. This keeps them out of the captured image.
@@ -536,17 +536,16 @@ namespace Visifire.Gauges.Commons
         internal void UpdateToolTipPosition(object sender, PointerRoutedEventArgs e)
         {
             double xPos;
-            double yPos;
-            double ytmpToolTip;
+            double toolTipTop;
 
             // Both the control setting and the tooltip's own Enabled flag must be true. Otherwise
             // the tooltip is hidden.
             if (ToolTipEnabled == true && Convert.ToBoolean(_toolTip.Enabled) == true)
             {
                 xPos = e.GetCurrentPoint(this).Position.X;
-                double xtmpToolTip = xPos;
+                double toolTipLeft = xPos;
                 
-                ytmpToolTip = e.GetCurrentPoint(this).Position.Y;
+                toolTipTop = e.GetCurrentPoint(this).Position.Y;
 
                 // The tooltip text was just changed, so it is measured with unbounded space before
                 // its size is read. This keeps the placement based on the current text, not the
@@ -558,86 +557,86 @@ namespace Visifire.Gauges.Commons
                 // The default spot is centred above the pointer. Example: with the pointer at
                 // (100, 50) and a 60 x 20 tooltip, Top is 50 - (20 + 5) = 25 and Left is 100 - 30
                 // = 70.
-                ytmpToolTip = ytmpToolTip - (elementSize.Height + TOOLTIP_HEIGHT_OFFSET);
-                xtmpToolTip = xtmpToolTip - (elementSize.Width / 2);
+                toolTipTop = toolTipTop - (elementSize.Height + TOOLTIP_HEIGHT_OFFSET);
+                toolTipLeft = toolTipLeft - (elementSize.Width / 2);
 
                 // ToolTip is concretely wider than plotting area
-                if (xtmpToolTip <= 0)
+                if (toolTipLeft <= 0)
                 {
                     // If the tooltip would cross the left edge, it moves to the right of and below
                     // the pointer. It is then pulled up if it would overflow the bottom.
-                    xtmpToolTip = e.GetCurrentPoint(this).Position.X + TOOLTIP_XPOSITION_OFFSET;
-                    ytmpToolTip = e.GetCurrentPoint(this).Position.Y + TOOLTIP_YPOSITION_OFFSET;
+                    toolTipLeft = e.GetCurrentPoint(this).Position.X + TOOLTIP_XPOSITION_OFFSET;
+                    toolTipTop = e.GetCurrentPoint(this).Position.Y + TOOLTIP_YPOSITION_OFFSET;
 
-                    if ((ytmpToolTip + elementSize.Height) >= this.ActualHeight)
-                        ytmpToolTip = this.ActualHeight - elementSize.Height;
+                    if ((toolTipTop + elementSize.Height) >= this.ActualHeight)
+                        toolTipTop = this.ActualHeight - elementSize.Height;
                 }
 
                 // If the tooltip would reach the right edge, it goes to the left of and above the
                 // pointer.
-                if (xtmpToolTip + elementSize.Width >= this.ActualWidth)
+                if (toolTipLeft + elementSize.Width >= this.ActualWidth)
                 {
-                    xtmpToolTip = e.GetCurrentPoint(this).Position.X - elementSize.Width;
-                    ytmpToolTip = e.GetCurrentPoint(this).Position.Y - elementSize.Height;
+                    toolTipLeft = e.GetCurrentPoint(this).Position.X - elementSize.Width;
+                    toolTipTop = e.GetCurrentPoint(this).Position.Y - elementSize.Height;
                 }
 
                 // If it would go above the control, it drops below the pointer by the y offset.
-                if (ytmpToolTip < 0)
+                if (toolTipTop < 0)
                 {
-                    ytmpToolTip = e.GetCurrentPoint(this).Position.Y + TOOLTIP_YPOSITION_OFFSET;
+                    toolTipTop = e.GetCurrentPoint(this).Position.Y + TOOLTIP_YPOSITION_OFFSET;
                 }
 
-                if (xtmpToolTip + elementSize.Width > this.ActualWidth)
+                if (toolTipLeft + elementSize.Width > this.ActualWidth)
                 {                    
                     // If it still overflows on the right, it shifts by the overflow amount. A
                     // later check clamps any negative result to 0.
-                    xtmpToolTip = xtmpToolTip + elementSize.Width - this.ActualWidth;
+                    toolTipLeft = toolTipLeft + elementSize.Width - this.ActualWidth;
                 }
 
                 // A tooltip already at its MaxWidth is pinned to the left edge, since no other x
                 // keeps it whole.
                 if (elementSize.Width == this._toolTip.MaxWidth)
-                    xtmpToolTip = 0;
+                    toolTipLeft = 0;
 
-                // Fix for issue related to ToolTip and MaxWidth
-                if (xtmpToolTip < 0)
+                // A negative x is clamped to 0.
+                if (toolTipLeft < 0)
                 {
-                    xtmpToolTip = 0;
+                    toolTipLeft = 0;
                 }
 
                 // ToolTip is concretely taller than plotting area 
-                if (!double.IsNaN(ActualHeight) && (ytmpToolTip + elementSize.Height) > ActualHeight)
+                if (!double.IsNaN(ActualHeight) && (toolTipTop + elementSize.Height) > ActualHeight)
                 {
-                    ytmpToolTip = 0;
-                    xtmpToolTip = xPos + TOOLTIP_XPOSITION_OFFSET;
+                    toolTipTop = 0;
+                    toolTipLeft = xPos + TOOLTIP_XPOSITION_OFFSET;
 
-                    if (xtmpToolTip <= 0)
+                    if (toolTipLeft <= 0)
                     {
-                        xtmpToolTip = e.GetCurrentPoint(this).Position.X + TOOLTIP_XPOSITION_OFFSET;
+                        toolTipLeft = e.GetCurrentPoint(this).Position.X + TOOLTIP_XPOSITION_OFFSET;
                     }
 
-                    if (xtmpToolTip + elementSize.Width >= this.ActualWidth)
+                    if (toolTipLeft + elementSize.Width >= this.ActualWidth)
                     {
-                        xtmpToolTip = e.GetCurrentPoint(this).Position.X - elementSize.Width;
+                        toolTipLeft = e.GetCurrentPoint(this).Position.X - elementSize.Width;
                     }
 
-                    if (xtmpToolTip + elementSize.Width > this.ActualWidth)
+                    if (toolTipLeft + elementSize.Width > this.ActualWidth)
                     {
-                        xtmpToolTip = xtmpToolTip + elementSize.Width - this.ActualWidth;
+                        toolTipLeft = toolTipLeft + elementSize.Width - this.ActualWidth;
                     }
 
                     if (elementSize.Width == this._toolTip.MaxWidth)
-                        xtmpToolTip = 0;
+                        toolTipLeft = 0;
 
-                    // Fix for issue related to ToolTip and MaxWidth
-                    if (xtmpToolTip < 0)
+                    // A negative x is clamped to 0.
+                    if (toolTipLeft < 0)
                     {
-                        xtmpToolTip = 0;
+                        toolTipLeft = 0;
                     }
                 }
 
-                _toolTip.SetValue(Canvas.LeftProperty, xtmpToolTip);
-                _toolTip.SetValue(Canvas.TopProperty, ytmpToolTip);
+                _toolTip.SetValue(Canvas.LeftProperty, toolTipLeft);
+                _toolTip.SetValue(Canvas.TopProperty, toolTipTop);
             }
             else
                 _toolTip.Hide();
@@ -752,14 +751,14 @@ namespace Visifire.Gauges.Commons
                                                              null /* No Callback */));
 
         /// <summary>
-        /// The toolbar is off by default. Changes run OnSaveIconEnabledPropertyChanged.
+        /// The toolbar is off by default. Changes run OnToolBarEnabledPropertyChanged.
         /// </summary>
         public static readonly DependencyProperty ToolBarEnabledProperty =
             DependencyProperty.Register("ToolBarEnabled",
                                         typeof(bool),
                                         typeof(VisifireControl),
                                         new PropertyMetadata(false /* Default value is false */,
-                                                             new PropertyChangedCallback(OnSaveIconEnabledPropertyChanged)));
+                                                             new PropertyChangedCallback(OnToolBarEnabledPropertyChanged)));
 
         static byte[] wmRegVal = new byte[] { 
             0x56, 0x69, 0x73, 0x69, 0x66, 0x69, 0x72, 0x65, 0x20, 0x54, 0x72, 0x69, 
