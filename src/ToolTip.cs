@@ -114,8 +114,7 @@ namespace Visifire.Gauges
             set
             {
                 // The stored value is always the formatted text, not the text as assigned.
-                string _text = Helper.GetFormattedMultilineText(value);
-                SetValue(TextProperty, _text);
+                SetValue(TextProperty, Helper.GetFormattedMultilineText(value));
             }
         }
 

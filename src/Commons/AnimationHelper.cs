@@ -29,8 +29,7 @@ namespace Visifire.Gauges.Commons
         /// </summary>
         public static void ApplyPropertyAnimation(DependencyObject target, string property, FrameworkElement parent, Storyboard storyboard, double beginTime, double endTime, double[] timeFractions, double[] values)
         {
-            DoubleAnimationUsingKeyFrames animation = CreateDoubleAnimation(target, property, beginTime, endTime, timeFractions, values);
-            storyboard.Children.Add(animation);
+            storyboard.Children.Add(CreateDoubleAnimation(target, property, beginTime, endTime, timeFractions, values));
         }
 
         /// <summary>
