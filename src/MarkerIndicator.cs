@@ -392,7 +392,7 @@ namespace Visifire.Gauges
                 #endregion
 
                 #region Calclate x1
-                double scaleThickness = ((double)(scale.ActualWidth / 2 * Convert.ToDouble(scale.ScaleThickness)));
+                double scaleThickness = scale.ActualWidth / 2 * Convert.ToDouble(scale.ScaleThickness);
 
                 // The cross-axis position moves by half the scale thickness, then by
                 // DistanceFromScale as a fraction of that coordinate, then by half the marker.
@@ -462,18 +462,18 @@ namespace Visifire.Gauges
                     if (_labelBorder != null && _labelTextBlock != null)
                     {
                         double x = scalePosX;
-                        double labelCanvasLeft;
+                        double labelCanvasTop;
 
                         if (scale.Logarithmic)
                         {
-                            labelCanvasLeft = Commons.Graphics.ValueToPixelPosition(y2, scalePosY, scale.InternalScaleMinimum, scale.InternalScaleMaximum, Math.Log(InternalValue, scale.LogarithmBase));
+                            labelCanvasTop = Commons.Graphics.ValueToPixelPosition(y2, scalePosY, scale.InternalScaleMinimum, scale.InternalScaleMaximum, Math.Log(InternalValue, scale.LogarithmBase));
                         }
                         else
                         {
-                            labelCanvasLeft = Commons.Graphics.ValueToPixelPosition(y2, scalePosY, scale.InternalScaleMinimum, scale.InternalScaleMaximum, InternalValue);
+                            labelCanvasTop = Commons.Graphics.ValueToPixelPosition(y2, scalePosY, scale.InternalScaleMinimum, scale.InternalScaleMaximum, InternalValue);
                         }
 
-                        LabelPositionOutside = new Point(x - (_markerShape.Width / 2), labelCanvasLeft);
+                        LabelPositionOutside = new Point(x - (_markerShape.Width / 2), labelCanvasTop);
 
                         if (LabelEnabled)
                         {
@@ -508,7 +508,7 @@ namespace Visifire.Gauges
                     // snaps it to the computed final spot.
                     if (Double.IsNaN(_oldValue))
                     {                       
-                        double y1 = scalePosX;
+                        double startX = scalePosX;
                         double fromPixel;
 
                         if (scale.Logarithmic)
@@ -520,7 +520,7 @@ namespace Visifire.Gauges
                             fromPixel = Commons.Graphics.ValueToPixelPosition(y2, scalePosY, scale.InternalScaleMinimum, scale.InternalScaleMaximum, Convert.ToDouble(scale.Minimum));
                         }
 
-                        _markerShape.SetValue(Canvas.LeftProperty, (y1 - _markerShape.Width / 2)); // left
+                        _markerShape.SetValue(Canvas.LeftProperty, (startX - _markerShape.Width / 2)); // left
                         _markerShape.SetValue(Canvas.TopProperty, (fromPixel - _markerShape.Height / 2)); // Top
                     }
                     else
@@ -575,22 +575,22 @@ namespace Visifire.Gauges
                 #endregion
 
                 #region Calculate y1
-                double scaleThickness = ((double)(scale.ActualHeight / 2 * Convert.ToDouble(scale.ScaleThickness)));
-                double labelLeftOutside = 0.0;
+                double scaleThickness = scale.ActualHeight / 2 * Convert.ToDouble(scale.ScaleThickness);
+                double labelTopBase = 0.0;
 
                 if (Placement == PlacementTypes.Inside)
                 {
                     scalePosY += scaleThickness / 2;
                     scalePosY = scalePosY + (scalePosY * DistanceFromScale);
-                    labelLeftOutside = scalePosY;
+                    labelTopBase = scalePosY;
                 }
                 else if (Placement == PlacementTypes.Outside)
                 {
                     scalePosY -= scaleThickness / 2;
                     scalePosY = scalePosY - (scalePosY * DistanceFromScale);
-                    labelLeftOutside = scalePosY;
+                    labelTopBase = scalePosY;
 
-                    // Outside placement keeps labelLeftOutside before subtracting the marker
+                    // Outside placement keeps labelTopBase before subtracting the marker
                     // height, so the label is measured from the scale edge and not from the
                     // marker's top.
                     scalePosY -= _markerShape.Height;
@@ -598,7 +598,7 @@ namespace Visifire.Gauges
                 else
                 {
                     scalePosY = scalePosY + (scalePosY * DistanceFromScale);
-                    labelLeftOutside = scalePosY;
+                    labelTopBase = scalePosY;
 
                     scalePosY -= _markerShape.Height / 2;
                 }                
@@ -667,7 +667,7 @@ namespace Visifire.Gauges
                         labelLeft = Commons.Graphics.ValueToPixelPosition(scalePosX, x2, scale.InternalScaleMinimum, scale.InternalScaleMaximum, InternalValue);
                     }
 
-                    double labelTop = labelLeftOutside;
+                    double labelTop = labelTopBase;
                     double value;
 
                     // value is the gap between the label and the scale edge. It is the marker
@@ -730,22 +730,22 @@ namespace Visifire.Gauges
                             fromPixel = Commons.Graphics.ValueToPixelPosition(scalePosX, x2, scale.InternalScaleMinimum, scale.InternalScaleMaximum, Convert.ToDouble(scale.Minimum));
                         }
 
-                        double yy1 = scalePosY;
+                        double startY = scalePosY;
 
                         if (Placement == PlacementTypes.Inside)
                         {
                             _markerShape.SetValue(Canvas.LeftProperty, (fromPixel - _markerShape.Width - _markerShape.Height / 2)); // left
-                            _markerShape.SetValue(Canvas.TopProperty, yy1); // Top
+                            _markerShape.SetValue(Canvas.TopProperty, startY); // Top
                         }
                         else if (Placement == PlacementTypes.Outside)
                         {
                             _markerShape.SetValue(Canvas.LeftProperty, (fromPixel - _markerShape.Width - _markerShape.Height / 2)); // left
-                            _markerShape.SetValue(Canvas.TopProperty, yy1); // Top
+                            _markerShape.SetValue(Canvas.TopProperty, startY); // Top
                         }
                         else
                         {
                             _markerShape.SetValue(Canvas.LeftProperty, (fromPixel - _markerShape.Width / 2)); // left
-                            _markerShape.SetValue(Canvas.TopProperty, yy1); // Top
+                            _markerShape.SetValue(Canvas.TopProperty, startY); // Top
                         }
                     }
                     else
@@ -939,46 +939,46 @@ namespace Visifire.Gauges
             else
                 scalePosX = scale.ActualWidth * scale.StartMargin;
 
-            double labelLeftOutside = 0.0;
+            double labelTopBase = 0.0;
 
             double x2 = scale.ActualWidth - (scale.ActualWidth * scale.EndMargin);
 
             if (scale.Gauge.DefaultTemplate == DefaultTemplates.Thermometer)
             {
-                double tub = (ActualWidth + ActualHeight) / 2;
-                double rectR = tub / 2 * scale.ThermometerBulbSize;
+                double meanSize = (ActualWidth + ActualHeight) / 2;
+                double rectR = meanSize / 2 * scale.ThermometerBulbSize;
                 scalePosX += rectR * 2;
 
                 double offset = ActualWidth / 2 * scale.ThermometerBulbOffset;
                 scalePosX += offset;
             }
 
-            double scaleThickness = ((double)(scale.ActualHeight / 2 * Convert.ToDouble(scale.ScaleThickness)));
+            double scaleThickness = scale.ActualHeight / 2 * Convert.ToDouble(scale.ScaleThickness);
 
             if (Placement == PlacementTypes.Inside)
             {
                 scalePosY += scaleThickness / 2;
                 scalePosY = scalePosY + (scalePosY * DistanceFromScale);
 
-                labelLeftOutside = scalePosY;
+                labelTopBase = scalePosY;
             }
             else if (Placement == PlacementTypes.Outside)
             {
                 scalePosY -= scaleThickness / 2;
                 scalePosY = scalePosY - (scalePosY * DistanceFromScale);
 
-                labelLeftOutside = scalePosY;
+                labelTopBase = scalePosY;
             }
             else
             {
                 scalePosY = scalePosY + (scalePosY * DistanceFromScale);
 
-                labelLeftOutside = scalePosY;
+                labelTopBase = scalePosY;
             }
 
             if (LabelEnabled && _labelBorder != null && _labelTextBlock != null)
             {
-                double pixel2;
+                double labelLeft;
 
                 _labelBorder.Visibility = Visibility.Visible;
 
@@ -991,14 +991,14 @@ namespace Visifire.Gauges
 
                 if (scale.Logarithmic)
                 {
-                    pixel2 = Commons.Graphics.ValueToPixelPosition(scalePosX, x2, scale.InternalScaleMinimum, scale.InternalScaleMaximum, Math.Log(InternalValue, scale.LogarithmBase));
+                    labelLeft = Commons.Graphics.ValueToPixelPosition(scalePosX, x2, scale.InternalScaleMinimum, scale.InternalScaleMaximum, Math.Log(InternalValue, scale.LogarithmBase));
                 }
                 else
                 {
-                    pixel2 = Commons.Graphics.ValueToPixelPosition(scalePosX, x2, scale.InternalScaleMinimum, scale.InternalScaleMaximum, InternalValue);
+                    labelLeft = Commons.Graphics.ValueToPixelPosition(scalePosX, x2, scale.InternalScaleMinimum, scale.InternalScaleMaximum, InternalValue);
                 }
 
-                double labelTop = labelLeftOutside;
+                double labelTop = labelTopBase;
                 double value;
 
                 if (Placement == PlacementTypes.Outside)
@@ -1018,8 +1018,8 @@ namespace Visifire.Gauges
                 else
                     value = _markerShape.Width / 2;
 
-                LabelPositionOutside = new Point(pixel2, (labelTop - value));
-                LabelPositionInside = new Point(pixel2, (labelTop + value));
+                LabelPositionOutside = new Point(labelLeft, (labelTop - value));
+                LabelPositionInside = new Point(labelLeft, (labelTop + value));
             }
         }
 
@@ -1059,7 +1059,7 @@ namespace Visifire.Gauges
             {
                 radius *= (double)(scale.Radius);
                 radius = radius + (radius * DistanceFromScale);
-                radius = radius + (double)_markerShape.Width / 2;
+                radius = radius + _markerShape.Width / 2;
             }
             else
             {
@@ -1121,10 +1121,10 @@ namespace Visifire.Gauges
                         from = Commons.Graphics.ValueToPixelPosition(minValInRadian, maxValueInRadian, scale.InternalScaleMinimum, scale.InternalScaleMaximum, Convert.ToDouble(scale.Minimum));
                     }
 
-                    double valueInRadian1 = radius * Math.Cos(from) + p.X;
+                    double left1 = radius * Math.Cos(from) + p.X;
                     double top1 = radius * Math.Sin(from) + p.Y;
 
-                    _markerShape.SetValue(Canvas.LeftProperty, (valueInRadian1 - _markerShape.Width / 2));
+                    _markerShape.SetValue(Canvas.LeftProperty, (left1 - _markerShape.Width / 2));
                     _markerShape.SetValue(Canvas.TopProperty, (top1 - _markerShape.Height / 2));
 
                     double fromAngle = Commons.Graphics.GetAngleInDegree(from);
@@ -1182,14 +1182,14 @@ namespace Visifire.Gauges
                 // 100, offset 0.08 and width 10, the outside point is at 113 and the inside point
                 // at 87.
                 double val = _markerShape.Width / 2;
-                double additional = radius + labelOffset * radius;
-                double xLeft = (additional + val) * Math.Cos(valueInRadian) + p.X;
-                double yTop = (additional + val) * Math.Sin(valueInRadian) + p.Y;
+                double labelRadius = radius + labelOffset * radius;
+                double xLeft = (labelRadius + val) * Math.Cos(valueInRadian) + p.X;
+                double yTop = (labelRadius + val) * Math.Sin(valueInRadian) + p.Y;
                 LabelPositionOutside = new Point(xLeft, yTop);
 
-                additional = radius - labelOffset * radius;
-                xLeft = (additional - val) * Math.Cos(valueInRadian) + p.X;
-                yTop = (additional - val) * Math.Sin(valueInRadian) + p.Y;
+                labelRadius = radius - labelOffset * radius;
+                xLeft = (labelRadius - val) * Math.Cos(valueInRadian) + p.X;
+                yTop = (labelRadius - val) * Math.Sin(valueInRadian) + p.Y;
                 LabelPositionInside = new Point(xLeft, yTop);
 
                 if (LabelEnabled)
@@ -1249,21 +1249,21 @@ namespace Visifire.Gauges
                 DoubleCollection labelLefts = new DoubleCollection();
                 DoubleCollection labelTops = new DoubleCollection();
 
-                double additional = 0.0;
+                double labelOffset = 0.0;
 
                 if (Gauge.DefaultTemplate == DefaultTemplates.CircularGaugeQuarterNEStyle ||
                     Gauge.DefaultTemplate == DefaultTemplates.CircularGaugeQuarterNWStyle ||
                     Gauge.DefaultTemplate == DefaultTemplates.CircularGaugeQuarterSEStyle ||
                     Gauge.DefaultTemplate == DefaultTemplates.CircularGaugeQuarterSWStyle)
                 {
-                    additional = 5.0 / 100.0;
+                    labelOffset = 5.0 / 100.0;
                 }
                 else
                 {
-                    additional = 8.0 / 100.0;
+                    labelOffset = 8.0 / 100.0;
                 }
 
-                double loopVariable;
+                double step;
 
                 // The value range is split into 100 equal steps. For example, going from 20 to 70
                 // gives a step of 0.5, which is about 101 loop points plus the appended end point.
@@ -1271,10 +1271,10 @@ namespace Visifire.Gauges
                 // the target.
                 if (oldVal < InternalValue)
                 {
-                    loopVariable = (InternalValue - oldVal) / 100.0;
+                    step = (InternalValue - oldVal) / 100.0;
 
                     #region Loop from OldPixel to newPixel
-                    for (double i = oldVal; i <= InternalValue; i += loopVariable)
+                    for (double i = oldVal; i <= InternalValue; i += step)
                     {
                         if (scale.Logarithmic)
                         {
@@ -1305,13 +1305,13 @@ namespace Visifire.Gauges
                             double yTop;
                             if (LabelStyle == LabelStyles.Outside)
                             {
-                                labelRadius = radius + ((additional) * radius);
+                                labelRadius = radius + ((labelOffset) * radius);
                                 xLeft = (labelRadius + val) * Math.Cos(pixel) + center.X;
                                 yTop = (labelRadius + val) * Math.Sin(pixel) + center.Y;
                             }
                             else
                             {
-                                labelRadius = radius - ((additional) * radius);
+                                labelRadius = radius - ((labelOffset) * radius);
                                 xLeft = (labelRadius - val) * Math.Cos(pixel) + center.X;
                                 yTop = (labelRadius - val) * Math.Sin(pixel) + center.Y;
                             }
@@ -1335,10 +1335,10 @@ namespace Visifire.Gauges
 
                     // This step is positive, so the loop walks downwards from oldVal while i stays
                     // at or above the new value.
-                    loopVariable = ((oldVal - InternalValue) / 100);
+                    step = ((oldVal - InternalValue) / 100);
 
                     #region Loop from OldPixel to newPixel
-                    for (double i = oldVal; i >= InternalValue; i -= loopVariable)
+                    for (double i = oldVal; i >= InternalValue; i -= step)
                     {                      
                         if (scale.Logarithmic)
                         {
@@ -1369,13 +1369,13 @@ namespace Visifire.Gauges
                             double yTop;
                             if (LabelStyle == LabelStyles.Outside)
                             {
-                                labelRadius = radius + ((additional) * radius);
+                                labelRadius = radius + ((labelOffset) * radius);
                                 xLeft = (labelRadius + val) * Math.Cos(pixel) + center.X;
                                 yTop = (labelRadius + val) * Math.Sin(pixel) + center.Y;
                             }
                             else
                             {
-                                labelRadius = radius - ((additional) * radius);
+                                labelRadius = radius - ((labelOffset) * radius);
                                 xLeft = (labelRadius - val) * Math.Cos(pixel) + center.X;
                                 yTop = (labelRadius - val) * Math.Sin(pixel) + center.Y;
                             }
@@ -1416,13 +1416,13 @@ namespace Visifire.Gauges
                     double yTop;
                     if (LabelStyle == LabelStyles.Outside)
                     {
-                        labelRadius = radius + ((additional) * radius);
+                        labelRadius = radius + ((labelOffset) * radius);
                         xLeft = (labelRadius + val) * Math.Cos(pixel) + center.X;
                         yTop = (labelRadius + val) * Math.Sin(pixel) + center.Y;
                     }
                     else
                     {
-                        labelRadius = radius - ((additional) * radius);
+                        labelRadius = radius - ((labelOffset) * radius);
                         xLeft = (labelRadius - val) * Math.Cos(pixel) + center.X;
                         yTop = (labelRadius - val) * Math.Sin(pixel) + center.Y;
                     }
@@ -1437,14 +1437,14 @@ namespace Visifire.Gauges
                 // Keyframes are spaced evenly over the normalised range 0 to 1. For example, 102
                 // points give a spacing of about 0.0098, so the last offset is just under 1.0. The
                 // value goes through decimal and back to double before it is accumulated.
-                decimal decVariable = (decimal)(1.0 / (double)(lefts.Count));
-                double offSet = 0.0;
+                decimal offsetStep = (decimal)(1.0 / lefts.Count);
+                double offset = 0.0;
 
                 for (int i = 0; i < lefts.Count; i++)
                 {
-                    targetOffsets.Add(offSet);
+                    targetOffsets.Add(offset);
 
-                    offSet = offSet + (double)decVariable;
+                    offset = offset + (double)offsetStep;
                 }
 
                 string property1 = "(Canvas.Left)";
