@@ -66,8 +66,8 @@ namespace Visifire.Gauges
             }
             set
             {
-                ObjectToDoubleConverter obj = new ObjectToDoubleConverter();
-                double doubleValue = (double)obj.Convert(value, null, null, null);
+                ObjectToDoubleConverter converter = new ObjectToDoubleConverter();
+                double doubleValue = (double)converter.Convert(value, null, null, null);
                 SetValue(StartWidthProperty, doubleValue);
             }
         }
@@ -88,8 +88,8 @@ namespace Visifire.Gauges
             }
             set
             {
-                ObjectToDoubleConverter obj = new ObjectToDoubleConverter();
-                double doubleValue = (double)obj.Convert(value, null, null, null);
+                ObjectToDoubleConverter converter = new ObjectToDoubleConverter();
+                double doubleValue = (double)converter.Convert(value, null, null, null);
                 SetValue(EndWidthProperty, doubleValue);
             }
         }
@@ -359,7 +359,7 @@ namespace Visifire.Gauges
             if (String.IsNullOrEmpty(unParsed))
                 return "";
 
-            string parsed = new String(unParsed.ToCharArray());
+            string parsed = unParsed;
 
             // Because of the else, a text that holds both the doubled and the single mark only has
             // the doubled mark unescaped; the single mark is not replaced.
@@ -394,14 +394,14 @@ namespace Visifire.Gauges
         {
             if (shape != null)
             {
-                Binding borderThicknessTohape = new Binding();
-                borderThicknessTohape.Path = new PropertyPath("BorderThickness");
-                borderThicknessTohape.Source = this;
-                BorderThicknessConverter obj = new BorderThicknessConverter();
-                obj.Convert(this.BorderThickness, null, null, null);
-                borderThicknessTohape.Converter = obj;
-                borderThicknessTohape.Mode = BindingMode.TwoWay;
-                shape.SetBinding(Shape.StrokeThicknessProperty, borderThicknessTohape);
+                Binding borderThicknessToShape = new Binding();
+                borderThicknessToShape.Path = new PropertyPath("BorderThickness");
+                borderThicknessToShape.Source = this;
+                BorderThicknessConverter converter = new BorderThicknessConverter();
+                converter.Convert(this.BorderThickness, null, null, null);
+                borderThicknessToShape.Converter = converter;
+                borderThicknessToShape.Mode = BindingMode.TwoWay;
+                shape.SetBinding(Shape.StrokeThicknessProperty, borderThicknessToShape);
             }
         }
 
@@ -504,7 +504,7 @@ namespace Visifire.Gauges
             {
                 if (String.IsNullOrEmpty(ScaleName))
                 {
-                    var list = ((List<CircularScale>)(from cs in this.Gauge.CircularScales where String.IsNullOrEmpty(cs.Name) select cs).ToList());
+                    var list = (from cs in this.Gauge.CircularScales where String.IsNullOrEmpty(cs.Name) select cs).ToList();
                     if (list.Count > 0)
                         scale = list.First();
                 }
@@ -519,7 +519,7 @@ namespace Visifire.Gauges
             {
                 if (String.IsNullOrEmpty(ScaleName))
                 {
-                    var list = ((List<LinearScale>)(from ls in this.Gauge.LinearScales where String.IsNullOrEmpty(ls.Name) select ls).ToList());
+                    var list = (from ls in this.Gauge.LinearScales where String.IsNullOrEmpty(ls.Name) select ls).ToList();
                     if (list.Count > 0)
                         scale = list.First();
                 }
@@ -561,12 +561,12 @@ namespace Visifire.Gauges
 
             if (this.Gauge.Type == GaugeTypes.Circular)
             {
-                if (this.Gauge.CircularScales.Count == 1 && this.Gauge.CircularScales[0]._isDefault == true && this.Gauge.CircularScales[0]._scaleGrid == null)
+                if (this.Gauge.CircularScales.Count == 1 && this.Gauge.CircularScales[0]._isDefault && this.Gauge.CircularScales[0]._scaleGrid == null)
                     return;
             }
             else
             {
-                if (this.Gauge.LinearScales.Count == 1 && this.Gauge.LinearScales[0]._isDefault == true && this.Gauge.LinearScales[0]._scaleGrid == null)
+                if (this.Gauge.LinearScales.Count == 1 && this.Gauge.LinearScales[0]._isDefault && this.Gauge.LinearScales[0]._scaleGrid == null)
                     return;
             }
 
@@ -648,11 +648,11 @@ namespace Visifire.Gauges
             {
                 // On a logarithmic scale the internal minimum and maximum are exponents, so the
                 // value is mapped by its logarithm.
-                value = Commons.Graphics.ValueToPixelPosition(minValInRadian, maxValueInRadian, (double)circularScale.InternalScaleMinimum, (double)circularScale.InternalScaleMaximum, Math.Log(StartValue, circularScale.LogarithmBase));
+                value = Commons.Graphics.ValueToPixelPosition(minValInRadian, maxValueInRadian, circularScale.InternalScaleMinimum, circularScale.InternalScaleMaximum, Math.Log(StartValue, circularScale.LogarithmBase));
             }
             else
             {
-                value = Commons.Graphics.ValueToPixelPosition(minValInRadian, maxValueInRadian, (double)circularScale.InternalScaleMinimum, (double)circularScale.InternalScaleMaximum, StartValue);
+                value = Commons.Graphics.ValueToPixelPosition(minValInRadian, maxValueInRadian, circularScale.InternalScaleMinimum, circularScale.InternalScaleMaximum, StartValue);
             }
             Dictionary<int, List<KeyValuePair<List<Point>, double>>> dictionaryOfOuterAndInnerPointsList = new Dictionary<int, List<KeyValuePair<List<Point>, double>>>();
 
@@ -661,11 +661,11 @@ namespace Visifire.Gauges
 
             if (circularScale.Logarithmic)
             {
-                lastSweepAngle = Scale.GetAngleFromRadian(Commons.Graphics.ValueToPixelPosition(minValInRadian, maxValueInRadian, (double)circularScale.InternalScaleMinimum, (double)circularScale.InternalScaleMaximum, Math.Log((double)EndValue, circularScale.LogarithmBase))) - Scale.GetAngleFromRadian(startAngle);
+                lastSweepAngle = Scale.GetAngleFromRadian(Commons.Graphics.ValueToPixelPosition(minValInRadian, maxValueInRadian, circularScale.InternalScaleMinimum, circularScale.InternalScaleMaximum, Math.Log(EndValue, circularScale.LogarithmBase))) - Scale.GetAngleFromRadian(startAngle);
             }
             else
             {
-                lastSweepAngle = Scale.GetAngleFromRadian(Commons.Graphics.ValueToPixelPosition(minValInRadian, maxValueInRadian, (double)circularScale.InternalScaleMinimum, (double)circularScale.InternalScaleMaximum, (double)EndValue)) - Scale.GetAngleFromRadian(startAngle);
+                lastSweepAngle = Scale.GetAngleFromRadian(Commons.Graphics.ValueToPixelPosition(minValInRadian, maxValueInRadian, circularScale.InternalScaleMinimum, circularScale.InternalScaleMaximum, EndValue)) - Scale.GetAngleFromRadian(startAngle);
             }
 
             decimal interval = (decimal)circularScale.InternalInterval;
@@ -701,9 +701,8 @@ namespace Visifire.Gauges
                 // this adds the piece ending at 25.
                 if ((decimal)EndValue - j > 0)
                 {
-                    decimal tempEndValue = (decimal)EndValue;
                     double tempEndAngle;
-                    List<Point> listOfPoints = GetListOfPoints4CircularRange(circularScale, i, tempEndValue, out tempEndAngle, lastSweepAngle, minValInRadian, maxValueInRadian, value, radius, centerPoint, startAngle);
+                    List<Point> listOfPoints = GetListOfPoints4CircularRange(circularScale, i, (decimal)EndValue, out tempEndAngle, lastSweepAngle, minValInRadian, maxValueInRadian, value, radius, centerPoint, startAngle);
                     listOfPointsList.Add(new KeyValuePair<List<Point>, double>(listOfPoints, tempEndAngle));
                 }
 
@@ -713,16 +712,16 @@ namespace Visifire.Gauges
             return dictionaryOfOuterAndInnerPointsList;
         }
 
-        private List<Point> GetListOfPoints4CircularRange(CircularScale scale, int i, decimal value, out double sweepAngle, double lastSweepAngle, double minValInRadian, double maxValueInRadian, double initialStartAngle, double actualRadius, Point center, double startAngle)
+        private List<Point> GetListOfPoints4CircularRange(CircularScale scale, int i, decimal value, out double sweepAngle, double lastSweepAngle, double minValInRadian, double maxValueInRadian, double initialStartAngle, double radius, Point center, double startAngle)
         {
             double valuePosition;
             if (scale.Logarithmic)
             {
-                valuePosition = Commons.Graphics.ValueToPixelPosition(minValInRadian, maxValueInRadian, (double)scale.InternalScaleMinimum, (double)scale.InternalScaleMaximum, Math.Log((double)(double)value, scale.LogarithmBase));
+                valuePosition = Commons.Graphics.ValueToPixelPosition(minValInRadian, maxValueInRadian, scale.InternalScaleMinimum, scale.InternalScaleMaximum, Math.Log((double)value, scale.LogarithmBase));
             }
             else
             {
-                valuePosition = Commons.Graphics.ValueToPixelPosition(minValInRadian, maxValueInRadian, (double)scale.InternalScaleMinimum, (double)scale.InternalScaleMaximum, (double)(double)value);
+                valuePosition = Commons.Graphics.ValueToPixelPosition(minValInRadian, maxValueInRadian, scale.InternalScaleMinimum, scale.InternalScaleMaximum, (double)value);
             }
 
             sweepAngle = Scale.GetAngleFromRadian(valuePosition) - Scale.GetAngleFromRadian(startAngle);
@@ -743,74 +742,74 @@ namespace Visifire.Gauges
 
             if (i == 0)
             {
-                return GetListOfPoints4CircularRange(actualRadius, center, startAngle, valuePosition, width, true);
+                return GetListOfPoints4CircularRange(radius, center, startAngle, valuePosition, width, true);
             }
             else
             {
-                return GetListOfPoints4CircularRange(actualRadius, center, startAngle, valuePosition, width, false);
+                return GetListOfPoints4CircularRange(radius, center, startAngle, valuePosition, width, false);
             }
         }
         /// <summary>
-        /// Returns two points: the start of the edge at startAngle on outerRadius and the end at
-        /// endAngle on innerRadius. For the outer edge, "Inside" keeps the edge on the base radius;
+        /// Returns two points: the start of the edge at startAngle on startRadius and the end at
+        /// endAngle on endRadius. For the outer edge, "Inside" keeps the edge on the base radius;
         /// for the inner edge, "Outside" does.
         /// </summary>
         private List<Point> GetListOfPoints4CircularRange(double radius, Point center, double startAngle, double endAngle, double endWidth, bool isOuter)
         {
-            double outerRadius = 0, innerRadius = 0;
+            double startRadius = 0, endRadius = 0;
 
             if (isOuter)
             {
                 if (Placement == PlacementTypes.Center)
                 {
-                    outerRadius = radius + (radius * (double)StartWidth / 2d);
-                    innerRadius = radius + (radius * endWidth / 2d);
+                    startRadius = radius + (radius * (double)StartWidth / 2d);
+                    endRadius = radius + (radius * endWidth / 2d);
 
                     // OuterRadius and InnerRadius keep the mean of the start and end radii of the
                     // last piece computed; GetPathGeometry uses them as the arc size, so they must
                     // be set before the geometry is built.
-                    OuterRadius = (outerRadius + innerRadius) / 2.0;
+                    OuterRadius = (startRadius + endRadius) / 2.0;
                 }
                 else if (Placement == PlacementTypes.Inside)
                 {
-                    innerRadius = outerRadius = radius;
+                    endRadius = startRadius = radius;
                     OuterRadius = radius;
                 }
                 else
                 {
-                    outerRadius = radius + (radius * (double)StartWidth);
-                    innerRadius = radius + (radius * endWidth);
-                    OuterRadius = (outerRadius + innerRadius) / 2.0;
+                    startRadius = radius + (radius * (double)StartWidth);
+                    endRadius = radius + (radius * endWidth);
+                    OuterRadius = (startRadius + endRadius) / 2.0;
                 }
             }
             else
             {
                 if (Placement == PlacementTypes.Center)
                 {
-                    outerRadius = radius - (radius * (double)StartWidth / 2d);
-                    innerRadius = radius - (radius * endWidth / 2d);
-                    InnerRadius = (outerRadius + innerRadius) / 2.0;
+                    startRadius = radius - (radius * (double)StartWidth / 2d);
+                    endRadius = radius - (radius * endWidth / 2d);
+                    InnerRadius = (startRadius + endRadius) / 2.0;
                 }
                 else if (Placement == PlacementTypes.Inside)
                 {
-                    outerRadius = radius - (radius * ((double)StartWidth));
-                    innerRadius = radius - (radius * (endWidth));
-                    InnerRadius = (outerRadius + innerRadius) / 2.0;
+                    startRadius = radius - (radius * ((double)StartWidth));
+                    endRadius = radius - (radius * (endWidth));
+                    InnerRadius = (startRadius + endRadius) / 2.0;
                 }
                 else
                 {
-                    innerRadius = outerRadius = radius;
+                    endRadius = startRadius = radius;
                     InnerRadius = radius;
                 }
             }
             List<Point> listOfPoints = new List<Point>();
-            double initialX = (outerRadius * Math.Cos(startAngle) + center.X);
-            double initialY = (outerRadius * Math.Sin(startAngle) + center.Y);
+            double initialX = (startRadius * Math.Cos(startAngle) + center.X);
+            double initialY = (startRadius * Math.Sin(startAngle) + center.Y);
 
             listOfPoints.Add(new Point(initialX, initialY));
 
-            double endX = (innerRadius * Math.Cos(endAngle) + center.X);
-            double endY = (innerRadius * Math.Sin(endAngle) + center.Y);
+            double endX = (endRadius * Math.Cos(endAngle) + center.X);
+            double endY = (endRadius * Math.Sin(endAngle) + center.Y);
 
             listOfPoints.Add(new Point(endX, endY));
 
@@ -837,9 +836,7 @@ namespace Visifire.Gauges
                     radius = this.InnerRadius;
                     isOuter = false;
                 }
-                PathFigure pathFigure = GetPathFigure(item.Value, radius, isOuter);
-
-                pathFigureCollection.Add(pathFigure);
+                pathFigureCollection.Add(GetPathFigure(item.Value, radius, isOuter));
             }
 
             pathGeometry.Figures = pathFigureCollection;
@@ -932,8 +929,8 @@ namespace Visifire.Gauges
         private List<Point> GetCoordinates4LinearRange(LinearScale linearScale)
         {
             List<Point> listOfPoints = new List<Point>();
-            double left = linearScale.ActualWidth * (double)linearScale.Position.X,
-                   top = linearScale.ActualHeight * (double)linearScale.Position.Y;
+            double left = linearScale.ActualWidth * linearScale.Position.X,
+                   top = linearScale.ActualHeight * linearScale.Position.Y;
             if (linearScale.Orientation == Orientation.Vertical)
             {
                 // A scale at the top edge starts after the start margin of the scale's height;
@@ -953,11 +950,11 @@ namespace Visifire.Gauges
                 // usable length so the band stops before the bulb.
                 if (linearScale.Gauge.DefaultTemplate == DefaultTemplates.Thermometer)
                 {
-                    double radiusThermometerBulb = (base.ActualWidth / 2) * (double)linearScale.ThermometerBulbSize;
+                    double radiusThermometerBulb = (base.ActualWidth / 2) * linearScale.ThermometerBulbSize;
                     endValueOfTop = endValueOfTop - (2 * radiusThermometerBulb);
 
-                    double offSet = (base.ActualHeight / 2) * (double)linearScale.ThermometerBulbOffset;
-                    endValueOfTop = endValueOfTop - offSet;
+                    double offset = (base.ActualHeight / 2) * linearScale.ThermometerBulbOffset;
+                    endValueOfTop = endValueOfTop - offset;
                 }
 
 
@@ -982,35 +979,35 @@ namespace Visifire.Gauges
 
                 // The pixel range is given bottom-first, so on a vertical scale larger values sit
                 // higher.
-                double valueOfTop = 0;
+                double topOfStartValue = 0;
                 if (linearScale.Logarithmic)
                 {
-                    valueOfTop = Commons.Graphics.ValueToPixelPosition(endValueOfTop, top, linearScale.InternalScaleMinimum, linearScale.InternalScaleMaximum, Math.Log(StartValue, linearScale.LogarithmBase));
+                    topOfStartValue = Commons.Graphics.ValueToPixelPosition(endValueOfTop, top, linearScale.InternalScaleMinimum, linearScale.InternalScaleMaximum, Math.Log(StartValue, linearScale.LogarithmBase));
                 }
                 else
                 {
-                    valueOfTop = Commons.Graphics.ValueToPixelPosition(endValueOfTop, top, linearScale.InternalScaleMinimum, linearScale.InternalScaleMaximum, StartValue);
+                    topOfStartValue = Commons.Graphics.ValueToPixelPosition(endValueOfTop, top, linearScale.InternalScaleMinimum, linearScale.InternalScaleMaximum, StartValue);
                 }
 
-                double valueOfBottom = 0;
+                double topOfEndValue = 0;
                 if (linearScale.Logarithmic)
                 {
-                    valueOfBottom = Commons.Graphics.ValueToPixelPosition(endValueOfTop, top, linearScale.InternalScaleMinimum, linearScale.InternalScaleMaximum, Math.Log(EndValue, linearScale.LogarithmBase));
+                    topOfEndValue = Commons.Graphics.ValueToPixelPosition(endValueOfTop, top, linearScale.InternalScaleMinimum, linearScale.InternalScaleMaximum, Math.Log(EndValue, linearScale.LogarithmBase));
                 }
                 else
                 {
-                    valueOfBottom = Commons.Graphics.ValueToPixelPosition(endValueOfTop, top, linearScale.InternalScaleMinimum, linearScale.InternalScaleMaximum, EndValue);
+                    topOfEndValue = Commons.Graphics.ValueToPixelPosition(endValueOfTop, top, linearScale.InternalScaleMinimum, linearScale.InternalScaleMaximum, EndValue);
                 }
 
                 // On a vertical scale the widths are fractions of the scale height, halved.
                 double startWidth = (linearScale.ActualHeight * (double)StartWidth / 2);
                 double endWidth = (linearScale.ActualHeight * (double)EndWidth / 2);
 
-                Point startAndOuterPoint = GetPoint4LinearRange(initialLeftPoint, valueOfTop, startWidth, linearScale.Orientation, true);
-                Point endAndOuterPoint = GetPoint4LinearRange(initialLeftPoint, valueOfBottom, endWidth, linearScale.Orientation, true);
+                Point startAndOuterPoint = GetPoint4LinearRange(initialLeftPoint, topOfStartValue, startWidth, linearScale.Orientation, true);
+                Point endAndOuterPoint = GetPoint4LinearRange(initialLeftPoint, topOfEndValue, endWidth, linearScale.Orientation, true);
 
-                Point endAndInnerPoint = GetPoint4LinearRange(initialLeftPoint, valueOfBottom, endWidth, linearScale.Orientation, false);
-                Point startAndInnerPoint = GetPoint4LinearRange(initialLeftPoint, valueOfTop, startWidth, linearScale.Orientation, false);
+                Point endAndInnerPoint = GetPoint4LinearRange(initialLeftPoint, topOfEndValue, endWidth, linearScale.Orientation, false);
+                Point startAndInnerPoint = GetPoint4LinearRange(initialLeftPoint, topOfStartValue, startWidth, linearScale.Orientation, false);
 
                 listOfPoints.Add(startAndOuterPoint);
                 listOfPoints.Add(endAndOuterPoint);
@@ -1031,11 +1028,11 @@ namespace Visifire.Gauges
 
                 if (linearScale.Gauge.DefaultTemplate == DefaultTemplates.Thermometer)
                 {
-                    double radiusThermometerBulb = (base.ActualHeight / 2) * (double)linearScale.ThermometerBulbSize;
+                    double radiusThermometerBulb = (base.ActualHeight / 2) * linearScale.ThermometerBulbSize;
                     left = left + (2 * radiusThermometerBulb);
 
-                    double offSet = (base.ActualWidth / 2) * linearScale.ThermometerBulbOffset;
-                    left = left + offSet;
+                    double offset = (base.ActualWidth / 2) * linearScale.ThermometerBulbOffset;
+                    left = left + offset;
                 }
 
 
@@ -1195,15 +1192,12 @@ namespace Visifire.Gauges
             if (this.Gauge.Type == GaugeTypes.Circular)
             {
                 CircularScale circularScale = this.Scale as CircularScale;
-                Dictionary<int, List<KeyValuePair<List<Point>, double>>> dictionaryOfInnerAndOuterPointsList = GetStartAndEndCoordinates4CircularRange(circularScale);
-
-                Geometry = GetPathGeometry(dictionaryOfInnerAndOuterPointsList);
+                Geometry = GetPathGeometry(GetStartAndEndCoordinates4CircularRange(circularScale));
             }
             else
             {
                 LinearScale linearScale = this.Scale as LinearScale;
-                List<Point> linearPoints = GetCoordinates4LinearRange(linearScale);
-                Geometry = GetPathGeometry(linearPoints);
+                Geometry = GetPathGeometry(GetCoordinates4LinearRange(linearScale));
             }
         }
         #endregion
