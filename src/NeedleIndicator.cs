@@ -390,10 +390,10 @@ namespace Visifire.Gauges
                 _needleCap.Width = Math.Max(GetValueInPixel(Convert.ToDouble(CapWidth), cirScale, cirScale.ActualWidth, cirScale.ActualHeight), 1);
                 _needleCap.Height = Math.Max(GetValueInPixel(Convert.ToDouble(CapWidth), cirScale, cirScale.ActualWidth, cirScale.ActualHeight), 1);
 
-                double startAngleInRadian = Visifire.Gauges.Scale.GetRadians(Convert.ToDouble(cirScale.StartAngle));
+                double startAngleInRadian = Visifire.Gauges.Scale.GetRadians(cirScale.StartAngle);
                 // The end angle is the start plus the sweep. Example: a start of 135° and a sweep
                 // of 270° end at 405°, still measured from the same zero.
-                double endAngleInRadian = Visifire.Gauges.Scale.GetRadians(Convert.ToDouble(cirScale.StartAngle)) + Visifire.Gauges.Scale.GetRadians(Convert.ToDouble(cirScale.SweepAngle));
+                double endAngleInRadian = Visifire.Gauges.Scale.GetRadians(cirScale.StartAngle) + Visifire.Gauges.Scale.GetRadians(cirScale.SweepAngle);
 
                 double angle = 0;
                 if (cirScale.Logarithmic)
@@ -448,8 +448,7 @@ namespace Visifire.Gauges
                             startAngle = Graphics.ValueToPixelPosition(startAngleInRadian, endAngleInRadian, cirScale.InternalScaleMinimum, cirScale.InternalScaleMaximum, Convert.ToDouble(cirScale.Minimum));
                         }
 
-                        double startAngleInDegree = Graphics.GetAngleInDegree(startAngle);
-                        transform.Angle = startAngleInDegree;
+                        transform.Angle = Graphics.GetAngleInDegree(startAngle);
                     }
                     else
                     {
