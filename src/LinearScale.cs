@@ -6,7 +6,6 @@ using Windows.UI.Xaml.Controls;
 using Windows.UI.Xaml.Data;
 using Windows.UI.Xaml.Media;
 using Windows.UI.Xaml.Shapes;
-using Visifire.Gauges;
 using Visifire.Gauges.Commons;
 using Visifire.Gauges.Commons.Converters;
 using System.Collections.ObjectModel;
@@ -64,7 +63,7 @@ namespace Visifire.Gauges
             }
             set
             {
-                // Input is stored as a Point because the layout code casts Position straight to
+                // Input is stored as a Point because the getter casts the stored value straight to
                 // Point.
                 ObjectToPointConverter converter = new ObjectToPointConverter();
                 Point convertedValue = (Point)converter.Convert(value, null, null, null);
@@ -101,7 +100,7 @@ namespace Visifire.Gauges
             }
             set
             {
-                // Stored as double because the layout code casts it with (double).
+                // Stored as double because the getter casts the stored value with (double).
                 ObjectToDoubleConverter converter = new ObjectToDoubleConverter();
                 double convertedValue = (double)converter.Convert(value, null, null, null);
 
@@ -423,15 +422,11 @@ namespace Visifire.Gauges
                 // a plain rectangle.
                 if (Gauge.DefaultTemplate == DefaultTemplates.Thermometer)
                 {
-                    List<Point> listOfPoints = GetListOfPoints4ThermometerScale();
-
-                    Geometry = GetPathGeometry4Thermometer(listOfPoints);
+                    Geometry = GetPathGeometry4Thermometer(GetListOfPoints4ThermometerScale());
                 }
                 else
                 {
-                    List<Point> listOfPoints = GetListOfPoints4LinearScale();
-
-                    Geometry = GetPathGeometry(listOfPoints);
+                    Geometry = GetPathGeometry(GetListOfPoints4LinearScale());
                 }
             }
         }
@@ -443,9 +438,9 @@ namespace Visifire.Gauges
             // end.
             if (Orientation == Orientation.Vertical)
             {
-                double x = ActualWidth * ((Point)Position).X;
+                double x = ActualWidth * Position.X;
                 // Both margin branches below give y = ActualHeight * (Position.Y + StartMargin).
-                double y = ActualHeight * ((Point)Position).Y;
+                double y = ActualHeight * Position.Y;
 
                 // Adjust for the margins for vertical scale
                 if (y != 0)
@@ -465,7 +460,7 @@ namespace Visifire.Gauges
                 // to 330.
                 double y2 = ActualHeight - ActualHeight * EndMargin;
 
-                double bulbSizeInPixel = ActualWidth / 2 * (double)ThermometerBulbSize;
+                double bulbSizeInPixel = ActualWidth / 2 * ThermometerBulbSize;
                 BulbSizeInPixel = bulbSizeInPixel;
                 y2 -= bulbSizeInPixel * 2;
 
@@ -488,8 +483,8 @@ namespace Visifire.Gauges
             {
                 // Horizontal: the bulb sits at the start, so the bar's left end is pushed right by
                 // the bulb diameter plus the neck.
-                double x = ActualWidth * ((Point)Position).X;
-                double y = ActualHeight * ((Point)Position).Y;
+                double x = ActualWidth * Position.X;
+                double y = ActualHeight * Position.Y;
 
                 // Adjust for the margins for horizontal scale
                 if (x != 0)
@@ -504,7 +499,7 @@ namespace Visifire.Gauges
                 y -= (thicknessInpixel / 2);
                 double x2 = ActualWidth - ActualWidth * EndMargin;
 
-                double bulbSizeInPixel = ActualHeight / 2 * (double)ThermometerBulbSize;
+                double bulbSizeInPixel = ActualHeight / 2 * ThermometerBulbSize;
                 BulbSizeInPixel = bulbSizeInPixel;
                 x += bulbSizeInPixel * 2;
 
@@ -536,8 +531,8 @@ namespace Visifire.Gauges
             List<Point> listOfPoints = new List<Point>();
             if (Orientation == Orientation.Vertical)
             {
-                double x = ActualWidth * ((Point)Position).X;
-                double y = ActualHeight * ((Point)Position).Y;
+                double x = ActualWidth * Position.X;
+                double y = ActualHeight * Position.Y;
 
                 // Adjust for the margins for vertical scale
                 if (y != 0)
@@ -552,7 +547,7 @@ namespace Visifire.Gauges
                     // by 400 with size 0.1 gives 300 / 2 * 0.1 = 15 px, shortening the bar by 30
                     // px plus the neck.
                     double avgActualWidthHeight = (this.ActualWidth + this.ActualHeight) / 2;
-                    double bulbSizeInPixel = (avgActualWidthHeight / 2) * (double)ThermometerBulbSize;
+                    double bulbSizeInPixel = (avgActualWidthHeight / 2) * ThermometerBulbSize;
                     BulbSizeInPixel = bulbSizeInPixel;
                     y2 -= bulbSizeInPixel * 2;
 
@@ -572,8 +567,8 @@ namespace Visifire.Gauges
             }
             else
             {
-                double x = ActualWidth * ((Point)Position).X;
-                double y = ActualHeight * ((Point)Position).Y;
+                double x = ActualWidth * Position.X;
+                double y = ActualHeight * Position.Y;
 
                 // Adjust for the margins for horizontal scale
                 if (x != 0)
@@ -588,7 +583,7 @@ namespace Visifire.Gauges
                     double avgActualWidthHeight = (this.ActualWidth + this.ActualHeight) / 2;
                     // As in the vertical case, the bulb size uses half the mean of width and
                     // height, and the bar's start moves right by the diameter plus the neck.
-                    double bulbSizeInPixel = (avgActualWidthHeight / 2) * (double)ThermometerBulbSize ;
+                    double bulbSizeInPixel = (avgActualWidthHeight / 2) * ThermometerBulbSize ;
                     BulbSizeInPixel = bulbSizeInPixel;
                     x += bulbSizeInPixel * 2;
 
