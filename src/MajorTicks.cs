@@ -316,22 +316,22 @@ namespace Visifire.Gauges
             double x = 0;
             double y = 0;
 
-            double width = scale.ActualWidth * scale.Position.X;
-            double height = scale.ActualHeight * scale.Position.Y;
+            double cx = scale.ActualWidth * scale.Position.X;
+            double cy = scale.ActualHeight * scale.Position.Y;
 
             
             if (scale.Orientation == Orientation.Vertical)
             {
-                if (height != 0)
+                if (cy != 0)
                 {
                     // Once a position offset is set, the start margin is scaled by this control's
                     // height and added to it. Otherwise the margin alone, scaled by the scale's
                     // height, marks where values begin.
-                    height = height + ActualHeight * scale.StartMargin;
+                    cy = cy + ActualHeight * scale.StartMargin;
                 }
                 else
                 {
-                    height = scale.ActualHeight * scale.StartMargin;
+                    cy = scale.ActualHeight * scale.StartMargin;
                 }
 
                 double valueEndPixel = scale.ActualHeight - scale.ActualHeight * scale.EndMargin;
@@ -340,11 +340,11 @@ namespace Visifire.Gauges
                 // end, so the maximum tick stays above the bulb.
                 if (scale.Gauge.DefaultTemplate == DefaultTemplates.Thermometer)
                 {
-                    double pixelRadius = scale.ActualWidth / 2 * (double)scale.ThermometerBulbSize;
+                    double pixelRadius = scale.ActualWidth / 2 * scale.ThermometerBulbSize;
                     valueEndPixel -= pixelRadius * 2;
 
                     double bulbOffsetPixel = (ActualHeight / 2) * scale.ThermometerBulbOffset;
-                    valueEndPixel -= (double)bulbOffsetPixel;
+                    valueEndPixel -= bulbOffsetPixel;
                 }
 
                 double scaleThicknessPixel = (scale.ActualWidth / 2) * Convert.ToDouble(scale.ScaleThickness);
@@ -354,20 +354,20 @@ namespace Visifire.Gauges
                 // shifted back by half their own length.
                 if (this.Placement == PlacementTypes.Inside)
                 {
-                    width += ( scaleThicknessPixel /2 ) ;
+                    cx += ( scaleThicknessPixel /2 ) ;
                 }
                 else if (this.Placement == PlacementTypes.Outside)
                 {
-                    width -= (scaleThicknessPixel / 2);
-                    width -= element.Width;
+                    cx -= (scaleThicknessPixel / 2);
+                    cx -= element.Width;
                 }
                 else
                 {
-                    width -= element.Width / 2;
+                    cx -= element.Width / 2;
                 }
 
-                x = width;
-                y = Graphics.ValueToPixelPosition(valueEndPixel, height, scale.InternalScaleMinimum, scale.InternalScaleMaximum, (double)value);
+                x = cx;
+                y = Graphics.ValueToPixelPosition(valueEndPixel, cy, scale.InternalScaleMinimum, scale.InternalScaleMaximum, (double)value);
 
                 element.SetValue(Canvas.LeftProperty, x);
                 element.SetValue(Canvas.TopProperty, y - element.Height / 2);
@@ -397,13 +397,13 @@ namespace Visifire.Gauges
             }
             else
             {
-                if (width != 0)
+                if (cx != 0)
                 {
-                    width = width + ActualWidth * scale.StartMargin;
+                    cx = cx + ActualWidth * scale.StartMargin;
                 }
                 else
                 {
-                    width = scale.ActualWidth * scale.StartMargin;
+                    cx = scale.ActualWidth * scale.StartMargin;
                 }
 
                 double valueEndPixel = scale.ActualWidth - scale.ActualWidth * scale.EndMargin;
@@ -412,31 +412,31 @@ namespace Visifire.Gauges
                 // pushed past the bulb diameter and the bulb offset.
                 if (scale.Gauge.DefaultTemplate == DefaultTemplates.Thermometer)
                 {
-                    double pixelRadius = scale.ActualHeight / 2 * (double)scale.ThermometerBulbSize;
-                    width += pixelRadius * 2;
+                    double pixelRadius = scale.ActualHeight / 2 * scale.ThermometerBulbSize;
+                    cx += pixelRadius * 2;
                     
                     double bulbOffsetPixel = (ActualWidth / 2) * scale.ThermometerBulbOffset;
-                    width += bulbOffsetPixel;
+                    cx += bulbOffsetPixel;
                 }
 
                 double scaleThicknessPixel = (scale.ActualHeight / 2) * Convert.ToDouble(scale.ScaleThickness);
 
                 if (this.Placement == PlacementTypes.Inside)
                 {
-                    height += ( scaleThicknessPixel / 2 );
+                    cy += ( scaleThicknessPixel / 2 );
                 }
                 else if (this.Placement == PlacementTypes.Outside)
                 {
-                    height -= (scaleThicknessPixel / 2);
-                    height -= element.Height;
+                    cy -= (scaleThicknessPixel / 2);
+                    cy -= element.Height;
                 }
                 else
                 {
-                    height -= element.Height / 2;
+                    cy -= element.Height / 2;
                 }
 
-                x = Graphics.ValueToPixelPosition(width, valueEndPixel, scale.InternalScaleMinimum, scale.InternalScaleMaximum, (double)value);
-                y = height;
+                x = Graphics.ValueToPixelPosition(cx, valueEndPixel, scale.InternalScaleMinimum, scale.InternalScaleMaximum, (double)value);
+                y = cy;
 
                 // In the horizontal case the length-wise element is rotated 90° to stand across
                 // the scale. Each placement needs its own Left offset and rotation origin so that
@@ -543,8 +543,8 @@ namespace Visifire.Gauges
                         radius -= radius * Convert.ToDouble(scale.ScaleThickness) / 2;
                     }
 
-                    double startAngleInRadians = Scale.GetRadians((double)scale.StartAngle);
-                    double endAngleInRadians = Scale.GetRadians((double)scale.StartAngle) + Scale.GetRadians((double)scale.SweepAngle);
+                    double startAngleInRadians = Scale.GetRadians(scale.StartAngle);
+                    double endAngleInRadians = Scale.GetRadians(scale.StartAngle) + Scale.GetRadians(scale.SweepAngle);
                     
                     // Maps the value linearly onto the arc. With start 180°, sweep 180° and range
                     // 0..100, a value of 50 lands at 270° (3π/2 radians).

@@ -294,7 +294,7 @@ namespace Visifire.Gauges
             decimal startVal = Convert.ToDecimal(Parent.InternalScaleMinimum);
             decimal endVal = Convert.ToDecimal(Parent.InternalScaleMaximum);
 
-            decimal step = Convert.ToDecimal((double)interval);
+            decimal step = Convert.ToDecimal(interval);
 
             double majorIntv = 0;
 
@@ -394,7 +394,7 @@ namespace Visifire.Gauges
             shape.Width = Math.Max(GetTickLengthInPixel((double)TickLength, scale), 0.05); 
             shape.Height = Math.Max(GetTickWidth((double)TickWidth, scale), 0.01);
 
-            double endPoint = scale.ActualWidth * scale.Position.X;
+            double cx = scale.ActualWidth * scale.Position.X;
             double cy = scale.ActualHeight * scale.Position.Y;
 
             double marLeft = 0;
@@ -409,7 +409,7 @@ namespace Visifire.Gauges
                     cy = scale.ActualHeight * scale.StartMargin;
                 // indStartPoint is the pixel for the minimum value. Vertical scales grow upward,
                 // so the minimum sits at the bottom, less the end margin.
-                double indStartPoint = scale.ActualHeight - (((scale.ActualHeight * scale.EndMargin)));
+                double indStartPoint = scale.ActualHeight - scale.ActualHeight * scale.EndMargin;
 
                 if (scale.Gauge.DefaultTemplate == DefaultTemplates.Thermometer)
                 {
@@ -417,7 +417,7 @@ namespace Visifire.Gauges
                     double stemGap;
 
                     //Reduce the indicator range
-                    bulbRadius = ((scale.ActualWidth / 2) * (double)scale.ThermometerBulbSize);
+                    bulbRadius = ((scale.ActualWidth / 2) * scale.ThermometerBulbSize);
                     // On a thermometer the bulb and the gap above it are taken off the bottom, so
                     // the value range starts above the bulb.
                     indStartPoint = indStartPoint - (bulbRadius * 2);
@@ -426,22 +426,22 @@ namespace Visifire.Gauges
                     indStartPoint = indStartPoint - stemGap;
                 }
 
-                double indicatorThickness = (scale.ActualWidth / 2) * Convert.ToDouble(scale.ScaleThickness);
+                double scaleThicknessPixel = (scale.ActualWidth / 2) * Convert.ToDouble(scale.ScaleThickness);
 
                 // Inside places the tick on the far side of the band from Position, and Outside on
                 // the near side, shifted by a full tick length so that the tick ends at the band
                 // edge. Center splits the tick across the Position line.
                 if (Placement == PlacementTypes.Inside)
-                    endPoint = endPoint + indicatorThickness / 2;
+                    cx = cx + scaleThicknessPixel / 2;
                 else if (Placement == PlacementTypes.Outside)
                 {
-                    endPoint = endPoint - indicatorThickness / 2;
-                    endPoint = endPoint - shape.Width;
+                    cx = cx - scaleThicknessPixel / 2;
+                    cx = cx - shape.Width;
                 }
                 else
-                    endPoint = endPoint - shape.Width / 2;
+                    cx = cx - shape.Width / 2;
 
-                marLeft = endPoint;
+                marLeft = cx;
 
                 double pos = 0;
 
@@ -487,30 +487,30 @@ namespace Visifire.Gauges
             else
             {
                 //Adding Margins
-                if (endPoint != 0)
-                    endPoint = endPoint + (ActualWidth * scale.StartMargin);
+                if (cx != 0)
+                    cx = cx + (ActualWidth * scale.StartMargin);
                 else
-                    endPoint = scale.ActualWidth * scale.StartMargin;
-                double indStartPoint = scale.ActualWidth - (((scale.ActualWidth * scale.EndMargin)));
+                    cx = scale.ActualWidth * scale.StartMargin;
+                double indStartPoint = scale.ActualWidth - scale.ActualWidth * scale.EndMargin;
 
                 if (scale.Gauge.DefaultTemplate == DefaultTemplates.Thermometer)
                 {
                     //Reduce the indicator range
-                    double bulbRadius = ((scale.ActualHeight / 2) * (double)scale.ThermometerBulbSize);
+                    double bulbRadius = ((scale.ActualHeight / 2) * scale.ThermometerBulbSize);
                     // On a horizontal thermometer the bulb sits at the minimum end, so the start
                     // point moves right by the bulb diameter plus the gap.
-                    endPoint = endPoint + bulbRadius * 2;
+                    cx = cx + bulbRadius * 2;
                     double stemGap = (ActualWidth / 2) * scale.ThermometerBulbOffset;
-                    endPoint = endPoint + stemGap;
+                    cx = cx + stemGap;
                 }
 
-                double indicatorThickness = (scale.ActualHeight / 2) * Convert.ToDouble(scale.ScaleThickness);
+                double scaleThicknessPixel = (scale.ActualHeight / 2) * Convert.ToDouble(scale.ScaleThickness);
 
                 if (Placement == PlacementTypes.Inside)
-                    cy = cy + indicatorThickness / 2;
+                    cy = cy + scaleThicknessPixel / 2;
                 else if (Placement == PlacementTypes.Outside)
                 {
-                    cy = cy - (indicatorThickness / 2);
+                    cy = cy - (scaleThicknessPixel / 2);
                     cy = cy - shape.Height;
                 }
                 else
@@ -518,11 +518,11 @@ namespace Visifire.Gauges
 
                 if (scale.Logarithmic)
                 {
-                    marLeft = Graphics.ValueToPixelPosition(endPoint, indStartPoint, Convert.ToDouble(minVal), Convert.ToDouble(maxVal), Math.Log(Convert.ToDouble(value), scale.LogarithmBase));
+                    marLeft = Graphics.ValueToPixelPosition(cx, indStartPoint, Convert.ToDouble(minVal), Convert.ToDouble(maxVal), Math.Log(Convert.ToDouble(value), scale.LogarithmBase));
                 }
                 else
                 {
-                    marLeft = Graphics.ValueToPixelPosition(endPoint, indStartPoint, Convert.ToDouble(minVal), Convert.ToDouble(maxVal), Convert.ToDouble(value));
+                    marLeft = Graphics.ValueToPixelPosition(cx, indStartPoint, Convert.ToDouble(minVal), Convert.ToDouble(maxVal), Convert.ToDouble(value));
                 }
 
                 marTop = cy;
@@ -616,10 +616,10 @@ namespace Visifire.Gauges
                 radius = radius - ((radius * Convert.ToDouble(scale.ScaleThickness)) / 2);
             }
 
-            double startAngle = Scale.GetRadians((double)scale.StartAngle);
+            double startAngle = Scale.GetRadians(scale.StartAngle);
             // The end angle is StartAngle plus SweepAngle in radians, so a negative sweep maps
             // values anticlockwise.
-            double endAngle = Scale.GetRadians((double)scale.StartAngle) + Scale.GetRadians((double)scale.SweepAngle);
+            double endAngle = Scale.GetRadians(scale.StartAngle) + Scale.GetRadians(scale.SweepAngle);
 
             double value2Angle;
 
@@ -636,7 +636,7 @@ namespace Visifire.Gauges
             double x = radius * Math.Cos(value2Angle) + center.X;
             double y = radius * Math.Sin(value2Angle) + center.Y;
 
-            double tn = Graphics.GetAngleInDegree(value2Angle);
+            double angleInDegree = Graphics.GetAngleInDegree(value2Angle);
 
             // Left and Top place the tick's centre on the computed point. This only holds with the
             // 0.5, 0.5 rotation origin set below.
@@ -651,17 +651,17 @@ namespace Visifire.Gauges
                 {
                     // The triangle is turned 180 degrees for Outside and Center so that it points
                     // the other way from Inside.
-                    rt.Angle = 180 + tn;
+                    rt.Angle = 180 + angleInDegree;
                 }
                 else
                 {
-                    rt.Angle = tn;
+                    rt.Angle = angleInDegree;
                 }
 
             }
             else
             {
-                rt.Angle = tn;
+                rt.Angle = angleInDegree;
             }
             shape.RenderTransformOrigin = new Point(0.5, 0.5);
             shape.RenderTransform = rt;
