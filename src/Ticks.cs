@@ -78,7 +78,7 @@ namespace Visifire.Gauges
             // gauges, otherwise length-axis size * tickWidth / 8. For example, a vertical scale
             // with ActualHeight 400 and tickWidth 0.1 gives 5 px. A non-circular scale must be a
             // LinearScale.
-            double tickLengthInPixel = tickWidth;
+            double tickWidthInPixel = tickWidth;
 
             double length = 0;
             if (scale.Gauge.Type == GaugeTypes.Circular)
@@ -100,8 +100,8 @@ namespace Visifire.Gauges
             }
 
 
-            tickLengthInPixel = tickLengthInPixel * (length) / 2;
-            return tickLengthInPixel;
+            tickWidthInPixel = tickWidthInPixel * (length) / 2;
+            return tickWidthInPixel;
         }       
        
         #endregion
@@ -356,19 +356,19 @@ namespace Visifire.Gauges
                         // The XAML namespace must be declared for XamlReader to resolve the
                         // element. With Stretch Fill the path data is scaled into the given Width
                         // and Height, so only its shape matters, not its coordinates.
-                        shapeString = String.Format("<Path xmlns=\"http://schemas.microsoft.com/winfx/2006/xaml/presentation\" xmlns:x=\"http://schemas.microsoft.com/winfx/2006/xaml\" Height=\"6\" Width=\"6\" Fill=\"#FFFFFFFF\" Stretch=\"Fill\" Stroke=\"#FF000000\" Data=\"M126.66666,111 L156.33333,84.333336 M156.00032,111 L126.33299,84.667\" StrokeThickness=\"0.5\" />");
+                        shapeString = "<Path xmlns=\"http://schemas.microsoft.com/winfx/2006/xaml/presentation\" xmlns:x=\"http://schemas.microsoft.com/winfx/2006/xaml\" Height=\"6\" Width=\"6\" Fill=\"#FFFFFFFF\" Stretch=\"Fill\" Stroke=\"#FF000000\" Data=\"M126.66666,111 L156.33333,84.333336 M156.00032,111 L126.33299,84.667\" StrokeThickness=\"0.5\" />";
                     }
                     break;
 
                 case Visifire.Gauges.Shapes.Diamond:
                     {
-                        shapeString = String.Format("<Path xmlns=\"http://schemas.microsoft.com/winfx/2006/xaml/presentation\" xmlns:x=\"http://schemas.microsoft.com/winfx/2006/xaml\" Height=\"11\" Width=\"8\" Fill=\"#FFFFFFFF\" Stretch=\"Fill\" Stroke=\"#FF000000\" Data=\"M97.374908,52.791668 L94.541656,57.041668 L97.386475,61.010586 L100.59509,57.010422 z\" StrokeThickness=\"0.8\"/>");
+                        shapeString = "<Path xmlns=\"http://schemas.microsoft.com/winfx/2006/xaml/presentation\" xmlns:x=\"http://schemas.microsoft.com/winfx/2006/xaml\" Height=\"11\" Width=\"8\" Fill=\"#FFFFFFFF\" Stretch=\"Fill\" Stroke=\"#FF000000\" Data=\"M97.374908,52.791668 L94.541656,57.041668 L97.386475,61.010586 L100.59509,57.010422 z\" StrokeThickness=\"0.8\"/>";
                     }
                     break;
 
                 case Visifire.Gauges.Shapes.Triangle:
                     {
-                        shapeString = String.Format("<Path xmlns=\"http://schemas.microsoft.com/winfx/2006/xaml/presentation\" xmlns:x=\"http://schemas.microsoft.com/winfx/2006/xaml\" Height=\"8\" Margin=\"0,0,0,0\" Width=\"8\" Fill=\"#FFFFFFFF\" Stretch=\"Fill\" Stroke=\"#FF000000\" StrokeThickness=\"0.8\" Data=\"M158.89264,40.166725 L158.89264,46.921658 L168.00789,43.5 z\"/>");
+                        shapeString = "<Path xmlns=\"http://schemas.microsoft.com/winfx/2006/xaml/presentation\" xmlns:x=\"http://schemas.microsoft.com/winfx/2006/xaml\" Height=\"8\" Margin=\"0,0,0,0\" Width=\"8\" Fill=\"#FFFFFFFF\" Stretch=\"Fill\" Stroke=\"#FF000000\" StrokeThickness=\"0.8\" Data=\"M158.89264,40.166725 L158.89264,46.921658 L168.00789,43.5 z\"/>";
                     }
                     break;
 
@@ -376,7 +376,7 @@ namespace Visifire.Gauges
                     {
                         // No size is set here. Stretch Fill lets the rectangle take whatever size
                         // it is given.
-                        shapeString = String.Format("<Rectangle xmlns=\"http://schemas.microsoft.com/winfx/2006/xaml/presentation\" xmlns:x=\"http://schemas.microsoft.com/winfx/2006/xaml\" Stretch=\"Fill\" />");
+                        shapeString = "<Rectangle xmlns=\"http://schemas.microsoft.com/winfx/2006/xaml/presentation\" xmlns:x=\"http://schemas.microsoft.com/winfx/2006/xaml\" Stretch=\"Fill\" />";
                     }
                    break;
             }
