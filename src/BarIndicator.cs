@@ -36,7 +36,7 @@ namespace Visifire.Gauges
         private Orientation _oldOrientation;
         private BarParams barParams;
         private bool _isLoaded;
-        private int lastIndexOfACircularCurve;        
+        private int _oldCircularCurvePointCount;        
         private double _oldValue;
         private double _actualOldValue;
         private double _oldScaleMaximum;
@@ -459,20 +459,20 @@ namespace Visifire.Gauges
                 
                 double y1 = Graphics.ValueToPixelPosition(scaleMaximumPos, top, linearScale.InternalScaleMinimum, linearScale.InternalScaleMaximum, linearScale.InternalScaleMinimum); 
 
-                double internalValue;
+                double valuePixelPosition;
                 if (linearScale.Logarithmic)
                 {
-                    internalValue = Graphics.ValueToPixelPosition(scaleMaximumPos, top, linearScale.InternalScaleMinimum, linearScale.InternalScaleMaximum, Math.Log(this.InternalValue, linearScale.LogarithmBase));
+                    valuePixelPosition = Graphics.ValueToPixelPosition(scaleMaximumPos, top, linearScale.InternalScaleMinimum, linearScale.InternalScaleMaximum, Math.Log(this.InternalValue, linearScale.LogarithmBase));
                 }
                 else
                 {
-                    internalValue = Graphics.ValueToPixelPosition(scaleMaximumPos, top, linearScale.InternalScaleMinimum, linearScale.InternalScaleMaximum, this.InternalValue);
+                    valuePixelPosition = Graphics.ValueToPixelPosition(scaleMaximumPos, top, linearScale.InternalScaleMinimum, linearScale.InternalScaleMaximum, this.InternalValue);
                 }
 
-                List<PointInfo> outerPointsCollection4Vertical = new List<PointInfo> { new PointInfo { Point = new Point(x1 - (topWidthInPixel / 2.0), internalValue) }, new PointInfo { Point = new Point(x1 - (topWidthInPixel / 2.0), y1) }, new PointInfo { Point = new Point(x1 - (topWidthInPixel / 2.0), y1 + thermometerBulbOffset) }, new PointInfo { Point = new Point(x1 - (topWidthInPixel / 2.0), top) } };
+                List<PointInfo> outerPointsCollection4Vertical = new List<PointInfo> { new PointInfo { Point = new Point(x1 - (topWidthInPixel / 2.0), valuePixelPosition) }, new PointInfo { Point = new Point(x1 - (topWidthInPixel / 2.0), y1) }, new PointInfo { Point = new Point(x1 - (topWidthInPixel / 2.0), y1 + thermometerBulbOffset) }, new PointInfo { Point = new Point(x1 - (topWidthInPixel / 2.0), top) } };
                 dictionaryOfPointsCollection.Add(0, outerPointsCollection4Vertical);
 
-                List<PointInfo> innerPointsCollection4Vertical = new List<PointInfo> { new PointInfo { Point = new Point(x1 + (topWidthInPixel / 2.0), y1 + thermometerBulbOffset) }, new PointInfo { Point = new Point(x1 + (topWidthInPixel / 2.0), y1) }, new PointInfo { Point = new Point(x1 + (topWidthInPixel / 2.0), internalValue) }, new PointInfo { Point = new Point(x1 + (topWidthInPixel / 2.0), top) } };
+                List<PointInfo> innerPointsCollection4Vertical = new List<PointInfo> { new PointInfo { Point = new Point(x1 + (topWidthInPixel / 2.0), y1 + thermometerBulbOffset) }, new PointInfo { Point = new Point(x1 + (topWidthInPixel / 2.0), y1) }, new PointInfo { Point = new Point(x1 + (topWidthInPixel / 2.0), valuePixelPosition) }, new PointInfo { Point = new Point(x1 + (topWidthInPixel / 2.0), top) } };
                 dictionaryOfPointsCollection.Add(1, innerPointsCollection4Vertical);
 
                 CalculateLabelPosition4ThermometerBar(linearScale);
@@ -520,20 +520,20 @@ namespace Visifire.Gauges
                 double y1 = top;
                 double x1 = Graphics.ValueToPixelPosition(left, scaleMaximumPos, linearScale.InternalScaleMinimum, linearScale.InternalScaleMaximum, linearScale.InternalScaleMinimum);
 
-                double internalValue;
+                double valuePixelPosition;
                 if (linearScale.Logarithmic)
                 {
-                    internalValue = Graphics.ValueToPixelPosition(left, scaleMaximumPos, linearScale.InternalScaleMinimum, linearScale.InternalScaleMaximum, Math.Log(this.InternalValue, linearScale.LogarithmBase));
+                    valuePixelPosition = Graphics.ValueToPixelPosition(left, scaleMaximumPos, linearScale.InternalScaleMinimum, linearScale.InternalScaleMaximum, Math.Log(this.InternalValue, linearScale.LogarithmBase));
                 }
                 else
                 {
-                    internalValue = Graphics.ValueToPixelPosition(left, scaleMaximumPos, linearScale.InternalScaleMinimum, linearScale.InternalScaleMaximum, this.InternalValue);
+                    valuePixelPosition = Graphics.ValueToPixelPosition(left, scaleMaximumPos, linearScale.InternalScaleMinimum, linearScale.InternalScaleMaximum, this.InternalValue);
                 }
 
-                List<PointInfo> outerPointsCollection4Horizontal = new List<PointInfo> { new PointInfo { Point = new Point(internalValue, y1 - (topWidthInPixel / 2.0)) }, new PointInfo { Point = new Point(x1, y1 - (topWidthInPixel / 2.0)) }, new PointInfo { Point = new Point(x1 - thermometerBulbOffset, y1 - (topWidthInPixel / 2.0)) }, new PointInfo { Point = new Point(scaleMaximumPos, y1 - (topWidthInPixel / 2.0)) } };
+                List<PointInfo> outerPointsCollection4Horizontal = new List<PointInfo> { new PointInfo { Point = new Point(valuePixelPosition, y1 - (topWidthInPixel / 2.0)) }, new PointInfo { Point = new Point(x1, y1 - (topWidthInPixel / 2.0)) }, new PointInfo { Point = new Point(x1 - thermometerBulbOffset, y1 - (topWidthInPixel / 2.0)) }, new PointInfo { Point = new Point(scaleMaximumPos, y1 - (topWidthInPixel / 2.0)) } };
                 dictionaryOfPointsCollection.Add(0, outerPointsCollection4Horizontal);
 
-                List<PointInfo> innerPointsCollection4Horizontal = new List<PointInfo> { new PointInfo { Point = new Point(x1 - thermometerBulbOffset, y1 + (topWidthInPixel / 2.0)) }, new PointInfo { Point = new Point(x1, y1 + (topWidthInPixel / 2.0)) }, new PointInfo { Point = new Point(internalValue, y1 + (topWidthInPixel / 2.0)) }, new PointInfo { Point = new Point(scaleMaximumPos, y1 + (topWidthInPixel / 2.0)) } };
+                List<PointInfo> innerPointsCollection4Horizontal = new List<PointInfo> { new PointInfo { Point = new Point(x1 - thermometerBulbOffset, y1 + (topWidthInPixel / 2.0)) }, new PointInfo { Point = new Point(x1, y1 + (topWidthInPixel / 2.0)) }, new PointInfo { Point = new Point(valuePixelPosition, y1 + (topWidthInPixel / 2.0)) }, new PointInfo { Point = new Point(scaleMaximumPos, y1 + (topWidthInPixel / 2.0)) } };
                 dictionaryOfPointsCollection.Add(1, innerPointsCollection4Horizontal);
 
                 CalculateLabelPosition4ThermometerBar(linearScale);
@@ -562,26 +562,26 @@ namespace Visifire.Gauges
                 }
 
                 Point outerPoint4Vertical = GetPoint4LinearBar(offsetXLeft, offsetYBottom, barParams.ThermometerWidthInPixel4VerticalBar, linearScale.Orientation, true);
-                Point CenterBottomPoint = new Point(outerPoint4Vertical.X + (barParams.ThermometerWidthInPixel4VerticalBar / 2.0), outerPoint4Vertical.Y);
+                Point centerBottomPoint = new Point(outerPoint4Vertical.X + (barParams.ThermometerWidthInPixel4VerticalBar / 2.0), outerPoint4Vertical.Y);
                 
-                LabelPositionOutside = new Point(CenterBottomPoint.X, CenterBottomPoint.Y);
+                LabelPositionOutside = new Point(centerBottomPoint.X, centerBottomPoint.Y);
             }
             else
             {
-                double offsetYBottom;
+                double offsetXRight;
                 
                 if (linearScale.Logarithmic)
                 {
-                    offsetYBottom = Graphics.ValueToPixelPosition(barParams.MinPixelValue4LinearBar, barParams.MaxPixelValue4LinearBar, linearScale.InternalScaleMinimum, linearScale.InternalScaleMaximum, Math.Log(InternalValue, linearScale.LogarithmBase));
+                    offsetXRight = Graphics.ValueToPixelPosition(barParams.MinPixelValue4LinearBar, barParams.MaxPixelValue4LinearBar, linearScale.InternalScaleMinimum, linearScale.InternalScaleMaximum, Math.Log(InternalValue, linearScale.LogarithmBase));
                 }
                 else
                 {
-                    offsetYBottom = Graphics.ValueToPixelPosition(barParams.MinPixelValue4LinearBar, barParams.MaxPixelValue4LinearBar, linearScale.InternalScaleMinimum, linearScale.InternalScaleMaximum, InternalValue);
+                    offsetXRight = Graphics.ValueToPixelPosition(barParams.MinPixelValue4LinearBar, barParams.MaxPixelValue4LinearBar, linearScale.InternalScaleMinimum, linearScale.InternalScaleMaximum, InternalValue);
                 }
 
-                double offsetXLeft = barParams.TopPosition4HorizontalBar;
+                double offsetYBottom = barParams.TopPosition4HorizontalBar;
 
-                Point outerPoint4Horizontal = GetPoint4LinearBar(offsetYBottom, offsetXLeft, barParams.ThermometerHeightInPixel4HorizontalBar, linearScale.Orientation, true);
+                Point outerPoint4Horizontal = GetPoint4LinearBar(offsetXRight, offsetYBottom, barParams.ThermometerHeightInPixel4HorizontalBar, linearScale.Orientation, true);
                 Point centerBottomPoint = new Point(outerPoint4Horizontal.X, outerPoint4Horizontal.Y + barParams.ThermometerHeightInPixel4HorizontalBar / 2.0);
 
                 LabelPositionOutside = new Point(centerBottomPoint.X, centerBottomPoint.Y);
@@ -815,26 +815,26 @@ namespace Visifire.Gauges
                 }
 
                 Point outerPoint4Vertical = GetPoint4LinearBar(offsetXLeft, offsetYBottom, endWidth, linearScale.Orientation, true);
-                Point CenterBottomPoint = new Point(outerPoint4Vertical.X + (endWidth / 2.0), outerPoint4Vertical.Y);
+                Point centerBottomPoint = new Point(outerPoint4Vertical.X + (endWidth / 2.0), outerPoint4Vertical.Y);
 
-                LabelPositionOutside = new Point(CenterBottomPoint.X, CenterBottomPoint.Y);
+                LabelPositionOutside = new Point(centerBottomPoint.X, centerBottomPoint.Y);
             }
             else
             {
-                double offsetYBottom;
+                double offsetXRight;
                 
                 if (linearScale.Logarithmic)
                 {
-                    offsetYBottom = Graphics.ValueToPixelPosition(barParams.MinPixelValue4LinearBar, barParams.MaxPixelValue4LinearBar, linearScale.InternalScaleMinimum, linearScale.InternalScaleMaximum, Math.Log(InternalValue, linearScale.LogarithmBase));
+                    offsetXRight = Graphics.ValueToPixelPosition(barParams.MinPixelValue4LinearBar, barParams.MaxPixelValue4LinearBar, linearScale.InternalScaleMinimum, linearScale.InternalScaleMaximum, Math.Log(InternalValue, linearScale.LogarithmBase));
                 }
                 else
                 {
-                    offsetYBottom = Graphics.ValueToPixelPosition(barParams.MinPixelValue4LinearBar, barParams.MaxPixelValue4LinearBar, linearScale.InternalScaleMinimum, linearScale.InternalScaleMaximum, InternalValue);
+                    offsetXRight = Graphics.ValueToPixelPosition(barParams.MinPixelValue4LinearBar, barParams.MaxPixelValue4LinearBar, linearScale.InternalScaleMinimum, linearScale.InternalScaleMaximum, InternalValue);
                 }
 
-                double offsetXLeft = barParams.TopPosition4HorizontalBar;
+                double offsetYBottom = barParams.TopPosition4HorizontalBar;
                 
-                Point outerPoint4Horizontal = GetPoint4LinearBar(offsetYBottom, offsetXLeft, endWidth, linearScale.Orientation, true);
+                Point outerPoint4Horizontal = GetPoint4LinearBar(offsetXRight, offsetYBottom, endWidth, linearScale.Orientation, true);
                 Point centerBottomPoint = new Point(outerPoint4Horizontal.X, outerPoint4Horizontal.Y + (endWidth / 2.0));
 
                 LabelPositionOutside = new Point(centerBottomPoint.X, centerBottomPoint.Y);
@@ -955,20 +955,19 @@ namespace Visifire.Gauges
                     _labelTextBlock.Measure(new Size(Double.MaxValue, Double.MaxValue));
                     _labelBorder.Measure(new Size(Double.MaxValue, Double.MaxValue));
 
-                    double offsetXLeft = Graphics.ValueToPixelPosition(barParams.StartAngleInRadian, barParams.EndAngleInRadian, (double)Scale.InternalScaleMinimum, (double)Scale.InternalScaleMaximum, (double)Scale.InternalScaleMinimum);
-                    double valueToConsider = offsetXLeft;
+                    double offsetXLeft = Graphics.ValueToPixelPosition(barParams.StartAngleInRadian, barParams.EndAngleInRadian, Scale.InternalScaleMinimum, Scale.InternalScaleMaximum, Scale.InternalScaleMinimum);
                     double offsetXRight;
                     
                     if (Scale.Logarithmic)
                     {
-                        offsetXRight = Graphics.ValueToPixelPosition(barParams.StartAngleInRadian, barParams.EndAngleInRadian, (double)Scale.InternalScaleMinimum, (double)Scale.InternalScaleMaximum, Math.Log((double)this.InternalValue, Scale.LogarithmBase)); 
+                        offsetXRight = Graphics.ValueToPixelPosition(barParams.StartAngleInRadian, barParams.EndAngleInRadian, Scale.InternalScaleMinimum, Scale.InternalScaleMaximum, Math.Log(this.InternalValue, Scale.LogarithmBase)); 
                     }
                     else
                     {
-                        offsetXRight = Graphics.ValueToPixelPosition(barParams.StartAngleInRadian, barParams.EndAngleInRadian, (double)Scale.InternalScaleMinimum, (double)Scale.InternalScaleMaximum, (double)this.InternalValue); 
+                        offsetXRight = Graphics.ValueToPixelPosition(barParams.StartAngleInRadian, barParams.EndAngleInRadian, Scale.InternalScaleMinimum, Scale.InternalScaleMaximum, this.InternalValue); 
                     }
 
-                    double sweepAngle = Scale.GetAngleFromRadian(offsetXRight) - Scale.GetAngleFromRadian(valueToConsider);
+                    double sweepAngle = Scale.GetAngleFromRadian(offsetXRight) - Scale.GetAngleFromRadian(offsetXLeft);
 
                     CalculateLabelPosition4CircularBar(Scale as CircularScale, sweepAngle, offsetXLeft);
                     PositionLabel(true);
@@ -1083,45 +1082,45 @@ namespace Visifire.Gauges
             
             barParams.Center = center;
             
-            double tempRadius = 0.0;
+            double actualRadius = 0.0;
             
             if (Placement == PlacementTypes.Center)
             {
-                tempRadius = radiusToConsider * Convert.ToDouble(circularScale.Radius);
-                tempRadius -= tempRadius * (Convert.ToDouble(circularScale.ScaleThickness) / 2.0);
-                tempRadius -= tempRadius * DistanceFromScale;
+                actualRadius = radiusToConsider * Convert.ToDouble(circularScale.Radius);
+                actualRadius -= actualRadius * (Convert.ToDouble(circularScale.ScaleThickness) / 2.0);
+                actualRadius -= actualRadius * DistanceFromScale;
             }
             else if (Placement == PlacementTypes.Inside)
             {
-                tempRadius = radiusToConsider * Convert.ToDouble(circularScale.Radius);
-                tempRadius -= tempRadius * Convert.ToDouble(circularScale.ScaleThickness);
-                tempRadius -= tempRadius * DistanceFromScale;
+                actualRadius = radiusToConsider * Convert.ToDouble(circularScale.Radius);
+                actualRadius -= actualRadius * Convert.ToDouble(circularScale.ScaleThickness);
+                actualRadius -= actualRadius * DistanceFromScale;
             }
             else
             {
-                tempRadius = radiusToConsider * Convert.ToDouble(circularScale.Radius);
-                tempRadius += tempRadius * DistanceFromScale;
+                actualRadius = radiusToConsider * Convert.ToDouble(circularScale.Radius);
+                actualRadius += actualRadius * DistanceFromScale;
             }
             
-            barParams.ActualRadius = tempRadius;
+            barParams.ActualRadius = actualRadius;
 
-            double startAngleInRadian = Scale.GetRadians((double)circularScale.StartAngle);
-            double endAngleInRadian = Scale.GetRadians((double)circularScale.StartAngle) + Scale.GetRadians((double)circularScale.SweepAngle);
+            double startAngleInRadian = Scale.GetRadians(circularScale.StartAngle);
+            double endAngleInRadian = Scale.GetRadians(circularScale.StartAngle) + Scale.GetRadians(circularScale.SweepAngle);
 
             barParams.StartAngleInRadian = startAngleInRadian;
             barParams.EndAngleInRadian = endAngleInRadian;
           
-            double offsetXLeft = Graphics.ValueToPixelPosition(startAngleInRadian, endAngleInRadian, (double)circularScale.InternalScaleMinimum, (double)circularScale.InternalScaleMaximum, (double)circularScale.InternalScaleMinimum);
+            double offsetXLeft = Graphics.ValueToPixelPosition(startAngleInRadian, endAngleInRadian, circularScale.InternalScaleMinimum, circularScale.InternalScaleMaximum, circularScale.InternalScaleMinimum);
             double minScaleValue = offsetXLeft;
             double offsetXRight;
            
             if(circularScale.Logarithmic)
             {
-                offsetXRight = Graphics.ValueToPixelPosition(startAngleInRadian, endAngleInRadian, (double)circularScale.InternalScaleMinimum, (double)circularScale.InternalScaleMaximum, Math.Log((double)InternalValue, circularScale.LogarithmBase)); 
+                offsetXRight = Graphics.ValueToPixelPosition(startAngleInRadian, endAngleInRadian, circularScale.InternalScaleMinimum, circularScale.InternalScaleMaximum, Math.Log(InternalValue, circularScale.LogarithmBase)); 
             }
             else
             {
-                offsetXRight = Graphics.ValueToPixelPosition(startAngleInRadian, endAngleInRadian, (double)circularScale.InternalScaleMinimum, (double)circularScale.InternalScaleMaximum, (double)InternalValue); 
+                offsetXRight = Graphics.ValueToPixelPosition(startAngleInRadian, endAngleInRadian, circularScale.InternalScaleMinimum, circularScale.InternalScaleMaximum, InternalValue); 
             }
 
             double sweepAngle = Scale.GetAngleFromRadian(offsetXRight) - Scale.GetAngleFromRadian(minScaleValue);
@@ -1159,7 +1158,7 @@ namespace Visifire.Gauges
                 {
                     double angleToConsider;
 
-                    var listOfPoints = GetListOfPoints4CircularBar(circularScale, i, value, out angleToConsider, sweepAngle, startAngleInRadian, endAngleInRadian, minScaleValue, tempRadius, center, offsetXRight);
+                    var listOfPoints = GetListOfPoints4CircularBar(circularScale, i, value, out angleToConsider, sweepAngle, startAngleInRadian, endAngleInRadian, minScaleValue, actualRadius, center, offsetXRight);
                     tempListOfPoints.Add(new PointInfo { Angle = angleToConsider, Point = listOfPoints.Last() });
                     lastValue = value;
  
@@ -1173,7 +1172,7 @@ namespace Visifire.Gauges
 
                     double angleToConsider;
 
-                    var listOfPoints = GetListOfPoints4CircularBar(circularScale, i, value, out angleToConsider, sweepAngle, startAngleInRadian, endAngleInRadian, minScaleValue, tempRadius, center, offsetXRight);
+                    var listOfPoints = GetListOfPoints4CircularBar(circularScale, i, value, out angleToConsider, sweepAngle, startAngleInRadian, endAngleInRadian, minScaleValue, actualRadius, center, offsetXRight);
                     tempListOfPoints.Add(new PointInfo { Angle = angleToConsider, Point = listOfPoints.Last() });
                 }
 
@@ -1223,28 +1222,28 @@ namespace Visifire.Gauges
 
                 if ((Placement == PlacementTypes.Inside && LabelStyle == LabelStyles.Inside) || (Placement == PlacementTypes.Outside && LabelStyle == LabelStyles.Outside))
                 {
-                    double maxWidth;
+                    double startWidth;
                     if (StartWidth == null)
                     {
-                        maxWidth = percentage;
+                        startWidth = percentage;
                     }
                     else
                     {
-                        maxWidth = (double)StartWidth + 0.05;
+                        startWidth = (double)StartWidth + 0.05;
                     }
 
-                    double minWidth;
+                    double endWidth;
 
                     if (EndWidth == null)
                     {
-                        minWidth = percentage;
+                        endWidth = percentage;
                     }
                     else
                     {
-                        minWidth = (double)EndWidth + 0.05;
+                        endWidth = (double)EndWidth + 0.05;
                     }
 
-                    percentageCenter = Math.Max(maxWidth, minWidth);
+                    percentageCenter = Math.Max(startWidth, endWidth);
                 }
                 else
                 {
@@ -1277,11 +1276,11 @@ namespace Visifire.Gauges
 
             if (scale.Logarithmic)
             {
-                offsetXToGetAngle = Graphics.ValueToPixelPosition(minValInRadian, maxValueInRadian, (double)scale.InternalScaleMinimum, (double)scale.InternalScaleMaximum, Math.Log((double)value, scale.LogarithmBase));
+                offsetXToGetAngle = Graphics.ValueToPixelPosition(minValInRadian, maxValueInRadian, scale.InternalScaleMinimum, scale.InternalScaleMaximum, Math.Log(value, scale.LogarithmBase));
             }
             else
             {
-                offsetXToGetAngle = Graphics.ValueToPixelPosition(minValInRadian, maxValueInRadian, (double)scale.InternalScaleMinimum, (double)scale.InternalScaleMaximum, (double)value);
+                offsetXToGetAngle = Graphics.ValueToPixelPosition(minValInRadian, maxValueInRadian, scale.InternalScaleMinimum, scale.InternalScaleMaximum, value);
             }
 
             double angle = Scale.GetAngleFromRadian(offsetXToGetAngle) - Scale.GetAngleFromRadian(startAngle);
@@ -1375,9 +1374,7 @@ namespace Visifire.Gauges
                 double x = (r * Math.Cos(offsetXToGetAngle)) + center.X;
                 double y = (r * Math.Sin(offsetXToGetAngle)) + center.Y;
 
-                Point outerPoint = new Point(x, y);
-
-                return outerPoint;
+                return new Point(x, y);
             }
             else
             {
@@ -1402,9 +1399,7 @@ namespace Visifire.Gauges
                 double x = (r * Math.Cos(offsetXToGetAngle)) + center.X;
                 double y = (r * Math.Sin(offsetXToGetAngle)) + center.Y;
 
-                Point innerPoint = new Point(x, y);
-
-                return innerPoint;
+                return new Point(x, y);
             }
         }
 
@@ -1429,11 +1424,11 @@ namespace Visifire.Gauges
 
             if (scale.Logarithmic)
             {
-                offsetXToGetAngle = Graphics.ValueToPixelPosition(minValInRadian, maxValueInRadian, (double)scale.InternalScaleMinimum, (double)scale.InternalScaleMaximum, Math.Log((double)value, scale.LogarithmBase));
+                offsetXToGetAngle = Graphics.ValueToPixelPosition(minValInRadian, maxValueInRadian, scale.InternalScaleMinimum, scale.InternalScaleMaximum, Math.Log((double)value, scale.LogarithmBase));
             }
             else
             {
-                offsetXToGetAngle = Graphics.ValueToPixelPosition(minValInRadian, maxValueInRadian, (double)scale.InternalScaleMinimum, (double)scale.InternalScaleMaximum, (double)value);
+                offsetXToGetAngle = Graphics.ValueToPixelPosition(minValInRadian, maxValueInRadian, scale.InternalScaleMinimum, scale.InternalScaleMaximum, (double)value);
             }
 
             sweepAngle = Scale.GetAngleFromRadian(offsetXToGetAngle) - Scale.GetAngleFromRadian(startAngle);
@@ -1541,15 +1536,15 @@ namespace Visifire.Gauges
             // The r1 radius is measured at the bar start and the r2 radius at the current point,
             // so a tapered bar has different radii at its two ends.
             double r1 = 0.0, r2 = 0.0;
-            double p = Math.Min(scale.ActualWidth, scale.ActualHeight) / 2d;
-            p *= Convert.ToDouble(scale.Radius);
+            double scaleRadius = Math.Min(scale.ActualWidth, scale.ActualHeight) / 2d;
+            scaleRadius *= Convert.ToDouble(scale.Radius);
 
             if (isOuter)
             {
                 if (Placement == PlacementTypes.Center)
                 {
-                    r1 = radius + ((p * startWidth)) / 2.0;
-                    r2 = radius + ((p * endWidth)) / 2.0;
+                    r1 = radius + ((scaleRadius * startWidth)) / 2.0;
+                    r2 = radius + ((scaleRadius * endWidth)) / 2.0;
                     barParams.OuterRadius = ((r1 + r2) / 2.0);
                 }
                 else if (Placement == PlacementTypes.Inside)
@@ -1559,8 +1554,8 @@ namespace Visifire.Gauges
                 }
                 else
                 {
-                    r1 = radius + ((p * startWidth));
-                    r2 = radius + ((p * endWidth));
+                    r1 = radius + ((scaleRadius * startWidth));
+                    r2 = radius + ((scaleRadius * endWidth));
                     barParams.OuterRadius = ((r1 + r2) / 2.0);
                 }
             }
@@ -1568,8 +1563,8 @@ namespace Visifire.Gauges
             {
                 if (Placement == PlacementTypes.Center)
                 {
-                    r1 = radius - ((p * startWidth)) / 2.0;
-                    r2 = radius - ((p * endWidth)) / 2.0;
+                    r1 = radius - ((scaleRadius * startWidth)) / 2.0;
+                    r2 = radius - ((scaleRadius * endWidth)) / 2.0;
 
                     // Inner radii are clamped at 0 so that a wide bar never produces a negative
                     // radius, which would flip the point through the centre.
@@ -1587,8 +1582,8 @@ namespace Visifire.Gauges
                 }
                 else if (Placement == PlacementTypes.Inside)
                 {
-                    r1 = radius - ((p * startWidth));
-                    r2 = radius - ((p * endWidth));
+                    r1 = radius - ((scaleRadius * startWidth));
+                    r2 = radius - ((scaleRadius * endWidth));
                     if (r1 < 0)
                     {
                         r1 = 0;
@@ -1752,12 +1747,12 @@ namespace Visifire.Gauges
 
             for (int j = 1; j < listOfCircularPoints.Count; j++)
             {
-                ArcSegment c = new ArcSegment();
-                c.Point = listOfCircularPoints[j].Point;
-                c.Size = new Size(radius, radius);
-                c.SweepDirection = SweepDirection.Clockwise;
+                ArcSegment arcSegment = new ArcSegment();
+                arcSegment.Point = listOfCircularPoints[j].Point;
+                arcSegment.Size = new Size(radius, radius);
+                arcSegment.SweepDirection = SweepDirection.Clockwise;
 
-                pf.Segments.Add(c);
+                pf.Segments.Add(arcSegment);
             }
 
             if (!isOuterCurve)
@@ -1886,7 +1881,7 @@ namespace Visifire.Gauges
         /// This method is called to Create the Path Geometry depending upon dictionary of points passed to it.Here funtionality is to create Geometry for Thermometer Bar.
         /// </summary>
         /// <param name="dictionaryOfPointsCollection">In key have index, key = 0 indicates Outer points and key = 1 indicates Inner points.</param>
-        /// <returns>returns Path Geometry to make thermometer bulb indicator.</returns>
+        /// <returns>returns Path Geometry to make thermometer bar indicator.</returns>
         private Geometry GetPathGeometry4ThermometerBar(Dictionary<int, List<PointInfo>> dictionaryOfPointsCollection)
         {
             PathGeometry barGeometry = new PathGeometry();
@@ -2203,7 +2198,7 @@ namespace Visifire.Gauges
                             _labelBorder.Opacity = 1;
                         }
 
-                        lastIndexOfACircularCurve = _listOfRadiusAndAngle4InnerCircularCurve.Count;
+                        _oldCircularCurvePointCount = _listOfRadiusAndAngle4InnerCircularCurve.Count;
                         _oldListOfRadiusAndAngle4InnerCircularCurve = _listOfRadiusAndAngle4InnerCircularCurve;
                         _oldListOfRadiusAndAngle4OuterCircularCurve = _listOfRadiusAndAngle4OuterCircularCurve;
                     }
@@ -2410,7 +2405,7 @@ namespace Visifire.Gauges
                     }
                     _oldListOfRadiusAndAngle4InnerCircularCurve = _listOfRadiusAndAngle4InnerCircularCurve;
                     _oldListOfRadiusAndAngle4OuterCircularCurve = _listOfRadiusAndAngle4OuterCircularCurve;
-                    lastIndexOfACircularCurve = _listOfRadiusAndAngle4InnerCircularCurve.Count; 
+                    _oldCircularCurvePointCount = _listOfRadiusAndAngle4InnerCircularCurve.Count; 
                 }
                 else
                 {
@@ -2474,20 +2469,20 @@ namespace Visifire.Gauges
             {
                 if (isFirstTimeAnimation)
                 {
-                    double fromValue = 0.5d;
+                    double beginTime = 0.5d;
 
-                    Visifire.Gauges.Commons.AnimationHelper.ApplyPointAnimation((path.Data as PathGeometry).Figures[0], "StartPoint", this, Storyboard, fromValue, 1d, new double[] { 0, 1 }, new Point[] { dictionaryOfInitialPointsCollection[0].ElementAt(1).Point, barParams.DictionaryOfPointsCollection[0].ElementAt(0).Point }, null, 1d);
-                    Visifire.Gauges.Commons.AnimationHelper.ApplyPointAnimation((path.Data as PathGeometry).Figures[0].Segments[(path.Data as PathGeometry).Figures[0].Segments.Count - 1] as LineSegment, "Point", this, Storyboard, fromValue, 1d, new double[] { 0, 1 }, new Point[] { dictionaryOfInitialPointsCollection[1].ElementAt(1).Point, barParams.DictionaryOfPointsCollection[1].ElementAt(barParams.DictionaryOfPointsCollection[1].Count - 2).Point }, null, 1d);
+                    AnimationHelper.ApplyPointAnimation((path.Data as PathGeometry).Figures[0], "StartPoint", this, Storyboard, beginTime, 1d, new double[] { 0, 1 }, new Point[] { dictionaryOfInitialPointsCollection[0].ElementAt(1).Point, barParams.DictionaryOfPointsCollection[0].ElementAt(0).Point }, null, 1d);
+                    AnimationHelper.ApplyPointAnimation((path.Data as PathGeometry).Figures[0].Segments[(path.Data as PathGeometry).Figures[0].Segments.Count - 1] as LineSegment, "Point", this, Storyboard, beginTime, 1d, new double[] { 0, 1 }, new Point[] { dictionaryOfInitialPointsCollection[1].ElementAt(1).Point, barParams.DictionaryOfPointsCollection[1].ElementAt(barParams.DictionaryOfPointsCollection[1].Count - 2).Point }, null, 1d);
 
                     _labelBorder.Opacity = 0;
-                    Visifire.Gauges.Commons.AnimationHelper.ApplyOpacityAnimation(_labelBorder, this, Storyboard, fromValue, 1d, 0d, 1d);
+                    AnimationHelper.ApplyOpacityAnimation(_labelBorder, this, Storyboard, beginTime, 1d, 0d, 1d);
 
                     Storyboard.Begin();
                 }
                 else
                 {
-                    Visifire.Gauges.Commons.AnimationHelper.ApplyPointAnimation((path.Data as PathGeometry).Figures[0], "StartPoint", this, Storyboard, 0, 1d, new double[] { 0, 1 }, new Point[] { barParams.DictionaryOfOldPointsCollection[0].ElementAt(0).Point, barParams.DictionaryOfPointsCollection[0].ElementAt(0).Point }, null, 1d);
-                    Visifire.Gauges.Commons.AnimationHelper.ApplyPointAnimation((path.Data as PathGeometry).Figures[0].Segments[(path.Data as PathGeometry).Figures[0].Segments.Count - 1] as LineSegment, "Point", this, Storyboard, 0, 1d, new double[] { 0, 1 }, new Point[] { barParams.DictionaryOfOldPointsCollection[1].ElementAt(barParams.DictionaryOfPointsCollection[1].Count - 2).Point, barParams.DictionaryOfPointsCollection[1].ElementAt(barParams.DictionaryOfPointsCollection[1].Count - 2).Point }, null, 1d);
+                    AnimationHelper.ApplyPointAnimation((path.Data as PathGeometry).Figures[0], "StartPoint", this, Storyboard, 0, 1d, new double[] { 0, 1 }, new Point[] { barParams.DictionaryOfOldPointsCollection[0].ElementAt(0).Point, barParams.DictionaryOfPointsCollection[0].ElementAt(0).Point }, null, 1d);
+                    AnimationHelper.ApplyPointAnimation((path.Data as PathGeometry).Figures[0].Segments[(path.Data as PathGeometry).Figures[0].Segments.Count - 1] as LineSegment, "Point", this, Storyboard, 0, 1d, new double[] { 0, 1 }, new Point[] { barParams.DictionaryOfOldPointsCollection[1].ElementAt(barParams.DictionaryOfPointsCollection[1].Count - 2).Point, barParams.DictionaryOfPointsCollection[1].ElementAt(barParams.DictionaryOfPointsCollection[1].Count - 2).Point }, null, 1d);
 
                     LinearScale linearScale = Scale as LinearScale;
 
@@ -2524,7 +2519,7 @@ namespace Visifire.Gauges
                         }
 
                         _labelBorder.Opacity = 1;
-                        Visifire.Gauges.Commons.AnimationHelper.ApplyPropertyAnimation(_labelBorder, propertyOfLabelBorder, this, Storyboard, 0d, 1d, new double[] { 0, 1 }, new double[] { fromValueOfLabelBorder, toValueOfLabelBorder });
+                        AnimationHelper.ApplyPropertyAnimation(_labelBorder, propertyOfLabelBorder, this, Storyboard, 0d, 1d, new double[] { 0, 1 }, new double[] { fromValueOfLabelBorder, toValueOfLabelBorder });
                     }
                     else
                     {
@@ -2564,7 +2559,7 @@ namespace Visifire.Gauges
                         }
 
                         _labelBorder.Opacity = 1;
-                        Visifire.Gauges.Commons.AnimationHelper.ApplyPropertyAnimation(_labelBorder, propertyOfLabelBorder, this, Storyboard, 0d, 1d, new double[] { 0, 1 }, new double[] { fromValueOfLabelBorder, toValueOfLabelBorder });
+                        AnimationHelper.ApplyPropertyAnimation(_labelBorder, propertyOfLabelBorder, this, Storyboard, 0d, 1d, new double[] { 0, 1 }, new double[] { fromValueOfLabelBorder, toValueOfLabelBorder });
                     }
 
                     // The storyboard only starts if the scale range is unchanged since the last
@@ -2592,23 +2587,23 @@ namespace Visifire.Gauges
             {
                 if (isFirstTimeAnimation)
                 {
-                    double fromValue = 0.5d;
+                    double beginTime = 0.5d;
 
-                    Visifire.Gauges.Commons.AnimationHelper.ApplyPointAnimation((path.Data as PathGeometry).Figures[0].Segments[0] as LineSegment, "Point", this, Storyboard, fromValue, 1d, new double[] { 0, 1 }, new Point[] { dictionaryOfInitialCoordinates[0].ElementAt(0).Point, barParams.DictionaryOfPointsCollection[0].ElementAt(1).Point }, null, 1d);
-                    Visifire.Gauges.Commons.AnimationHelper.ApplyPointAnimation((path.Data as PathGeometry).Figures[0].Segments[1] as LineSegment, "Point", this, Storyboard, fromValue, 1d, new double[] { 0, 1 }, new Point[] { dictionaryOfInitialCoordinates[1].ElementAt(1).Point, barParams.DictionaryOfPointsCollection[1].ElementAt(0).Point }, null, 1d);
+                    AnimationHelper.ApplyPointAnimation((path.Data as PathGeometry).Figures[0].Segments[0] as LineSegment, "Point", this, Storyboard, beginTime, 1d, new double[] { 0, 1 }, new Point[] { dictionaryOfInitialCoordinates[0].ElementAt(0).Point, barParams.DictionaryOfPointsCollection[0].ElementAt(1).Point }, null, 1d);
+                    AnimationHelper.ApplyPointAnimation((path.Data as PathGeometry).Figures[0].Segments[1] as LineSegment, "Point", this, Storyboard, beginTime, 1d, new double[] { 0, 1 }, new Point[] { dictionaryOfInitialCoordinates[1].ElementAt(1).Point, barParams.DictionaryOfPointsCollection[1].ElementAt(0).Point }, null, 1d);
 
                     if (LabelEnabled)
                     {
                         _labelBorder.Opacity = 0;
-                        Visifire.Gauges.Commons.AnimationHelper.ApplyOpacityAnimation(_labelBorder, this, Storyboard, fromValue, 1, 0, 1);
+                        AnimationHelper.ApplyOpacityAnimation(_labelBorder, this, Storyboard, beginTime, 1, 0, 1);
                     }
 
                     Storyboard.Begin();
                 }
                 else
                 {
-                    Visifire.Gauges.Commons.AnimationHelper.ApplyPointAnimation((path.Data as PathGeometry).Figures[0].Segments[0] as LineSegment, "Point", this, Storyboard, 0, 1d, new double[] { 0, 1 }, new Point[] { barParams.DictionaryOfOldPointsCollection[0].ElementAt(1).Point, barParams.DictionaryOfPointsCollection[0].ElementAt(1).Point }, null, 1d);
-                    Visifire.Gauges.Commons.AnimationHelper.ApplyPointAnimation((path.Data as PathGeometry).Figures[0].Segments[1] as LineSegment, "Point", this, Storyboard, 0, 1d, new double[] { 0, 1 }, new Point[] { barParams.DictionaryOfOldPointsCollection[1].ElementAt(0).Point, barParams.DictionaryOfPointsCollection[1].ElementAt(0).Point }, null, 1d);
+                    AnimationHelper.ApplyPointAnimation((path.Data as PathGeometry).Figures[0].Segments[0] as LineSegment, "Point", this, Storyboard, 0, 1d, new double[] { 0, 1 }, new Point[] { barParams.DictionaryOfOldPointsCollection[0].ElementAt(1).Point, barParams.DictionaryOfPointsCollection[0].ElementAt(1).Point }, null, 1d);
+                    AnimationHelper.ApplyPointAnimation((path.Data as PathGeometry).Figures[0].Segments[1] as LineSegment, "Point", this, Storyboard, 0, 1d, new double[] { 0, 1 }, new Point[] { barParams.DictionaryOfOldPointsCollection[1].ElementAt(0).Point, barParams.DictionaryOfPointsCollection[1].ElementAt(0).Point }, null, 1d);
 
                     LinearScale linearScale = Scale as LinearScale;
 
@@ -2647,7 +2642,7 @@ namespace Visifire.Gauges
                         if (LabelEnabled)
                         {
                             _labelBorder.Opacity = 1;
-                            Visifire.Gauges.Commons.AnimationHelper.ApplyPropertyAnimation(_labelBorder, propertyOfLabelBorder, this, Storyboard, 0d, 1d, new double[] { 0, 1 }, new double[] { fromValueOfLabelBorder, toValueOfLabelBorder });
+                            AnimationHelper.ApplyPropertyAnimation(_labelBorder, propertyOfLabelBorder, this, Storyboard, 0d, 1d, new double[] { 0, 1 }, new double[] { fromValueOfLabelBorder, toValueOfLabelBorder });
                         }
                     }
                     else
@@ -2690,7 +2685,7 @@ namespace Visifire.Gauges
                         if (LabelEnabled)
                         {
                             _labelBorder.Opacity = 1;
-                            Visifire.Gauges.Commons.AnimationHelper.ApplyPropertyAnimation(_labelBorder, propertyOfLabelBorder, this, Storyboard, 0d, 1d, new double[] { 0, 1 }, new double[] { fromValueOfLabelBorder, toValueOfLabelBorder });
+                            AnimationHelper.ApplyPropertyAnimation(_labelBorder, propertyOfLabelBorder, this, Storyboard, 0d, 1d, new double[] { 0, 1 }, new double[] { fromValueOfLabelBorder, toValueOfLabelBorder });
                         }
                     }
 
@@ -2715,9 +2710,9 @@ namespace Visifire.Gauges
         {
             if (_oldValue != this.InternalValue)
             {
-                double fromValue = 0.5;
+                double beginTime = 0.5;
 
-                double offsetXLeft = (double)(Scale as CircularScale).InternalScaleMinimum;
+                double offsetXLeft = (Scale as CircularScale).InternalScaleMinimum;
 
                 if (Scale.Logarithmic)
                 {
@@ -2728,29 +2723,29 @@ namespace Visifire.Gauges
 
                 if (Scale.Logarithmic)
                 {
-                    offsetXRight = Graphics.ValueToPixelPosition(barParams.StartAngleInRadian, barParams.EndAngleInRadian, (double)(Scale as CircularScale).InternalScaleMinimum, (double)(Scale as CircularScale).InternalScaleMaximum, Math.Log((double)offsetXLeft, (this.Scale as CircularScale).LogarithmBase)); 
+                    offsetXRight = Graphics.ValueToPixelPosition(barParams.StartAngleInRadian, barParams.EndAngleInRadian, (Scale as CircularScale).InternalScaleMinimum, (Scale as CircularScale).InternalScaleMaximum, Math.Log(offsetXLeft, (this.Scale as CircularScale).LogarithmBase)); 
                 }
                 else
                 {
-                    offsetXRight = Graphics.ValueToPixelPosition(barParams.StartAngleInRadian, barParams.EndAngleInRadian, (double)(Scale as CircularScale).InternalScaleMinimum, (double)(Scale as CircularScale).InternalScaleMaximum, (double)offsetXLeft); 
+                    offsetXRight = Graphics.ValueToPixelPosition(barParams.StartAngleInRadian, barParams.EndAngleInRadian, (Scale as CircularScale).InternalScaleMinimum, (Scale as CircularScale).InternalScaleMaximum, offsetXLeft); 
                 }
 
                 for (int i = 0; i < outerArcSegments.Count; i++)
                 {
                     // Index i + 1 skips entry 0, the start point, which has no arc segment of its
                     // own.
-                    Visifire.Gauges.Commons.AnimationHelper.CreatePathSegmentAnimation(parentObj, Storyboard, outerArcSegments[i], fromValue, 1d, barParams.Center, _listOfRadiusAndAngle4OuterCircularCurve[i + 1].Value, offsetXRight, _listOfRadiusAndAngle4OuterCircularCurve[i + 1].Key);
-                    Visifire.Gauges.Commons.AnimationHelper.CreatePathSegmentAnimation(parentObj, Storyboard, innerArcSegments[i], fromValue, 1d, barParams.Center, _listOfRadiusAndAngle4InnerCircularCurve[i + 1].Value, offsetXRight, _listOfRadiusAndAngle4InnerCircularCurve[i + 1].Key);
+                    AnimationHelper.CreatePathSegmentAnimation(parentObj, Storyboard, outerArcSegments[i], beginTime, 1d, barParams.Center, _listOfRadiusAndAngle4OuterCircularCurve[i + 1].Value, offsetXRight, _listOfRadiusAndAngle4OuterCircularCurve[i + 1].Key);
+                    AnimationHelper.CreatePathSegmentAnimation(parentObj, Storyboard, innerArcSegments[i], beginTime, 1d, barParams.Center, _listOfRadiusAndAngle4InnerCircularCurve[i + 1].Value, offsetXRight, _listOfRadiusAndAngle4InnerCircularCurve[i + 1].Key);
                 }
 
                 PathFigure pf = (path.Data as PathGeometry).Figures[1];
 
-                Visifire.Gauges.Commons.AnimationHelper.CreatePathSegmentAnimation(parentObj, Storyboard, pf.Segments[pf.Segments.Count - 1], fromValue, 1d, barParams.Center, _listOfRadiusAndAngle4OuterCircularCurve[_listOfRadiusAndAngle4OuterCircularCurve.Count - 1].Value, offsetXRight, _listOfRadiusAndAngle4OuterCircularCurve[_listOfRadiusAndAngle4OuterCircularCurve.Count - 1].Key);
+                AnimationHelper.CreatePathSegmentAnimation(parentObj, Storyboard, pf.Segments[pf.Segments.Count - 1], beginTime, 1d, barParams.Center, _listOfRadiusAndAngle4OuterCircularCurve[_listOfRadiusAndAngle4OuterCircularCurve.Count - 1].Value, offsetXRight, _listOfRadiusAndAngle4OuterCircularCurve[_listOfRadiusAndAngle4OuterCircularCurve.Count - 1].Key);
 
                 if (LabelEnabled)
                 {
                     _labelBorder.Opacity = 0;
-                    Visifire.Gauges.Commons.AnimationHelper.ApplyOpacityAnimation(_labelBorder, this, Storyboard, fromValue, 1d, 0d, 1d);
+                    AnimationHelper.ApplyOpacityAnimation(_labelBorder, this, Storyboard, beginTime, 1d, 0d, 1d);
                 }
 
                 Storyboard.Begin();
@@ -2774,18 +2769,18 @@ namespace Visifire.Gauges
                 {
                     double presentValue = _oldValue;
 
-                    int count = lastIndexOfACircularCurve;
+                    int count = _oldCircularCurvePointCount;
 
                     if (outerArcSegments.Count != 0)
                     {
                         if ((path.Data as PathGeometry).Figures[0].Segments.Count - outerArcSegments.Count > 0)
                         {
-                            Visifire.Gauges.Commons.AnimationHelper.CreatePathSegmentAnimation(parentObj, Storyboard, (path.Data as PathGeometry).Figures[0].Segments[(path.Data as PathGeometry).Figures[0].Segments.Count - 1 - outerArcSegments.Count], 0, 1, barParams.Center, _listOfRadiusAndAngle4OuterCircularCurve[_listOfRadiusAndAngle4OuterCircularCurve.Count - 1 - outerArcSegments.Count].Value, _oldListOfRadiusAndAngle4OuterCircularCurve[_oldListOfRadiusAndAngle4OuterCircularCurve.Count - 1].Key, _listOfRadiusAndAngle4OuterCircularCurve[_listOfRadiusAndAngle4OuterCircularCurve.Count - 1 - outerArcSegments.Count].Key);
+                            AnimationHelper.CreatePathSegmentAnimation(parentObj, Storyboard, (path.Data as PathGeometry).Figures[0].Segments[(path.Data as PathGeometry).Figures[0].Segments.Count - 1 - outerArcSegments.Count], 0, 1, barParams.Center, _listOfRadiusAndAngle4OuterCircularCurve[_listOfRadiusAndAngle4OuterCircularCurve.Count - 1 - outerArcSegments.Count].Value, _oldListOfRadiusAndAngle4OuterCircularCurve[_oldListOfRadiusAndAngle4OuterCircularCurve.Count - 1].Key, _listOfRadiusAndAngle4OuterCircularCurve[_listOfRadiusAndAngle4OuterCircularCurve.Count - 1 - outerArcSegments.Count].Key);
                         }
 
                         if ((path.Data as PathGeometry).Figures[1].Segments.Count - 2 - innerArcSegments.Count > 0 && (path.Data as PathGeometry).Figures[1].Segments[(path.Data as PathGeometry).Figures[1].Segments.Count - 2 - innerArcSegments.Count].GetType() == typeof(ArcSegment))
                         {
-                            Visifire.Gauges.Commons.AnimationHelper.CreatePathSegmentAnimation(parentObj, Storyboard, (path.Data as PathGeometry).Figures[1].Segments[(path.Data as PathGeometry).Figures[1].Segments.Count - 2 - innerArcSegments.Count], 0, 1, barParams.Center, _listOfRadiusAndAngle4InnerCircularCurve[_listOfRadiusAndAngle4InnerCircularCurve.Count - 1 - innerArcSegments.Count].Value, _oldListOfRadiusAndAngle4InnerCircularCurve[_oldListOfRadiusAndAngle4InnerCircularCurve.Count - 1].Key, _listOfRadiusAndAngle4InnerCircularCurve[_listOfRadiusAndAngle4InnerCircularCurve.Count - 1 - innerArcSegments.Count].Key);
+                            AnimationHelper.CreatePathSegmentAnimation(parentObj, Storyboard, (path.Data as PathGeometry).Figures[1].Segments[(path.Data as PathGeometry).Figures[1].Segments.Count - 2 - innerArcSegments.Count], 0, 1, barParams.Center, _listOfRadiusAndAngle4InnerCircularCurve[_listOfRadiusAndAngle4InnerCircularCurve.Count - 1 - innerArcSegments.Count].Value, _oldListOfRadiusAndAngle4InnerCircularCurve[_oldListOfRadiusAndAngle4InnerCircularCurve.Count - 1].Key, _listOfRadiusAndAngle4InnerCircularCurve[_listOfRadiusAndAngle4InnerCircularCurve.Count - 1 - innerArcSegments.Count].Key);
                         }
                     }
 
@@ -2796,8 +2791,8 @@ namespace Visifire.Gauges
                             return;
                         }
 
-                        Visifire.Gauges.Commons.AnimationHelper.CreatePathSegmentAnimation(parentObj, Storyboard, outerArcSegments[i], 0, 1, barParams.Center, _listOfRadiusAndAngle4OuterCircularCurve[count].Value, _oldListOfRadiusAndAngle4OuterCircularCurve[_oldListOfRadiusAndAngle4OuterCircularCurve.Count - 1].Key, _listOfRadiusAndAngle4OuterCircularCurve[count].Key);
-                        Visifire.Gauges.Commons.AnimationHelper.CreatePathSegmentAnimation(parentObj, Storyboard, innerArcSegments[i], 0, 1, barParams.Center, _listOfRadiusAndAngle4InnerCircularCurve[count].Value, _oldListOfRadiusAndAngle4InnerCircularCurve[_oldListOfRadiusAndAngle4InnerCircularCurve.Count - 1].Key, _listOfRadiusAndAngle4InnerCircularCurve[count].Key);
+                        AnimationHelper.CreatePathSegmentAnimation(parentObj, Storyboard, outerArcSegments[i], 0, 1, barParams.Center, _listOfRadiusAndAngle4OuterCircularCurve[count].Value, _oldListOfRadiusAndAngle4OuterCircularCurve[_oldListOfRadiusAndAngle4OuterCircularCurve.Count - 1].Key, _listOfRadiusAndAngle4OuterCircularCurve[count].Key);
+                        AnimationHelper.CreatePathSegmentAnimation(parentObj, Storyboard, innerArcSegments[i], 0, 1, barParams.Center, _listOfRadiusAndAngle4InnerCircularCurve[count].Value, _oldListOfRadiusAndAngle4InnerCircularCurve[_oldListOfRadiusAndAngle4InnerCircularCurve.Count - 1].Key, _listOfRadiusAndAngle4InnerCircularCurve[count].Key);
 
                         count++;
                     }
@@ -2809,19 +2804,19 @@ namespace Visifire.Gauges
 
                         if ((path.Data as PathGeometry).Figures[0].Segments.Count > 0)
                         {
-                            Visifire.Gauges.Commons.AnimationHelper.CreatePathSegmentAnimation(parentObj, Storyboard, (path.Data as PathGeometry).Figures[0].Segments[(path.Data as PathGeometry).Figures[0].Segments.Count - 1], 0, 1, barParams.Center, _oldListOfRadiusAndAngle4OuterCircularCurve[_oldListOfRadiusAndAngle4OuterCircularCurve.Count - 1].Value, _oldListOfRadiusAndAngle4OuterCircularCurve[_oldListOfRadiusAndAngle4OuterCircularCurve.Count - 1].Key, _listOfRadiusAndAngle4OuterCircularCurve[_listOfRadiusAndAngle4OuterCircularCurve.Count - 1].Key);
+                            AnimationHelper.CreatePathSegmentAnimation(parentObj, Storyboard, (path.Data as PathGeometry).Figures[0].Segments[(path.Data as PathGeometry).Figures[0].Segments.Count - 1], 0, 1, barParams.Center, _oldListOfRadiusAndAngle4OuterCircularCurve[_oldListOfRadiusAndAngle4OuterCircularCurve.Count - 1].Value, _oldListOfRadiusAndAngle4OuterCircularCurve[_oldListOfRadiusAndAngle4OuterCircularCurve.Count - 1].Key, _listOfRadiusAndAngle4OuterCircularCurve[_listOfRadiusAndAngle4OuterCircularCurve.Count - 1].Key);
                         }
                         
                         if (pf.Segments.Count > 0 && pf.Segments[pf.Segments.Count - 2].GetType() == typeof(ArcSegment))
                         {
-                            Visifire.Gauges.Commons.AnimationHelper.CreatePathSegmentAnimation(parentObj, Storyboard, (path.Data as PathGeometry).Figures[1].Segments[(path.Data as PathGeometry).Figures[1].Segments.Count - 2], 0, 1, barParams.Center, _oldListOfRadiusAndAngle4InnerCircularCurve[_oldListOfRadiusAndAngle4InnerCircularCurve.Count - 1].Value, _oldListOfRadiusAndAngle4InnerCircularCurve[_oldListOfRadiusAndAngle4InnerCircularCurve.Count - 1].Key, _listOfRadiusAndAngle4InnerCircularCurve[_listOfRadiusAndAngle4InnerCircularCurve.Count - 1].Key);
+                            AnimationHelper.CreatePathSegmentAnimation(parentObj, Storyboard, (path.Data as PathGeometry).Figures[1].Segments[(path.Data as PathGeometry).Figures[1].Segments.Count - 2], 0, 1, barParams.Center, _oldListOfRadiusAndAngle4InnerCircularCurve[_oldListOfRadiusAndAngle4InnerCircularCurve.Count - 1].Value, _oldListOfRadiusAndAngle4InnerCircularCurve[_oldListOfRadiusAndAngle4InnerCircularCurve.Count - 1].Key, _listOfRadiusAndAngle4InnerCircularCurve[_listOfRadiusAndAngle4InnerCircularCurve.Count - 1].Key);
                         }
 
-                        Visifire.Gauges.Commons.AnimationHelper.CreatePathSegmentAnimation(parentObj, Storyboard, pf.Segments[pf.Segments.Count - 1], 0, 1, barParams.Center, _listOfRadiusAndAngle4OuterCircularCurve[_listOfRadiusAndAngle4OuterCircularCurve.Count - 1].Value, _oldListOfRadiusAndAngle4OuterCircularCurve[_oldListOfRadiusAndAngle4OuterCircularCurve.Count - 1].Key, _listOfRadiusAndAngle4OuterCircularCurve[_listOfRadiusAndAngle4OuterCircularCurve.Count - 1].Key);
+                        AnimationHelper.CreatePathSegmentAnimation(parentObj, Storyboard, pf.Segments[pf.Segments.Count - 1], 0, 1, barParams.Center, _listOfRadiusAndAngle4OuterCircularCurve[_listOfRadiusAndAngle4OuterCircularCurve.Count - 1].Value, _oldListOfRadiusAndAngle4OuterCircularCurve[_oldListOfRadiusAndAngle4OuterCircularCurve.Count - 1].Key, _listOfRadiusAndAngle4OuterCircularCurve[_listOfRadiusAndAngle4OuterCircularCurve.Count - 1].Key);
                     }
                     else
                     {
-                        Visifire.Gauges.Commons.AnimationHelper.CreatePathSegmentAnimation(parentObj, Storyboard, pf.Segments[pf.Segments.Count - 1], 0, 1, barParams.Center, _listOfRadiusAndAngle4OuterCircularCurve[_listOfRadiusAndAngle4OuterCircularCurve.Count - 1].Value, _oldListOfRadiusAndAngle4OuterCircularCurve[_oldListOfRadiusAndAngle4OuterCircularCurve.Count - 1].Key, _listOfRadiusAndAngle4OuterCircularCurve[_listOfRadiusAndAngle4OuterCircularCurve.Count - 1].Key);
+                        AnimationHelper.CreatePathSegmentAnimation(parentObj, Storyboard, pf.Segments[pf.Segments.Count - 1], 0, 1, barParams.Center, _listOfRadiusAndAngle4OuterCircularCurve[_listOfRadiusAndAngle4OuterCircularCurve.Count - 1].Value, _oldListOfRadiusAndAngle4OuterCircularCurve[_oldListOfRadiusAndAngle4OuterCircularCurve.Count - 1].Key, _listOfRadiusAndAngle4OuterCircularCurve[_listOfRadiusAndAngle4OuterCircularCurve.Count - 1].Key);
                     }
 
                     if (LabelEnabled)
@@ -2868,7 +2863,7 @@ namespace Visifire.Gauges
 
                     if (double.IsNaN(_oldValue))
                     {
-                        presentValue = (double)(Scale as CircularScale).InternalScaleMinimum;
+                        presentValue = (Scale as CircularScale).InternalScaleMinimum;
                         if (Scale.Logarithmic)
                         {
                             presentValue = Math.Pow(Scale.LogarithmBase, presentValue); 
@@ -2901,39 +2896,39 @@ namespace Visifire.Gauges
                     
                     if (this.Scale.Logarithmic)
                     {
-                        offsetXRight = Graphics.ValueToPixelPosition(barParams.StartAngleInRadian, barParams.EndAngleInRadian, (double)(Scale as CircularScale).InternalScaleMinimum, (double)(Scale as CircularScale).InternalScaleMaximum, Math.Log((double)presentValue, this.Scale.LogarithmBase)); 
+                        offsetXRight = Graphics.ValueToPixelPosition(barParams.StartAngleInRadian, barParams.EndAngleInRadian, (Scale as CircularScale).InternalScaleMinimum, (Scale as CircularScale).InternalScaleMaximum, Math.Log(presentValue, this.Scale.LogarithmBase)); 
                     }
                     else
                     {
-                        offsetXRight = Graphics.ValueToPixelPosition(barParams.StartAngleInRadian, barParams.EndAngleInRadian, (double)(Scale as CircularScale).InternalScaleMinimum, (double)(Scale as CircularScale).InternalScaleMaximum, presentValue); 
+                        offsetXRight = Graphics.ValueToPixelPosition(barParams.StartAngleInRadian, barParams.EndAngleInRadian, (Scale as CircularScale).InternalScaleMinimum, (Scale as CircularScale).InternalScaleMaximum, presentValue); 
                     }
 
-                    double fromValue = offsetXRight;
-                    double decrementBy = 0;
+                    double fromAngle = offsetXRight;
+                    double beginTime = 0;
                     // Each surplus arc ends its animation earlier, working from the end back to
                     // the start, so the arcs fold away in sequence. For example, with 4 arcs they
                     // end at 1, 0.75, 0.5 and 0.25.
                     double perArcIncrement = 1.0 / outerArcSegments.Count;
-                    double toValue = 1;
+                    double endTime = 1;
 
-                    int count = lastIndexOfACircularCurve - 1;
+                    int count = _oldCircularCurvePointCount - 1;
 
-                    fromValue = _oldListOfRadiusAndAngle4OuterCircularCurve[count].Key;
+                    fromAngle = _oldListOfRadiusAndAngle4OuterCircularCurve[count].Key;
 
                     for (int i = outerArcSegments.Count - 1; i >= 0; i--)
                     {
-                        Visifire.Gauges.Commons.AnimationHelper.CreatePathSegmentAnimation(parentObj, Storyboard, outerArcSegments[i], decrementBy, toValue, barParams.Center, _listOfRadiusAndAngle4OuterCircularCurve[_listOfRadiusAndAngle4OuterCircularCurve.Count - 1].Value, fromValue, _listOfRadiusAndAngle4OuterCircularCurve[_listOfRadiusAndAngle4OuterCircularCurve.Count - 1].Key);
-                        Visifire.Gauges.Commons.AnimationHelper.CreatePathSegmentAnimation(parentObj, Storyboard, innerArcSegments[i], decrementBy, toValue, barParams.Center, _listOfRadiusAndAngle4InnerCircularCurve[_listOfRadiusAndAngle4InnerCircularCurve.Count - 1].Value, fromValue, _listOfRadiusAndAngle4InnerCircularCurve[_listOfRadiusAndAngle4InnerCircularCurve.Count - 1].Key);
+                        AnimationHelper.CreatePathSegmentAnimation(parentObj, Storyboard, outerArcSegments[i], beginTime, endTime, barParams.Center, _listOfRadiusAndAngle4OuterCircularCurve[_listOfRadiusAndAngle4OuterCircularCurve.Count - 1].Value, fromAngle, _listOfRadiusAndAngle4OuterCircularCurve[_listOfRadiusAndAngle4OuterCircularCurve.Count - 1].Key);
+                        AnimationHelper.CreatePathSegmentAnimation(parentObj, Storyboard, innerArcSegments[i], beginTime, endTime, barParams.Center, _listOfRadiusAndAngle4InnerCircularCurve[_listOfRadiusAndAngle4InnerCircularCurve.Count - 1].Value, fromAngle, _listOfRadiusAndAngle4InnerCircularCurve[_listOfRadiusAndAngle4InnerCircularCurve.Count - 1].Key);
 
                         animatedOuterArcSegments.Add(outerArcSegments[i]);
                         animatedInnerArcSegments.Add(innerArcSegments[i]);
 
                         count--;
-                        toValue -= perArcIncrement;
+                        endTime -= perArcIncrement;
 
                         if (count >= 0)
                         {
-                            fromValue = _oldListOfRadiusAndAngle4OuterCircularCurve[count].Key;
+                            fromAngle = _oldListOfRadiusAndAngle4OuterCircularCurve[count].Key;
                         }
                     }
 
@@ -2941,18 +2936,18 @@ namespace Visifire.Gauges
                     {
                         if ((path.Data as PathGeometry).Figures[0].Segments.Count > 0)
                         {
-                            Visifire.Gauges.Commons.AnimationHelper.CreatePathSegmentAnimation(parentObj, Storyboard, (path.Data as PathGeometry).Figures[0].Segments[(path.Data as PathGeometry).Figures[0].Segments.Count - 1], decrementBy, 1, barParams.Center, _listOfRadiusAndAngle4OuterCircularCurve[_listOfRadiusAndAngle4OuterCircularCurve.Count - 1].Value, fromValue, _listOfRadiusAndAngle4OuterCircularCurve[_listOfRadiusAndAngle4OuterCircularCurve.Count - 1].Key);
+                            AnimationHelper.CreatePathSegmentAnimation(parentObj, Storyboard, (path.Data as PathGeometry).Figures[0].Segments[(path.Data as PathGeometry).Figures[0].Segments.Count - 1], beginTime, 1, barParams.Center, _listOfRadiusAndAngle4OuterCircularCurve[_listOfRadiusAndAngle4OuterCircularCurve.Count - 1].Value, fromAngle, _listOfRadiusAndAngle4OuterCircularCurve[_listOfRadiusAndAngle4OuterCircularCurve.Count - 1].Key);
                         }
 
                         if ((path.Data as PathGeometry).Figures[1].Segments.Count - 2 > 0 && (path.Data as PathGeometry).Figures[1].Segments[(path.Data as PathGeometry).Figures[1].Segments.Count - 2].GetType() == typeof(ArcSegment))
                         {
-                            Visifire.Gauges.Commons.AnimationHelper.CreatePathSegmentAnimation(parentObj, Storyboard, (path.Data as PathGeometry).Figures[1].Segments[(path.Data as PathGeometry).Figures[1].Segments.Count - 2], decrementBy, 1, barParams.Center, _listOfRadiusAndAngle4InnerCircularCurve[_listOfRadiusAndAngle4InnerCircularCurve.Count - 1].Value, fromValue, _listOfRadiusAndAngle4InnerCircularCurve[_listOfRadiusAndAngle4InnerCircularCurve.Count - 1].Key);
+                            AnimationHelper.CreatePathSegmentAnimation(parentObj, Storyboard, (path.Data as PathGeometry).Figures[1].Segments[(path.Data as PathGeometry).Figures[1].Segments.Count - 2], beginTime, 1, barParams.Center, _listOfRadiusAndAngle4InnerCircularCurve[_listOfRadiusAndAngle4InnerCircularCurve.Count - 1].Value, fromAngle, _listOfRadiusAndAngle4InnerCircularCurve[_listOfRadiusAndAngle4InnerCircularCurve.Count - 1].Key);
                         }
                     }
 
                     PathFigure pf = (path.Data as PathGeometry).Figures[1];
 
-                    Visifire.Gauges.Commons.AnimationHelper.CreatePathSegmentAnimation(parentObj, Storyboard, pf.Segments[pf.Segments.Count - 1], 0, 1, barParams.Center, _listOfRadiusAndAngle4OuterCircularCurve[_listOfRadiusAndAngle4OuterCircularCurve.Count - 1].Value, offsetXRight, _listOfRadiusAndAngle4OuterCircularCurve[_listOfRadiusAndAngle4OuterCircularCurve.Count - 1].Key);
+                    AnimationHelper.CreatePathSegmentAnimation(parentObj, Storyboard, pf.Segments[pf.Segments.Count - 1], 0, 1, barParams.Center, _listOfRadiusAndAngle4OuterCircularCurve[_listOfRadiusAndAngle4OuterCircularCurve.Count - 1].Value, offsetXRight, _listOfRadiusAndAngle4OuterCircularCurve[_listOfRadiusAndAngle4OuterCircularCurve.Count - 1].Key);
 
                     if (LabelEnabled)
                     {
@@ -3005,30 +3000,30 @@ namespace Visifire.Gauges
         /// <summary>
         /// This procedure applies the animation of label for circularBar for next time, next time link first time it just gets updated.
         /// </summary>
-        /// <param name="minValue">The value representing the min value.</param>
-        private void ApplyLabelAnimationAtRealTime4CircularScale(double minValue)
+        /// <param name="startValue">The value the label animation starts from.</param>
+        private void ApplyLabelAnimationAtRealTime4CircularScale(double startValue)
         {
-            double crntAngle = 0.0;
+            double currentAngle = 0.0;
             DoubleCollection listOfLeftValuesOfLabelBorder = new DoubleCollection();
             DoubleCollection listOfTopValuesOfLabelBorder = new DoubleCollection();
 
-            if (minValue < this.InternalValue)
+            if (startValue < this.InternalValue)
             {
                 // The loop steps in whole units of the midpoint value, which is the value the
                 // label is anchored to. A range smaller than 1 produces a single keyframe.
-                for (double i = (minValue + Scale.InternalScaleMinimum) / 2d; i <= (this.InternalValue + Scale.InternalScaleMinimum) / 2d; i++)
+                for (double i = (startValue + Scale.InternalScaleMinimum) / 2d; i <= (this.InternalValue + Scale.InternalScaleMinimum) / 2d; i++)
                 {
                     if (Scale.Logarithmic)
                     {
-                        crntAngle = Graphics.ValueToPixelPosition(barParams.StartAngleInRadian, barParams.EndAngleInRadian, (double)Scale.InternalScaleMinimum, (double)Scale.InternalScaleMaximum, Math.Log((double)2 * i, Scale.LogarithmBase));
+                        currentAngle = Graphics.ValueToPixelPosition(barParams.StartAngleInRadian, barParams.EndAngleInRadian, Scale.InternalScaleMinimum, Scale.InternalScaleMaximum, Math.Log(2 * i, Scale.LogarithmBase));
                     }
                     else
                     {
-                        crntAngle = Graphics.ValueToPixelPosition(barParams.StartAngleInRadian, barParams.EndAngleInRadian, (double)Scale.InternalScaleMinimum, (double)Scale.InternalScaleMaximum, (double)2 * i); 
+                        currentAngle = Graphics.ValueToPixelPosition(barParams.StartAngleInRadian, barParams.EndAngleInRadian, Scale.InternalScaleMinimum, Scale.InternalScaleMaximum, 2 * i); 
                     }
 
-                    double initValueInPixel = Graphics.ValueToPixelPosition(barParams.StartAngleInRadian, barParams.EndAngleInRadian, (double)(Scale as CircularScale).InternalScaleMinimum, (double)(Scale as CircularScale).InternalScaleMaximum, (Scale as CircularScale).InternalScaleMinimum);
-                    double sweepAngle = Scale.GetAngleFromRadian(crntAngle) - Scale.GetAngleFromRadian(initValueInPixel);
+                    double initValueInPixel = Graphics.ValueToPixelPosition(barParams.StartAngleInRadian, barParams.EndAngleInRadian, (Scale as CircularScale).InternalScaleMinimum, (Scale as CircularScale).InternalScaleMaximum, (Scale as CircularScale).InternalScaleMinimum);
+                    double sweepAngle = Scale.GetAngleFromRadian(currentAngle) - Scale.GetAngleFromRadian(initValueInPixel);
                     
                     double dist;
                     double percentage = 0.0;
@@ -3050,29 +3045,29 @@ namespace Visifire.Gauges
                         double percentageCenter;
                         if ((Placement == PlacementTypes.Inside && LabelStyle == LabelStyles.Inside) || (Placement == PlacementTypes.Outside && LabelStyle == LabelStyles.Outside))
                         {
-                            double maxWidth;
+                            double startWidth;
 
                             if (StartWidth == null)
                             {
-                                maxWidth = percentage;
+                                startWidth = percentage;
                             }
                             else
                             {
-                                maxWidth = (double)StartWidth + 0.05;
+                                startWidth = (double)StartWidth + 0.05;
                             }
 
-                            double minWidth;
+                            double endWidth;
 
                             if (EndWidth == null)
                             {
-                                minWidth = percentage;
+                                endWidth = percentage;
                             }
                             else
                             {
-                                minWidth = (double)EndWidth + 0.05;
+                                endWidth = (double)EndWidth + 0.05;
                             }
  
-                            percentageCenter = Math.Max(maxWidth, minWidth);
+                            percentageCenter = Math.Max(startWidth, endWidth);
                         }
                         else
                         {
@@ -3099,19 +3094,19 @@ namespace Visifire.Gauges
             }
             else
             {
-                for (double i = (minValue + Scale.InternalScaleMinimum) / 2d; i >= (this.InternalValue + Scale.InternalScaleMinimum) / 2d; i--)
+                for (double i = (startValue + Scale.InternalScaleMinimum) / 2d; i >= (this.InternalValue + Scale.InternalScaleMinimum) / 2d; i--)
                 {
                     if (Scale.Logarithmic)
                     {
-                        crntAngle = Graphics.ValueToPixelPosition(barParams.StartAngleInRadian, barParams.EndAngleInRadian, (double)Scale.InternalScaleMinimum, (double)Scale.InternalScaleMaximum, Math.Log((double)2 * i, Scale.LogarithmBase));
+                        currentAngle = Graphics.ValueToPixelPosition(barParams.StartAngleInRadian, barParams.EndAngleInRadian, Scale.InternalScaleMinimum, Scale.InternalScaleMaximum, Math.Log(2 * i, Scale.LogarithmBase));
                     }
                     else
                     {
-                        crntAngle = Graphics.ValueToPixelPosition(barParams.StartAngleInRadian, barParams.EndAngleInRadian, (double)Scale.InternalScaleMinimum, (double)Scale.InternalScaleMaximum, (double)2 * i); 
+                        currentAngle = Graphics.ValueToPixelPosition(barParams.StartAngleInRadian, barParams.EndAngleInRadian, Scale.InternalScaleMinimum, Scale.InternalScaleMaximum, 2 * i); 
                     }
 
-                    double tempInitVal = Graphics.ValueToPixelPosition(barParams.StartAngleInRadian, barParams.EndAngleInRadian, (double)(Scale as CircularScale).InternalScaleMinimum, (double)(Scale as CircularScale).InternalScaleMaximum, Scale.InternalScaleMinimum);
-                    double sweepAngle = Scale.GetAngleFromRadian(crntAngle) - Scale.GetAngleFromRadian(tempInitVal);
+                    double initValueInPixel = Graphics.ValueToPixelPosition(barParams.StartAngleInRadian, barParams.EndAngleInRadian, (Scale as CircularScale).InternalScaleMinimum, (Scale as CircularScale).InternalScaleMaximum, Scale.InternalScaleMinimum);
+                    double sweepAngle = Scale.GetAngleFromRadian(currentAngle) - Scale.GetAngleFromRadian(initValueInPixel);
                     
                     double dist;
                     double percentage = 0.0;
@@ -3133,29 +3128,29 @@ namespace Visifire.Gauges
                         double percentageCenter;
                         if ((Placement == PlacementTypes.Inside && LabelStyle == LabelStyles.Inside) || (Placement == PlacementTypes.Outside && LabelStyle == LabelStyles.Outside))
                         {
-                            double maxWidth;
+                            double startWidth;
 
                             if (StartWidth == null)
                             {
-                                maxWidth = percentage;
+                                startWidth = percentage;
                             }
                             else
                             {
-                                maxWidth = (double)StartWidth + 0.05;
+                                startWidth = (double)StartWidth + 0.05;
                             }
 
-                            double minWidth;
+                            double endWidth;
 
                             if (EndWidth == null)
                             {
-                                minWidth = percentage;
+                                endWidth = percentage;
                             }
                             else
                             {
-                                minWidth = (double)EndWidth + 0.05;
+                                endWidth = (double)EndWidth + 0.05;
                             }
 
-                            percentageCenter = Math.Max(maxWidth, minWidth);
+                            percentageCenter = Math.Max(startWidth, endWidth);
                         }
                         else
                         {
@@ -3169,11 +3164,11 @@ namespace Visifire.Gauges
 
                     if (LabelStyle == LabelStyles.Outside)
                     {
-                        labelPt = GetPoint4Label(Scale as CircularScale, i, sweepAngle, barParams.StartAngleInRadian, barParams.EndAngleInRadian, barParams.ActualRadius + dist, barParams.Center, tempInitVal, LabelStyles.Outside);
+                        labelPt = GetPoint4Label(Scale as CircularScale, i, sweepAngle, barParams.StartAngleInRadian, barParams.EndAngleInRadian, barParams.ActualRadius + dist, barParams.Center, initValueInPixel, LabelStyles.Outside);
                     }
                     else
                     {
-                        labelPt = GetPoint4Label(Scale as CircularScale, i, sweepAngle, barParams.StartAngleInRadian, barParams.EndAngleInRadian, barParams.ActualRadius - dist, barParams.Center, tempInitVal, LabelStyles.Inside);
+                        labelPt = GetPoint4Label(Scale as CircularScale, i, sweepAngle, barParams.StartAngleInRadian, barParams.EndAngleInRadian, barParams.ActualRadius - dist, barParams.Center, initValueInPixel, LabelStyles.Inside);
                     }
 
                     listOfLeftValuesOfLabelBorder.Add(labelPt.X - (_labelBorder.ActualWidth / 2d));
@@ -3207,7 +3202,7 @@ namespace Visifire.Gauges
 
             _labelBorder.Opacity = 1;
 
-            Visifire.Gauges.Commons.AnimationHelper.ApplyPropertyAnimation(_labelBorder, propertyOfLabelBorder1, propertyOfLabelBorder2, "", this, Storyboard, 0d, 1d, timePointCollection, listOfLeftValuesOfLabelBorder, listOfTopValuesOfLabelBorder, null);
+            AnimationHelper.ApplyPropertyAnimation(_labelBorder, propertyOfLabelBorder1, propertyOfLabelBorder2, "", this, Storyboard, 0d, 1d, timePointCollection, listOfLeftValuesOfLabelBorder, listOfTopValuesOfLabelBorder, null);
         }
 
         /// <summary>
@@ -3235,9 +3230,9 @@ namespace Visifire.Gauges
 
             for (int i = 0; i < dictionaryOfPointsCollection[1].Count; i++)
             {
-                LineSegment lineSegment1 = pathFigure.Segments[index] as LineSegment;
+                LineSegment lineSegment = pathFigure.Segments[index] as LineSegment;
 
-                lineSegment1.Point = dictionaryOfPointsCollection[1].ElementAt(i).Point;
+                lineSegment.Point = dictionaryOfPointsCollection[1].ElementAt(i).Point;
                 index++;
             }
         }
@@ -3330,7 +3325,7 @@ namespace Visifire.Gauges
                     {
                         if (pathFigure.Segments.Count > i && pathFigure.Segments[i].GetType() == typeof(ArcSegment))
                         {
-                            decrementedArcSegments.Add(pathFigure.Segments.ElementAt<PathSegment>(i) as ArcSegment);
+                            decrementedArcSegments.Add(pathFigure.Segments.ElementAt(i) as ArcSegment);
                         }
 
                         i++;
@@ -3389,7 +3384,7 @@ namespace Visifire.Gauges
                     {
                         if (pathFigure.Segments.Count > (i + 1) && pathFigure.Segments[i + 1].GetType() == typeof(ArcSegment))
                         {
-                            decrementedArcSegments.Add(pathFigure.Segments.ElementAt<PathSegment>(i + 1) as ArcSegment);
+                            decrementedArcSegments.Add(pathFigure.Segments.ElementAt(i + 1) as ArcSegment);
                         }
                         i++;
                     }
